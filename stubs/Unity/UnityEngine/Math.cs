@@ -1,0 +1,92 @@
+// Stand-in for Unity's value types and maths helpers (Vector2, Vector3, Quaternion, Color,
+// Mathf, Random) with the members the game calls.
+using System;
+
+namespace UnityEngine
+{
+    public struct Vector2
+    {
+        public float x, y;
+        public Vector2(float x, float y) { this.x = x; this.y = y; }
+        public static Vector2 zero { get { return new Vector2(0, 0); } }
+        public static Vector2 one { get { return new Vector2(1, 1); } }
+        public static Vector2 operator +(Vector2 a, Vector2 b) { return new Vector2(a.x + b.x, a.y + b.y); }
+        public static Vector2 operator -(Vector2 a, Vector2 b) { return new Vector2(a.x - b.x, a.y - b.y); }
+        public static Vector2 operator *(Vector2 a, float d) { return new Vector2(a.x * d, a.y * d); }
+        public static implicit operator Vector3(Vector2 v) { return new Vector3(v.x, v.y, 0); }
+        public static implicit operator Vector2(Vector3 v) { return new Vector2(v.x, v.y); }
+        public override string ToString() { return "(" + x.ToString("F1") + ", " + y.ToString("F1") + ")"; }
+    }
+
+    public struct Vector3
+    {
+        public float x, y, z;
+        public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
+        public Vector3(float x, float y) : this(x, y, 0) { }
+        public static Vector3 zero { get { return new Vector3(0, 0, 0); } }
+        public static Vector3 one { get { return new Vector3(1, 1, 1); } }
+        public static Vector3 up { get { return new Vector3(0, 1, 0); } }
+        public static Vector3 right { get { return new Vector3(1, 0, 0); } }
+        public float magnitude { get { return (float)Math.Sqrt(x * x + y * y + z * z); } }
+        public static Vector3 Scale(Vector3 a, Vector3 b) { return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z); }
+        public static float Distance(Vector3 a, Vector3 b) { return (a - b).magnitude; }
+        public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
+        public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z); }
+        public static Vector3 operator -(Vector3 a) { return new Vector3(-a.x, -a.y, -a.z); }
+        public static Vector3 operator *(Vector3 a, float d) { return new Vector3(a.x * d, a.y * d, a.z * d); }
+        public static Vector3 operator *(float d, Vector3 a) { return a * d; }
+        public static Vector3 operator /(Vector3 a, float d) { return new Vector3(a.x / d, a.y / d, a.z / d); }
+        public static bool operator ==(Vector3 a, Vector3 b) { return (a - b).magnitude < 1e-5f; }
+        public static bool operator !=(Vector3 a, Vector3 b) { return !(a == b); }
+        public override bool Equals(object o) { return o is Vector3 && this == (Vector3)o; }
+        public override int GetHashCode() { return x.GetHashCode() ^ y.GetHashCode() << 2 ^ z.GetHashCode() >> 2; }
+        public override string ToString() { return "(" + x.ToString("F1") + ", " + y.ToString("F1") + ", " + z.ToString("F1") + ")"; }
+    }
+
+    public struct Quaternion
+    {
+        public float x, y, z, w;
+        public Quaternion(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
+        public static Quaternion identity { get { return new Quaternion(0, 0, 0, 1); } }
+    }
+
+    public struct Color
+    {
+        public float r, g, b, a;
+        public Color(float r, float g, float b, float a) { this.r = r; this.g = g; this.b = b; this.a = a; }
+        public Color(float r, float g, float b) : this(r, g, b, 1f) { }
+        public static Color white { get { return new Color(1, 1, 1, 1); } }
+        public static Color black { get { return new Color(0, 0, 0, 1); } }
+        public static Color red { get { return new Color(1, 0, 0, 1); } }
+        public static Color gray { get { return new Color(0.5f, 0.5f, 0.5f, 1); } }
+        public override string ToString() { return string.Format("RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a); }
+    }
+
+    public static class Mathf
+    {
+        public static int CeilToInt(float f) { return (int)Math.Ceiling(f); }
+        public static int FloorToInt(float f) { return (int)Math.Floor(f); }
+        public static int RoundToInt(float f) { return (int)Math.Round(f, MidpointRounding.ToEven); }
+        public static float Floor(float f) { return (float)Math.Floor(f); }
+        public static float Ceil(float f) { return (float)Math.Ceiling(f); }
+        public static float Abs(float f) { return Math.Abs(f); }
+        public static int Abs(int i) { return Math.Abs(i); }
+        public static float Min(float a, float b) { return Math.Min(a, b); }
+        public static float Max(float a, float b) { return Math.Max(a, b); }
+        public static int Min(int a, int b) { return Math.Min(a, b); }
+        public static int Max(int a, int b) { return Math.Max(a, b); }
+        public static float Clamp(float v, float min, float max) { return v < min ? min : v > max ? max : v; }
+        public static int Clamp(int v, int min, int max) { return v < min ? min : v > max ? max : v; }
+    }
+
+    public static class Random
+    {
+        static System.Random generator = new System.Random();
+        // The host or a test may fix the sequence.
+        public static void InitState(int seed) { generator = new System.Random(seed); }
+        public static float value { get { return (float)generator.NextDouble(); } }
+        // An int from min (inclusive) to max (exclusive), as Unity gives it.
+        public static int Range(int min, int max) { return max <= min ? min : generator.Next(min, max); }
+        public static float Range(float min, float max) { return min + (float)generator.NextDouble() * (max - min); }
+    }
+}
