@@ -100,10 +100,10 @@ public class EventManager : MonoBehaviour {
 		DebuggingUtility.Log( "Count of events => " + arg_EventStateList.Count );
 		for(int i=0;i<arg_EventStateList.Count;i++) {
 			switch( arg_EventStateList[i].event_type ) {
-			case EventState.TYPE.EvolutionSeed:
+			case (short)GlobalConsts.EventType.CoolTime:
 				m_list_evtstate_Seed.Add( arg_EventStateList[i] );
 				break;
-			case EventState.TYPE.Exploration:
+			case (short)GlobalConsts.EventType.Explore:
 				m_list_evtstate_Explore.Add( arg_EventStateList[i] );
 				break;
 			}

@@ -99,7 +99,7 @@ public class EventSeed : Seed
 	{
 		DebuggingUtility.Log("complete_ChangeCoolTimeForEvent");
 		
-		if ( arg_Result.result == (int)ChangeCoolTimeForEventResult.Result.SUCCESS )
+		if ( arg_Result.result == (int)ChangeCoolTimeForEventResult.Result.Success )
 		{
 			msystem.SaveCoolTimeFromServer(arg_Result.cooltime_id, 
 				arg_Result.cooltime_interval.ToString(), 

@@ -175,10 +175,10 @@ public class Update_GameStart : MonoBehaviour {
 		voice_check = false;
 		// A forced redownload takes priority over first-time consent and over the version prompt.
 		if(Load.LoadBool("ReDownloadAssetForce")){
-			GameObject.Find("mainControl").GetComponent<Main_Control>().Confirm( msystem.TextLoad(6), msystem.TextLoad(3), this.gameObject, "AgreeReDownLoad", "Exit_Game");
+			GameObject.Find("mainControl").GetComponent<Main_Control>().Confirm( msystem.TextLoad(6), msystem.TextLoad(3), this.gameObject, "AgreeReDownLoad", "QuitGame");
 		}else{
 			if(!Load.LoadBool("AgreeAssetDownload")){
-				GameObject.Find("mainControl").GetComponent<Main_Control>().Confirm( msystem.TextLoad(6), msystem.TextLoad(3), this.gameObject, "AgreeFirstDownLoad", "Exit_Game");
+				GameObject.Find("mainControl").GetComponent<Main_Control>().Confirm( msystem.TextLoad(6), msystem.TextLoad(3), this.gameObject, "AgreeFirstDownLoad", "QuitGame");
 			}	else {
 				// Consent has already been given, so the player is asked again only when the
 				// version state is 0.
@@ -189,7 +189,7 @@ public class Update_GameStart : MonoBehaviour {
 
 	void ShowVersionChigauAlert(){
 		if(set_versionStat == 0){
-			GameObject.Find("mainControl").GetComponent<Main_Control>().Confirm( msystem.TextLoad(6), msystem.TextLoad(3), this.gameObject, "AgreeFirstDownLoad_v2", "Exit_Game");
+			GameObject.Find("mainControl").GetComponent<Main_Control>().Confirm( msystem.TextLoad(6), msystem.TextLoad(3), this.gameObject, "AgreeFirstDownLoad_v2", "QuitGame");
 		}else{
 			UpdateStart();
 		}

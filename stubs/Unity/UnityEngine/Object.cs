@@ -65,14 +65,13 @@ namespace UnityEngine
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target as GameObject ?? (target is Component ? ((Component)target).gameObject : null);
-            if (go != null) go.transform.root.gameObject.keepOnLoad = true;
+            if (go != null) go.keepOnLoad = true;
         }
 
-        public static T FindObjectOfType<T>() where T : Object
+        public static T FindObjectOfType<T>() where T : Object { return FindObjectsOfType<T>().FirstOrDefault(); }
+        public static T[] FindObjectsOfType<T>() where T : Object
         {
-            foreach (GameObject go in Engine.AllObjects())
-                if (go.activeInHierarchy) { T c = go.GetComponent(typeof(T)) as T; if (c != null) return c; }
-            return null;
+            return Engine.AllObjects().Where(go => go.activeInHierarchy).SelectMany(go => go.GetComponents<T>()).ToArray();
         }
     }
 
@@ -123,6 +122,7 @@ namespace UnityEngine
             foreach (Component c in components) if (!c.destroyed && c.GetType().Name == type) return c;
             return null;
         }
+        public T[] GetComponents<T>() where T : class { return components.Where(c => !c.destroyed).OfType<T>().ToArray(); }
         public T[] GetComponentsInChildren<T>() where T : class
         {
             List<T> found = new List<T>();

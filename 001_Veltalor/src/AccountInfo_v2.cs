@@ -1,0 +1,9 @@
+/// <summary>
+/// accountType: 0 no account, 1 nickname account, 2 Facebook account; accountID is that account's id.
+/// </summary>
+public class AccountInfo_v2
+{
+	public int		result;
+	public int		accountType;
+	public string	accountID;
+}

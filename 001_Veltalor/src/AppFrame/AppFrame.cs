@@ -1,0 +1,3 @@
+// Imported by some of the game's files; they use nothing from it.
+namespace AppFrame {
+}

@@ -1,0 +1,6 @@
+public class GetCurrencyResult
+{
+	public int		money;
+	public int		star;
+	public int		heart;
+}

@@ -1,0 +1,4 @@
+public class GetFlowersResult
+{
+	public FlowerDataList2.FlowerData	flower;
+}

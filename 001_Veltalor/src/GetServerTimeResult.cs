@@ -1,0 +1,4 @@
+public class GetServerTimeResult
+{
+	public System.DateTime	server_datetime;
+}

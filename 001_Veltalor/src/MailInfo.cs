@@ -1,0 +1,4 @@
+public class MailInfo
+{
+	public int		item_not_recv_count;
+}

@@ -1,0 +1,4 @@
+public class RequestCancelExploreResult
+{
+	public int		result;
+}

@@ -1,0 +1,7 @@
+public class RequestStartExploreResult
+{
+	public int		result;
+	public int		event_key;
+	public int		use_money;
+	public int		use_star;
+}

@@ -1,0 +1,7 @@
+public class SellMaterialResult
+{
+	public int		result;
+	public int		material_id;
+	public int		material_count;
+	public int		money;
+}

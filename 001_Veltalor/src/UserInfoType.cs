@@ -1,0 +1,7 @@
+/// <summary>
+/// Indexes of msystem.LoadUserData.
+/// </summary>
+public enum UserInfoType
+{
+	COIN = 1,
+}
