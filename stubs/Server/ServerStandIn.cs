@@ -33,7 +33,7 @@ namespace Servers
             }
             Port = port;
             Resources = new ResourceSide(dataFolder);
-            Game = new GameSide();
+            Game = new GameSide(dataFolder);
             listener.Prefixes.Add(Url + "/");
             listener.Start();
             new Thread(Serve) { IsBackground = true }.Start();
@@ -79,6 +79,16 @@ namespace Servers
         // repository's 001_Veltalor/Data.
         public static void Main(string[] args)
         {
+            ServerStandIn server = StartFromSettings(args);
+            Console.WriteLine("Serving " + server.Resources.Folder + " at " + server.Url + " (Ctrl+C stops)");
+            ManualResetEvent end = new ManualResetEvent(false);
+            Console.CancelKeyPress += delegate(object o, ConsoleCancelEventArgs e) { e.Cancel = true; end.Set(); };
+            end.WaitOne();
+            server.Stop();
+        }
+
+        public static ServerStandIn StartFromSettings(string[] args)
+        {
             Dictionary<string, string> cfg = new Dictionary<string, string>();
             string cfgFile = Path.Combine(AppContext.BaseDirectory, "server.cfg");
             if (File.Exists(cfgFile))
@@ -86,14 +96,7 @@ namespace Servers
                     if (line.Contains("=")) cfg[line.Substring(0, line.IndexOf('=')).Trim()] = line.Substring(line.IndexOf('=') + 1).Trim();
             string value;
             int port = args.Length > 0 ? int.Parse(args[0]) : cfg.TryGetValue("port", out value) && value != "" ? int.Parse(value) : 18080;
-            string data = args.Length > 1 ? args[1] : cfg.TryGetValue("data", out value) && value != "" ? value : FindDataFolder();
-
-            ServerStandIn server = Start(port, data);
-            Console.WriteLine("Serving " + data + " at " + server.Url + " (Ctrl+C stops)");
-            ManualResetEvent end = new ManualResetEvent(false);
-            Console.CancelKeyPress += delegate(object o, ConsoleCancelEventArgs e) { e.Cancel = true; end.Set(); };
-            end.WaitOne();
-            server.Stop();
+            return Start(port, args.Length > 1 ? args[1] : cfg.TryGetValue("data", out value) && value != "" ? value : FindDataFolder());
         }
 
         // The repository's 001_Veltalor/Data, looked for upward from the program's folder.

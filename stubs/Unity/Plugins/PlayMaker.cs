@@ -1,13 +1,27 @@
-// Stand-in for PlayMaker: an FSM records the events sent to it (no state graph runs here) and
-// keeps its variables by name, each made on first ask.
+// Stand-in for PlayMaker: an FSM records the events sent to it and keeps its variables by name,
+// each made on first ask. Of a state graph it runs only the reactions that its prefab lists:
+// "event>Method" sends Method to its object, "event>destroy" destroys the object.
 using System.Collections.Generic;
 using UnityEngine;
 using HutongGames.PlayMaker;
 
 public class PlayMakerFSM : MonoBehaviour
 {
-    readonly Fsm fsm = new Fsm();
+    public string[] reactions = new string[0];
+    readonly Fsm fsm;
+    public PlayMakerFSM() { fsm = new Fsm(this); }
     public Fsm Fsm { get { return fsm; } }
+
+    internal void React(string fsmEventName)
+    {
+        foreach (string r in reactions)
+        {
+            string[] p = r.Split('>');
+            if (p[0] != fsmEventName) continue;
+            if (p[1] == "destroy") Destroy(gameObject);
+            else SendMessage(p[1], SendMessageOptions.DontRequireReceiver);
+        }
+    }
     public FsmVariables FsmVariables { get { return fsm.Variables; } }
 }
 
@@ -17,8 +31,10 @@ namespace HutongGames.PlayMaker
     {
         public readonly List<string> SentEvents = new List<string>();
         public readonly FsmVariables Variables = new FsmVariables();
+        readonly PlayMakerFSM owner;
+        internal Fsm(PlayMakerFSM owner) { this.owner = owner; }
         public string LastEvent { get { return SentEvents.Count == 0 ? null : SentEvents[SentEvents.Count - 1]; } }
-        public void Event(string fsmEventName) { SentEvents.Add(fsmEventName); }
+        public void Event(string fsmEventName) { SentEvents.Add(fsmEventName); owner.React(fsmEventName); }
     }
 
     public class FsmVariables

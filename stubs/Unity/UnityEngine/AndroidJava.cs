@@ -4,6 +4,7 @@
 using System;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.ExceptionServices;
 
 namespace UnityEngine
 {
@@ -37,7 +38,7 @@ namespace UnityEngine
             MethodInfo m = type.GetMethods(BindingFlags.Public | kind).FirstOrDefault(x => x.Name == methodName && x.GetParameters().Length == args.Length);
             if (m == null) throw new Exception("java.lang.NoSuchMethodError: " + type.FullName + "." + methodName);
             try { return m.Invoke(instance, args); }
-            catch (TargetInvocationException e) { throw e.InnerException; }
+            catch (TargetInvocationException e) { ExceptionDispatchInfo.Capture(e.InnerException).Throw(); throw; }
         }
 
         public void Call(string methodName, params object[] args) { Invoke(methodName, args, BindingFlags.Instance); }

@@ -6,6 +6,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.ExceptionServices;
 
 namespace UnityEngine
 {
@@ -163,7 +164,7 @@ namespace UnityEngine
             {
                 object result;
                 try { result = m.Invoke(c, args); }
-                catch (TargetInvocationException e) { throw e.InnerException; }
+                catch (TargetInvocationException e) { ExceptionDispatchInfo.Capture(e.InnerException).Throw(); throw; }
                 if (result is IEnumerator) Coroutines.Start((MonoBehaviour)c, (IEnumerator)result, name);
             });
             return true;

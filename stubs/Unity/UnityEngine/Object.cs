@@ -239,6 +239,7 @@ namespace UnityEngine
 
         public void SendMessage(string methodName) { gameObject.SendMessage(methodName); }
         public void SendMessage(string methodName, object value) { gameObject.SendMessage(methodName, value); }
+        public void SendMessage(string methodName, SendMessageOptions options) { gameObject.SendMessage(methodName, options); }
         public void SendMessage(string methodName, object value, SendMessageOptions options) { gameObject.SendMessage(methodName, value, options); }
         public void BroadcastMessage(string methodName, object value) { gameObject.BroadcastMessage(methodName, value); }
         public void BroadcastMessage(string methodName, object value, SendMessageOptions options) { gameObject.BroadcastMessage(methodName, value, options); }

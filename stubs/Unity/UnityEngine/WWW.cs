@@ -116,11 +116,13 @@ namespace UnityEngine
 
         public bool Contains(string name) { return entries.ContainsKey(name); }
 
-        public Object Load(string name) { return Load(name, null); }
+        public Object Load(string name) { return Load(name, typeof(Object)); }
+        // An entry of the bundle, or, for art that it does not hold, a blank asset of the asked type.
         public Object Load(string name, Type type)
         {
             KeyValuePair<string, byte[]> e;
-            if (destroyed || !entries.TryGetValue(name, out e)) return null;
+            if (destroyed) return null;
+            if (!entries.TryGetValue(name, out e)) e = new KeyValuePair<string, byte[]>("", new byte[0]);
             return Asset.FromFile(name, e.Key, e.Value, type);
         }
 

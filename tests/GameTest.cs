@@ -1,0 +1,55 @@
+using System;
+using System.IO;
+using System.Reflection;
+using Servers;
+using UnityEngine;
+using Xunit;
+
+// A test that plays the game through the example's scenes, against the server stand-in that runs
+// in the test process on a free loopback port, where the game's dev settings point.
+public abstract class GameTest : WorldTest
+{
+    static ServerStandIn server;
+
+    protected static ServerStandIn Server { get { return server; } }
+
+    protected GameTest()
+    {
+        if (server == null)
+        {
+            server = ServerStandIn.Start(0, ServerStandIn.FindDataFolder());
+            string resources = Path.Combine(Path.GetTempPath(), "veltalor-resources-" + server.Port);
+            Directory.CreateDirectory(resources);
+            foreach (string file in Directory.GetFiles(UnityEngine.Resources.Folder))
+                File.WriteAllText(Path.Combine(resources, Path.GetFileName(file)), File.ReadAllText(file).Replace("http://127.0.0.1:18080", server.Url));
+            UnityEngine.Resources.Folder = resources;
+            Host.Load(Path.Combine(AppContext.BaseDirectory, "scenes.txt"));
+        }
+        Restart();
+    }
+
+    // As the app starting anew on the same device: an empty world and memory, then the first scene.
+    protected static void Restart()
+    {
+        Engine.Reset();
+        typeof(Memory).GetField("instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+        foreach (Type bridge in typeof(script_bridge_Util).Assembly.GetTypes())
+            if (bridge.Name.StartsWith("script_bridge_")) bridge.GetField("m_Object", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+        Application.LoadLevelAsync("1_update");
+        Frames(2);
+    }
+
+    protected static void Tap(string target, string method, string arg = null)
+    {
+        GameObject go = GameObject.Find(target);
+        Assert.True(go != null, "no active object " + target);
+        Host.Tap(go, method, arg);
+        Frames(2);
+    }
+
+    // Runs frames until what the screen shows has the text.
+    protected static void Until(string text, double seconds = 15)
+    {
+        FramesUntil(() => Host.Show().Contains(text), seconds);
+    }
+}
