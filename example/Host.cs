@@ -27,8 +27,20 @@ public static class Host
     static readonly Dictionary<string, Node> prefabNodes = new Dictionary<string, Node>();
     static readonly Dictionary<string, GameObject> prefabs = new Dictionary<string, GameObject>();
 
-    // Reads the scene description and registers a builder for each scene with the engine.
-    public static void Load(string file)
+    // Reads the scene descriptions of a folder, in the order of their names, and registers a builder
+    // for each scene with the engine. A scene named again adds to it: an object of a name it has
+    // already gets the new components, fields and children.
+    public static void Load(string folder)
+    {
+        foreach (string file in Directory.GetFiles(folder, "*.txt").OrderBy(f => f, StringComparer.Ordinal)) Read(file);
+        foreach (KeyValuePair<string, List<Node>> scene in scenes)
+        {
+            List<Node> nodes = scene.Value;
+            Engine.RegisterScene(scene.Key, () => BuildScene(nodes));
+        }
+    }
+
+    static void Read(string file)
     {
         List<Node> block = null;
         Stack<KeyValuePair<int, Node>> open = new Stack<KeyValuePair<int, Node>>();
@@ -43,10 +55,12 @@ public static class Host
             string[] head = line.Split(' ');
             if (indent == 0 && (head[0] == "scene" || head[0] == "prefab"))
             {
-                block = new List<Node>();
                 open.Clear();
-                if (head[0] == "scene") scenes[head[1]] = head.Length > 3 ? scenes[head[3]] : block;
-                else { Node p = Parse(line.Substring(head[0].Length + 1)); prefabNodes[head[1]] = p; block.Add(p); open.Push(new KeyValuePair<int, Node>(-1, p)); }
+                if (head[0] == "scene")
+                {
+                    if (!scenes.TryGetValue(head[1], out block)) scenes[head[1]] = block = head.Length > 3 ? scenes[head[3]] : new List<Node>();
+                }
+                else { block = new List<Node>(); Node p = Parse(line.Substring(head[0].Length + 1)); prefabNodes[head[1]] = p; block.Add(p); open.Push(new KeyValuePair<int, Node>(-1, p)); }
                 continue;
             }
             while (open.Count > 0 && open.Peek().Key >= indent) open.Pop();
@@ -57,13 +71,11 @@ public static class Host
                 continue;
             }
             Node n = Parse(line);
-            if (open.Count == 0) block.Add(n); else open.Peek().Value.Children.Add(n);
+            List<Node> siblings = open.Count == 0 ? block : open.Peek().Value.Children;
+            Node same = siblings.FirstOrDefault(x => x.Name == n.Name);
+            if (same == null) siblings.Add(n);
+            else { same.Components.AddRange(n.Components); n = same; }
             open.Push(new KeyValuePair<int, Node>(indent, n));
-        }
-        foreach (KeyValuePair<string, List<Node>> scene in scenes)
-        {
-            List<Node> nodes = scene.Value;
-            Engine.RegisterScene(scene.Key, () => BuildScene(nodes));
         }
     }
 

@@ -14,7 +14,7 @@ public static class Program
         if (Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH") == null)
             Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Path.Combine(Path.GetTempPath(), "veltalor-" + Guid.NewGuid().ToString("N")));
         ServerStandIn server = ServerStandIn.StartFromSettings(new string[0]);
-        Host.Load(Path.Combine(AppContext.BaseDirectory, "scenes.txt"));
+        Host.Load(Path.Combine(AppContext.BaseDirectory, "scenes"));
         Application.LoadLevelAsync("1_update");
         Host.Run(1);
         string line;

@@ -23,7 +23,7 @@ public abstract class GameTest : WorldTest
             foreach (string file in Directory.GetFiles(UnityEngine.Resources.Folder))
                 File.WriteAllText(Path.Combine(resources, Path.GetFileName(file)), File.ReadAllText(file).Replace("http://127.0.0.1:18080", server.Url));
             UnityEngine.Resources.Folder = resources;
-            Host.Load(Path.Combine(AppContext.BaseDirectory, "scenes.txt"));
+            Host.Load(Path.Combine(AppContext.BaseDirectory, "scenes"));
         }
         Restart();
     }

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace Servers
 {
-    public class Account
+    public partial class Account
     {
         public const int StartMoney = 1000, StartStar = 10, StartWater = 3;
 

@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -99,14 +100,11 @@ namespace Servers
             return Start(port, args.Length > 1 ? args[1] : cfg.TryGetValue("data", out value) && value != "" ? value : FindDataFolder());
         }
 
-        // The repository's 001_Veltalor/Data, looked for upward from the program's folder.
+        // The repository's 001_Veltalor/Data, where the build found it.
         public static string FindDataFolder()
         {
-            for (DirectoryInfo d = new DirectoryInfo(AppContext.BaseDirectory); d != null; d = d.Parent)
-            {
-                string path = Path.Combine(d.FullName, "001_Veltalor", "Data");
-                if (Directory.Exists(path)) return path;
-            }
+            foreach (AssemblyMetadataAttribute a in typeof(ServerStandIn).Assembly.GetCustomAttributes(typeof(AssemblyMetadataAttribute), false))
+                if (a.Key == "DataFolder") return Path.GetFullPath(a.Value);
             return null;
         }
     }
