@@ -192,6 +192,13 @@ public static class Host
             for (int i = 0; i < a.Length; i++) a.SetValue(Activator.CreateInstance(type.GetElementType()), i);
             return a;
         }
+        if (type.IsArray && typeof(UnityEngine.Object).IsAssignableFrom(type.GetElementType()))
+        {
+            string[] names = text.Split(',');
+            Array a = Array.CreateInstance(type.GetElementType(), names.Length);
+            for (int i = 0; i < names.Length; i++) a.SetValue(Value(type.GetElementType(), names[i], root), i);
+            return a;
+        }
         if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
         {
             GameObject go = text.StartsWith("@") ? Prefab(text.Substring(1)) : Descendants(root.transform).First(d => d.name == text).gameObject;

@@ -39,6 +39,17 @@ public abstract class GameTest : WorldTest
         Frames(2);
     }
 
+    // A new device's first start, from the download consent to the garden.
+    protected static void BootNewPlayer()
+    {
+        Until("panel_confirm(Clone)");
+        Tap("panel_confirm(Clone)", "TouchedConfirm");
+        Until("TitlePanel");
+        Tap("TitlePanel", "GameStart");
+        FramesUntil(() => Engine.LoadedLevel == "3_main" && Memory.Instance.SetMenu == "menu1");
+        Frames(2);
+    }
+
     protected static void Tap(string target, string method, string arg = null)
     {
         GameObject go = GameObject.Find(target);
@@ -50,6 +61,6 @@ public abstract class GameTest : WorldTest
     // Runs frames until what the screen shows has the text.
     protected static void Until(string text, double seconds = 15)
     {
-        FramesUntil(() => Host.Show().Contains(text), seconds);
+        FramesUntil(() => Host.Show().Contains(text), seconds, () => text + " is not shown on\n" + Host.Show());
     }
 }

@@ -29,12 +29,12 @@ public abstract class WorldTest : IDisposable
         for (int i = 0; i < count; i++) Engine.Frame();
     }
 
-    protected static void FramesUntil(Func<bool> done, double seconds = 10)
+    protected static void FramesUntil(Func<bool> done, double seconds = 10, Func<string> why = null)
     {
         Stopwatch clock = Stopwatch.StartNew();
         while (!done())
         {
-            Assert.True(clock.Elapsed.TotalSeconds < seconds, "timed out");
+            Assert.True(clock.Elapsed.TotalSeconds < seconds, "timed out" + (why == null ? "" : ": " + why()));
             Engine.Frame();
             System.Threading.Thread.Sleep(5);
         }

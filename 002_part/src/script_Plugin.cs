@@ -386,7 +386,7 @@ public class script_bridge_Push : MonoBehaviour
 	/// </summary>
 	public void eventhandler_Initialized( string arg_Result )
 	{
-		m_eventhandler_Initialized( arg_Result );
+		if( m_eventhandler_Initialized != null ) m_eventhandler_Initialized( arg_Result );
 	}
 	#endregion
 }

@@ -1,5 +1,5 @@
-// Stand-in for the game server's account pages: log-in to a Facebook or e-mail account and
-// registering the device's account as one.
+// Stand-in for the game server's account pages: log-in to a Facebook or e-mail account,
+// registering the device's account as one, and the e-mail account's answer and password.
 using System;
 
 namespace Servers
@@ -59,6 +59,21 @@ namespace Servers
                 a.answer = q["Answer"];
             }
             return Result(0);
+        }
+
+        Reply ajax_IsItCorrectAnswer(Form q)
+        {
+            Account a = AccountOfId(q.Int("type", 0), q["id"] ?? "");
+            return Reply.Json(new { is_success = a != null && a.answer == q["Answer"] });
+        }
+
+        // The new password of the e-mail account that this device holds.
+        Reply ajax_ChangePassword(Form q)
+        {
+            Account a = AccountOfId(q.Int("type", 0), q["id"] ?? "");
+            bool done = a != null && a.uuid == q["uuid"] && !string.IsNullOrEmpty(q["Password"]);
+            if (done) a.password = q["Password"];
+            return Reply.Json(new { is_success = done });
         }
     }
 }

@@ -53,6 +53,7 @@ namespace Servers
         {
             Account a = new Account { uuid = Guid.NewGuid().ToString("N"), user_key = nextUserKey++, svkey = Guid.NewGuid().ToString("N").Substring(0, 8).ToUpperInvariant() };
             Accounts[a.uuid] = a;
+            SendWelcomeMails(a);
             return a;
         }
 

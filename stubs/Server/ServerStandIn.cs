@@ -97,7 +97,9 @@ namespace Servers
                     if (line.Contains("=")) cfg[line.Substring(0, line.IndexOf('=')).Trim()] = line.Substring(line.IndexOf('=') + 1).Trim();
             string value;
             int port = args.Length > 0 ? int.Parse(args[0]) : cfg.TryGetValue("port", out value) && value != "" ? int.Parse(value) : 18080;
-            return Start(port, args.Length > 1 ? args[1] : cfg.TryGetValue("data", out value) && value != "" ? value : FindDataFolder());
+            ServerStandIn server = Start(port, args.Length > 1 ? args[1] : cfg.TryGetValue("data", out value) && value != "" ? value : FindDataFolder());
+            server.Game.Configure(cfg);
+            return server;
         }
 
         // The repository's 001_Veltalor/Data, where the build found it.

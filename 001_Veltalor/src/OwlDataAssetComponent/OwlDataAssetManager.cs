@@ -5,7 +5,7 @@ namespace OwlDataAssetComponent {
 	/// <summary>
 	/// The game's tables: text assets with a first line of column names, then tab-separated rows.
 	/// A table not read from a bundle yet comes from the resources folder when it is there.
-	/// Rows are handed out as they are kept, not copied.
+	/// FindData hands out copies of the rows (Garden_Harvest writes to one); the others the rows kept.
 	/// </summary>
 	public class OwlDataAssetManager : MonoBehaviour {
 		static OwlDataAssetManager instance;
@@ -58,7 +58,7 @@ namespace OwlDataAssetComponent {
 			Dictionary<int, Dictionary<string, string>> found = new Dictionary<int, Dictionary<string, string>>();
 			foreach (Dictionary<string, string> row in Table(tableName)) {
 				string cell;
-				if (row.TryGetValue(column, out cell) && cell == value) found.Add(found.Count, row);
+				if (row.TryGetValue(column, out cell) && cell == value) found.Add(found.Count, new Dictionary<string, string>(row));
 			}
 			return found.Count == 0 ? null : found;
 		}

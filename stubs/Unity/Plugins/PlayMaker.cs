@@ -1,6 +1,6 @@
 // Stand-in for PlayMaker: an FSM records the events sent to it and keeps its variables by name,
 // each made on first ask. Of a state graph it runs only the reactions that its prefab lists:
-// "event>Method" sends Method to its object, "event>destroy" destroys the object.
+// "event>Method [N]" sends Method (with the number N) to its object, "event>destroy" destroys the object.
 using System.Collections.Generic;
 using UnityEngine;
 using HutongGames.PlayMaker;
@@ -18,8 +18,10 @@ public class PlayMakerFSM : MonoBehaviour
         {
             string[] p = r.Split('>');
             if (p[0] != fsmEventName) continue;
-            if (p[1] == "destroy") Destroy(gameObject);
-            else SendMessage(p[1], SendMessageOptions.DontRequireReceiver);
+            string[] m = p[1].Split(' ');
+            if (m[0] == "destroy") Destroy(gameObject);
+            else if (m.Length > 1) SendMessage(m[0], int.Parse(m[1]), SendMessageOptions.DontRequireReceiver);
+            else SendMessage(m[0], SendMessageOptions.DontRequireReceiver);
         }
     }
     public FsmVariables FsmVariables { get { return fsm.Variables; } }

@@ -169,7 +169,9 @@ namespace UnityEngine
                     Lifecycle.Call(c, "OnDestroy");
                 }
             }
-            if (transform.parent != null) transform.parent.children.Remove(transform);
+            // As Unity, the object leaves its parent's children at the end of the frame.
+            Transform parent = transform.parent;
+            if (parent != null) Engine.Later(0f, () => parent.children.Remove(transform));
             Engine.roots.Remove(this);
             foreach (GameObject go in transform.Tree().ToList())
             {
