@@ -40,7 +40,7 @@ public class AccountTests : GameTest
     [Fact]
     public void TheNewAccountFormChecksEachFieldInItsOrder()
     {
-        BootNewPlayer();
+        BootToGarden();
         OpenAccountForm();
         string[][] steps = {
             new[] { "", "", "", "", "", "", "193" }, new[] { "notanemail", "", "", "", "", "", "416" },
@@ -59,7 +59,7 @@ public class AccountTests : GameTest
     [Fact]
     public void AnEmailAccountMovesToAnotherDeviceAndTheFirstStartsOver()
     {
-        BootNewPlayer();
+        BootToGarden();
         CreateEmailAccount("mia@garden.test", "leaf1234", "Tom");
         Assert.Equal(2, Memory.Instance.Account);
         Assert.Equal("mia@garden.test", Memory.Instance.userid);
@@ -99,7 +99,7 @@ public class AccountTests : GameTest
     [Fact]
     public void ThePasswordChangesOnlyAfterTheRightAnswer()
     {
-        BootNewPlayer();
+        BootToGarden();
         CreateEmailAccount("ben@garden.test", "leaf1234", "Rex");
         Tap("Menu_Panel(Clone)", "TouchMenuBtn", "Button_ChangePass");
         Until("Menu_ChangePass(Clone)");
@@ -122,7 +122,7 @@ public class AccountTests : GameTest
     [Fact]
     public void FacebookLogInNeedsTheAccountThatTheMenuRegistered()
     {
-        BootNewPlayer();
+        BootToGarden();
         Tap("main_bottom", "TouchedBtn", "menu6");
         Until("Menu_Panel(Clone)");
         Tap("Menu_Panel(Clone)", "TouchMenuBtn", "Button_Regist");

@@ -5,17 +5,11 @@ public class BootTests : GameTest
 {
     // From the update scene to the garden: consent, bundles, tables, version, account, server time,
     // icons, the title, a new account from the server, its data, and the garden with its first pot.
-    void BootToGarden(bool newPlayer)
+    void Garden(bool newPlayer)
     {
-        if (newPlayer)
-        {
-            Until("panel_confirm(Clone)");
-            Tap("panel_confirm(Clone)", "TouchedConfirm");
-        }
-        Until("TitlePanel");
-        Tap("TitlePanel", "GameStart");
-        Until("label_coins: \"1000\"");
+        BootToGarden(newPlayer);
         string garden = Host.Show();
+        Assert.Contains("label_coins: \"1000\"", garden);
         Assert.Equal("3_main", Engine.LoadedLevel);
         Assert.Contains("Pot2_buy", garden);
         Assert.Contains("Flower1: sprite flower_", garden);
@@ -25,13 +19,13 @@ public class BootTests : GameTest
     [Fact]
     public void NewPlayerBootsToTheGardenAndComesBackAsAKnownPlayer()
     {
-        BootToGarden(true);
+        Garden(true);
         string uuid = Memory.Instance.uuid;
         Assert.False(string.IsNullOrEmpty(uuid));
         Assert.Equal(uuid, PlayerPrefs.GetString("UUID"));
 
         Restart();
-        BootToGarden(false);
+        Garden(false);
         Assert.Equal(uuid, Memory.Instance.uuid);
     }
 }

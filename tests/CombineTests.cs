@@ -10,7 +10,7 @@ public class CombineTests : GameTest
     // A new player's garden; with illust, the trip of the first illust made (both sides).
     static Account Garden(bool illust)
     {
-        BootNewPlayer();
+        BootToGarden();
         Account a = Server.Game.Accounts[Memory.Instance.uuid];
         if (illust) Illust(a);
         Tap("main_bottom", "TouchedBtn", "menu2");

@@ -16,13 +16,6 @@ public class DeviceTests : GameTest
         Until("TitlePanel");
     }
 
-    static void ToGarden()
-    {
-        ToTitle();
-        Tap("TitlePanel", "GameStart");
-        Until("label_coins: \"1000\"");
-    }
-
     static List<GameObject> Active(string name)
     {
         return UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.name == name).Select(t => t.gameObject).ToList();
@@ -60,7 +53,7 @@ public class DeviceTests : GameTest
         IgaworksUnityPluginAOS.Calls.Clear();
         Restart();
         Assert.Equal(new[] { "InitPlugin", "Common.startApplication", "Adpopcorn.setAdpopcornOfferwallEventListener", "Common.startSession" }, IgaworksUnityPluginAOS.Calls.Take(4));
-        ToGarden();
+        BootToGarden();
         IgaworksUnityPluginAOS.Calls.Clear();
         Tap("sceneControl", "OnApplicationPause", "True");
         Tap("sceneControl", "OnApplicationPause", "False");
@@ -82,7 +75,7 @@ public class DeviceTests : GameTest
     [Fact]
     public void EffectsAppearWhereTheyAreAskedAndTheHarvestEffectsComeFromThePool()
     {
-        ToGarden();
+        BootToGarden();
         effectControl fx = GameObject.Find("effectControl").GetComponent<effectControl>();
         Vector3 at = new Vector3(7, 9, 95);
         fx.Fx_Money(at, 0);

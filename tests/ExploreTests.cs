@@ -7,16 +7,6 @@ using Xunit;
 
 public class ExploreTests : GameTest
 {
-    static Account Garden()
-    {
-        Until("panel_confirm(Clone)");
-        Tap("panel_confirm(Clone)", "TouchedConfirm");
-        Until("TitlePanel");
-        Tap("TitlePanel", "GameStart");
-        Until("label_coins: \"1000\"");
-        return Server.Game.Accounts[Memory.Instance.uuid];
-    }
-
     static Account Other(string nick)
     {
         Account a = Server.Game.Accounts[XElement.Parse(Ask("ajax_CreateNewUser", null, "")).Element("uuid").Value];
@@ -66,7 +56,7 @@ public class ExploreTests : GameTest
     [Fact]
     public void TheMapCountsOpenTripsAndAListShowsOpenOnesFirstAndWhyTheOthersAreLocked()
     {
-        Garden();
+        BootToGarden();
         Map();
         string map = Host.Show();
         Assert.Contains("1: sprite UI_Point_Red\n      count: \"1\"\n      Area_Name\n        Name: \"Sunny Meadow\"", map);
@@ -82,7 +72,7 @@ public class ExploreTests : GameTest
     [Fact]
     public void ATripStartsWithChosenHelpersForItsPriceWithANoticeAndOpensRunning()
     {
-        Account me = Garden(), basil = Other("Basil");
+        Account me = BootToGarden(), basil = Other("Basil");
         Other("Sage");
         me.friends.Add(basil.user_key);
         msystem.SaveMandrakeCount(0, 2, 1);
@@ -111,7 +101,7 @@ public class ExploreTests : GameTest
     [Fact]
     public void TheRunningTripShowsItsHelperWhoCanBeAskedAndCompletesForStarsWithItsReward()
     {
-        Account me = Garden(), sage = Other("Sage");
+        Account me = BootToGarden(), sage = Other("Sage");
         Ask("ajax_StartExplore", me, "explore_id=101&user_key_none_friend=" + sage.uuid);
         int push = EtceteraAndroid.scheduleNotification(540, "", "", "", "");
         Storage.Save("PUSHID", push);
@@ -139,7 +129,7 @@ public class ExploreTests : GameTest
     [Fact]
     public void TheGardenTimerCountsDownWhileATripRunsAndSaysCompleteAtItsEnd()
     {
-        Account me = Garden();
+        Account me = BootToGarden();
         Until("Garden_Tamhum_Time: fsm close_win");
         Ask("ajax_StartExplore", me, "explore_id=101");
         Tap("sceneControl", "CheckGardenTamhum");
@@ -178,7 +168,7 @@ public class ExploreTests : GameTest
     [Fact]
     public void ShortCoinsGoToTheShopARefusedStartOrEarlyEndAlertsAndACancelledTripIsGone()
     {
-        Account me = Garden();
+        Account me = BootToGarden();
         msystem.ChangeUserData(1, 0);
         Map();
         Slot("1", "101");

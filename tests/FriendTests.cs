@@ -10,19 +10,6 @@ using Xunit;
 // Other players are accounts made on the server, or a second device; the server outlives a test.
 public class FriendTests : GameTest
 {
-    static Account Garden(bool newPlayer = true)
-    {
-        if (newPlayer)
-        {
-            Until("panel_confirm(Clone)");
-            Tap("panel_confirm(Clone)", "TouchedConfirm");
-        }
-        Until("TitlePanel");
-        Tap("TitlePanel", "GameStart");
-        Until("label_coins: \"1000\"");
-        return Server.Game.Accounts[Memory.Instance.uuid];
-    }
-
     static void Open()
     {
         Tap("main_bottom", "TouchedBtn", "menu5");
@@ -67,7 +54,7 @@ public class FriendTests : GameTest
     [Fact]
     public void TheListShowsFriendsRequestsAndPresentsAndPaysForTripHelp()
     {
-        Account me = Garden(), basil = Other("Basil"), sage = Other("Sage");
+        Account me = BootToGarden(), basil = Other("Basil"), sage = Other("Sage");
         Befriend(me, basil);
         Ask("SendPresent", "UUID_Friend=", basil);
         Ask("RequestFriend", "uuid_receiver=" + me.uuid, sage);
@@ -82,7 +69,7 @@ public class FriendTests : GameTest
     [Fact]
     public void PresentsGoOncePerDayAndAreTakenWithinTheWaterLimit()
     {
-        Account me = Garden(), basil = Other("Basil"), sage = Other("Sage");
+        Account me = BootToGarden(), basil = Other("Basil"), sage = Other("Sage");
         Befriend(me, basil);
         Befriend(me, sage);
         Open();
@@ -108,7 +95,7 @@ public class FriendTests : GameTest
     [Fact]
     public void PlayersAreFoundByNicknameAPageAtATimeAndAsked()
     {
-        Account me = Garden();
+        Account me = BootToGarden();
         List<Account> found = new List<Account>();
         for (int i = 1; i <= 7; i++) found.Add(Other("Fennel" + i));
         Open();
@@ -151,11 +138,11 @@ public class FriendTests : GameTest
     [Fact]
     public void ARequestFromAnotherDeviceIsAcceptedAndAnInviteCodeGivesGifts()
     {
-        Account me = Garden();
+        Account me = BootToGarden();
         me.nick = "Juniper";
         Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Path.Combine(Folder, "other"));
         Restart();
-        Account basil = Garden();
+        Account basil = BootToGarden();
         basil.nick = "Basil";
         Open();
         Menu("Button_0");
@@ -166,7 +153,7 @@ public class FriendTests : GameTest
 
         Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Folder);
         Restart();
-        Garden(false);
+        BootToGarden(false);
         Open();
         Menu("Button_1");
         Until("\"1 players want to be your friend.\"");
@@ -195,7 +182,7 @@ public class FriendTests : GameTest
     [Fact]
     public void TheProfileTakesAFreeNicknameForStarsACommentAndAnAvatar()
     {
-        Account me = Garden();
+        Account me = BootToGarden();
         Other("Basil");
         Open();
         Tap("sceneControl", "Open_FriendEdit_Panel");
@@ -221,7 +208,7 @@ public class FriendTests : GameTest
     [Fact]
     public void AFriendIsRemovedOnBothSidesAndAFailureSaysSo()
     {
-        Account me = Garden(), basil = Other("Basil");
+        Account me = BootToGarden(), basil = Other("Basil");
         Befriend(me, basil);
         Open();
         Menu("Button_2");
@@ -237,7 +224,7 @@ public class FriendTests : GameTest
     [Fact]
     public void AFriendPictureIsKeptWhileItsVersionHoldsAndFetchedAgainAfter()
     {
-        Garden();
+        BootToGarden();
         Open();
         string file = Path.Combine(Application.persistentDataPath, "illust_avata_0.png");
         List<string> shown = GameObject.Find("0_user").transform.FindChild("user_illust").GetComponent<PlayMakerFSM>().Fsm.SentEvents;

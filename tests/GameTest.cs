@@ -39,16 +39,23 @@ public abstract class GameTest : WorldTest
         Frames(2);
     }
 
-    // A new device's first start, from the download consent to the garden.
-    protected static void BootNewPlayer()
+    // From the start to the garden (a new device first gives the download consent); the server's
+    // record of the player.
+    protected static Servers.Account BootToGarden(bool newPlayer = true)
     {
-        Until("panel_confirm(Clone)");
-        Tap("panel_confirm(Clone)", "TouchedConfirm");
+        if (newPlayer)
+        {
+            Until("panel_confirm(Clone)");
+            Tap("panel_confirm(Clone)", "TouchedConfirm");
+        }
         Until("TitlePanel");
         Tap("TitlePanel", "GameStart");
         FramesUntil(() => Engine.LoadedLevel == "3_main" && Memory.Instance.SetMenu == "menu1");
         Frames(2);
+        return Player;
     }
+
+    protected static Servers.Account Player { get { return Server.Game.Accounts[Memory.Instance.uuid]; } }
 
     protected static void Tap(string target, string method, string arg = null)
     {

@@ -10,12 +10,7 @@ public class GardenTests : GameTest
     // A new player in the garden; a: the server's record of them.
     void Garden()
     {
-        Until("panel_confirm(Clone)");
-        Tap("panel_confirm(Clone)", "TouchedConfirm");
-        Until("TitlePanel");
-        Tap("TitlePanel", "GameStart");
-        Until("label_coins: \"1000\"");
-        a = Server.Game.Accounts[Memory.Instance.uuid];
+        a = BootToGarden();
     }
 
     // The client's end time of pod 1.

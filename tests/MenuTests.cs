@@ -10,18 +10,11 @@ public class MenuTests : GameTest
 {
     void Garden(bool newPlayer = true)
     {
-        if (newPlayer)
-        {
-            Until("panel_confirm(Clone)");
-            Tap("panel_confirm(Clone)", "TouchedConfirm");
-        }
-        Until("TitlePanel");
-        Tap("TitlePanel", "GameStart");
+        BootToGarden(newPlayer);
         Until("label_mail_count: \"0\"");
         if (newPlayer) Until("msg: \"You have played 1 days");
     }
 
-    static Account Player { get { return Server.Game.Accounts[Memory.Instance.uuid]; } }
 
     static void Mail(long key, int type, int id, int count)
     {

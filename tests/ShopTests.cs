@@ -8,17 +8,6 @@ using Xunit;
 
 public class ShopTests : GameTest
 {
-    static Account Player { get { return Server.Game.Accounts[Memory.Instance.uuid]; } }
-
-    static void ToGarden()
-    {
-        Until("panel_confirm(Clone)");
-        Tap("panel_confirm(Clone)", "TouchedConfirm");
-        Until("TitlePanel");
-        Tap("TitlePanel", "GameStart");
-        Until("label_coins: \"1000\"");
-    }
-
     static void OpenShop(string menu)
     {
         Tap("main_top", menu);
@@ -42,7 +31,7 @@ public class ShopTests : GameTest
     [Fact]
     public void ShopListsTheTabsItemsWithTheBannerAndFreeStarsTheSettingsTurnOn()
     {
-        ToGarden();
+        BootToGarden();
         Setting("cross_promotion_show_android", "1");
         Setting("adpopcorn_menu_view_android", "1");
         Setting("adpopcorn_view", "1");
@@ -69,7 +58,7 @@ public class ShopTests : GameTest
     [Fact]
     public void BuyingWithCoinsOrStarsMovesThePaymentToTheMerchandise()
     {
-        ToGarden();
+        BootToGarden();
         OpenShop("OpenStoreCoin");
         Assert.DoesNotContain("CrossBanner_Main", Host.Show());
         Assert.DoesNotContain("Button_FreeStar", Host.Show());
@@ -93,7 +82,7 @@ public class ShopTests : GameTest
     [Fact]
     public void ThePlayerCannotBuyWhatTheyCannotPay()
     {
-        ToGarden();
+        BootToGarden();
         OpenShop("OpenStoreCoin");
         Buy("ShopSlot3");
         Until("You do not have enough stars. Go to the shop?");
@@ -117,7 +106,7 @@ public class ShopTests : GameTest
     [Fact]
     public void InAppPurchaseIsCancelledUnpaidAndCreditedOnlyForAPaidReceipt()
     {
-        ToGarden();
+        BootToGarden();
         OpenShop("OpenStoreStar");
         Buy("ShopSlot1");
         Until("The purchase was cancelled.");
@@ -143,7 +132,7 @@ public class ShopTests : GameTest
     [Fact]
     public void AStoreReceiptIsCreditedOnceAndOnlyForTheItemsProduct()
     {
-        ToGarden();
+        BootToGarden();
         OpenShop("OpenStoreStar");
         Buy("ShopSlot1");
         Until("The purchase was cancelled.");

@@ -48,7 +48,7 @@ public class combine_open : MonoBehaviour {
 		connectValue.Add("item_id", "0");
 		if(msystem.SettingLoad("combine_open_price_type") == "1"){
 			connectValue.Add("star", "0");
-			connectValue.Add("money", "0");
+			connectValue.Add("money", msystem.SettingLoad("combine_open_price_value"));
 		}else{
 			connectValue.Add("star", msystem.SettingLoad("combine_open_price_value"));
 			connectValue.Add("money", "0");
