@@ -10,15 +10,6 @@ public class HouseTests : GameTest
     Account a;
     string seen = "";
 
-    void Garden(bool first = true)
-    {
-        if (first) { Until("panel_confirm(Clone)"); Tap("panel_confirm(Clone)", "TouchedConfirm"); }
-        Until("TitlePanel");
-        Tap("TitlePanel", "GameStart");
-        Until("MainCamera: fsm screen_in");
-        a = Server.Game.Accounts[Memory.Instance.uuid];
-    }
-
     // Mails of (type, id, count) taken in the mailbox: 1 currency, 2 item, 3..5 a mandrake.
     void Mails(params int[] m)
     {
@@ -47,8 +38,6 @@ public class HouseTests : GameTest
             Server.Game.Answer("ajax_StartExplore", new Form("explore_id=" + id + "&uuid=" + a.uuid + "&user_key=" + a.user_key));
             a.explore.end = DateTime.Now;
         }
-        Tamhum_Gogo g = GameObject.Find("sceneControl").GetComponent<sceneControl>().obj_Tamhum_Gogo.GetComponent<Tamhum_Gogo>();
-        for (int i = 0; i < 5; i++) g.CharaList[i] = g.transform.FindChild("Party/" + (i + 1)).gameObject;
         Tap("main_bottom", "TouchedBtn", "menu3");
         Until("Main_Button_Complete");
         Tap("Tamhum_Gogo(Clone)", "TamhumCompleteTouched");
@@ -87,7 +76,7 @@ public class HouseTests : GameTest
     [Fact]
     public void HouseShowsOwnedGroupsWalkersInBoundsAndInfo()
     {
-        Garden();
+        a = BootToGarden();
         Mail(1, 11, 4);
         House();
         Has("house_1_1\n      label_group: \"Meadow House\"\n      label_chr_name: \"Pip\nNo.002 ???", "house_2: sprite house_2_1", "chara_2: fsm move_stop");
@@ -116,7 +105,7 @@ public class HouseTests : GameTest
     [Fact]
     public void MixHouseShowsOwnedBlocksAndCounts()
     {
-        Garden();
+        a = BootToGarden();
         Mail(21);
         House("Menu_Icon_4", "House_Panel_Mix(Clone): fsm show_win");
         Has("obj_gradeText: \"1/3\"", "block_01\n        object_1: sprite obj_mix_01\n    block_2", "house_chara_m01: fsm move_stop");
@@ -132,7 +121,7 @@ public class HouseTests : GameTest
     [Fact]
     public void MandrakeBookShowsOwnedIconsAndPicksAvatars()
     {
-        Garden();
+        a = BootToGarden();
         Mail(1, 11);
         House("Menu_Icon_1", "Object_Count_Label: \"2/21\"");
         Tap("ListController", "ScrollTo", "1");
@@ -151,7 +140,7 @@ public class HouseTests : GameTest
     public void DetailShowsMasteryLogoAndVoices()
     {
         const string D = "Detail_Mandrake(Clone)";
-        Garden();
+        a = BootToGarden();
         Mail(1);
         House();
         Tap("house_1", "TouchedHouse");
@@ -169,7 +158,7 @@ public class HouseTests : GameTest
     [Fact]
     public void NewFindShowsMailedCoinsItemsAndMandrakes()
     {
-        Garden();
+        a = BootToGarden();
         Mails(1, 1, 50, 2, 140, 2, 3, 1, 1);
         Assert.Contains("icon_coin_04\n  Object_info_no: \"You got it!\"\n  Object_info_title: \"50\"\n  Object_info_name: \"Coins", seen);
         Assert.Contains("icon_water_01\n  Object_info_no: \"You got it!\"\n  Object_info_title: \"x2", seen);
@@ -180,7 +169,7 @@ public class HouseTests : GameTest
     [Fact]
     public void TripIllustShowsNewThenFromTheBookWhichPicks()
     {
-        Garden();
+        a = BootToGarden();
         Trip(201);
         Shown("IllustScene");
         Assert.NotNull(GameObject.Find("Object_new_title"));
@@ -204,7 +193,7 @@ public class HouseTests : GameTest
     public void TripStoryPlaysBeforeItsIllustAndAgainWithVoices()
     {
         const string S = "Story_Panel(Clone)";
-        Garden();
+        a = BootToGarden();
         Trip(102);
         Shown("Story_Panel");
         Tap(S, "StartStory");
@@ -220,7 +209,7 @@ public class HouseTests : GameTest
 
         Storage.Save("VOICE_PLAY_STATE", true);
         Restart();
-        Garden(false);
+        a = BootToGarden(false);
         House("Menu_Icon_3", "Object_Count_Label: \"1/5\"");
         Has("1: sprite story_n_0\n        2: sprite story_n_1\n          cnt: \"Ep.2\"");
         Tap("CollectionBook_Story(Clone)", "ViewCate", "Button_2");
