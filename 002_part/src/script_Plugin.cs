@@ -381,8 +381,8 @@ public class script_bridge_Push : MonoBehaviour
 	
 	#region Event Handling Callback
 	/// <summary>
-	/// This is called by name once native push setup reports back, and its listener must be
-	/// assigned first.
+	/// This is called by name once native push setup reports back, and hands the result to its
+	/// listener when one is assigned.
 	/// </summary>
 	public void eventhandler_Initialized( string arg_Result )
 	{
