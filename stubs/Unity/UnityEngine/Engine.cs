@@ -27,7 +27,7 @@ namespace UnityEngine
         {
             foreach (GameObject go in roots.ToList()) go.DestroyTree();
             roots.Clear(); timers.Clear(); levelsToLoad.Clear(); Coroutines.running.Clear();
-            Input.Release();
+            Input.EndFrame();
         }
 
         internal static IEnumerable<GameObject> AllObjects()
@@ -79,7 +79,6 @@ namespace UnityEngine
 
     internal static class Lifecycle
     {
-        internal static bool IsAwake(Component c) { return c.awoken; }
 
         internal static void Awaken(Component c)
         {

@@ -257,7 +257,7 @@ namespace UnityEngine
             {
                 if (isEnabled == value) return;
                 isEnabled = value;
-                if (gameObject != null && gameObject.activeInHierarchy && Lifecycle.IsAwake(this))
+                if (gameObject != null && gameObject.activeInHierarchy && awoken)
                     Lifecycle.Call(this, value ? "OnEnable" : "OnDisable");
             }
         }

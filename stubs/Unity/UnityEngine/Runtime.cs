@@ -45,7 +45,6 @@ namespace UnityEngine
         public static void KeyUp(string name) { released.Add(name); }
 
         internal static void EndFrame() { released.Clear(); }
-        internal static void Release() { released.Clear(); }
     }
 
     public class Camera : Behaviour
