@@ -207,7 +207,7 @@ public class GardenTests : GameTest
         Assert.Contains("Object_Time: \"00:59:", Host.Show());
     }
 
-    // The ladybug's graph places it until it shows; then it is touched.
+    // Placed by hand until it shows, then touched.
     static void Touch(string bug)
     {
         PlayMakerFSM fsm = GameObject.Find(bug).GetComponent<PlayMakerFSM>();
@@ -222,7 +222,8 @@ public class GardenTests : GameTest
     public void ALadybugPaysOnceItsCoolTimeIsOverAndNotBefore()
     {
         Garden();
-        Touch("Ladybug0");
+        FramesUntil(() => GameObject.Find("Ladybug0").GetComponent<PlayMakerFSM>().Fsm.LastEvent == "next", 30);
+        Tap("Ladybug0", "Touched");
         Until("label_coins: \"1010\"");
         Assert.InRange(a.cooltimes[10].RestSeconds(DateTime.Now), 29, 30);
 

@@ -169,11 +169,19 @@ public class MenuTests : GameTest
     }
 
     [Fact]
+    public void TheTitleTipMovesOnAfterItsWait()
+    {
+        Until("panel_confirm(Clone)");
+        Tap("panel_confirm(Clone)", "TouchedConfirm");
+        Until("Tip: fsm next \"Tap a grown mandrake");
+        Until("Tip: fsm next \"Watering cans make flowers grow faster.\"");
+    }
+
+    [Fact]
     public void DailyRewardGivesTheDaysCoinsOnce()
     {
         Garden();
         Tap("DailyReward(Clone)", "GetRewardItem");
-        Tap("DailyReward(Clone)", "SetDailyReward");
         Until("Day 1 reward: Coins x100");
         Assert.Contains("label_coins: \"1100\"", Host.Show());
         Assert.Equal(1100, Player.money);

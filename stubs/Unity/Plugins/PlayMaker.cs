@@ -1,7 +1,11 @@
 // Stand-in for PlayMaker: an FSM records the events sent to it and keeps its variables by name,
 // each made on first ask. Of a state graph it runs only the reactions that its prefab lists:
-// "event>Method [N]" sends Method (with the number N) to its object, "event>destroy" destroys the object.
+// "event>Method [N]" sends Method (with the number N) to its object, "event>^Method" to the object
+// and its ancestors (as SendMessageUpwards), "event>destroy" destroys the object. "@T" at the end
+// runs the reaction T seconds later (T a number, or the name of one of the FSM's float variables),
+// unless another event that the graph reacts to comes first. The event "START" is the FSM's start.
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using HutongGames.PlayMaker;
 
@@ -9,20 +13,39 @@ public class PlayMakerFSM : MonoBehaviour
 {
     public string[] reactions = new string[0];
     readonly Fsm fsm;
+    int moves;
     public PlayMakerFSM() { fsm = new Fsm(this); }
     public Fsm Fsm { get { return fsm; } }
 
+    void Start() { React("START"); }
+
     internal void React(string fsmEventName)
     {
+        bool moved = false;
         foreach (string r in reactions)
         {
             string[] p = r.Split('>');
             if (p[0] != fsmEventName) continue;
-            string[] m = p[1].Split(' ');
-            if (m[0] == "destroy") Destroy(gameObject);
-            else if (m.Length > 1) SendMessage(m[0], int.Parse(m[1]), SendMessageOptions.DontRequireReceiver);
-            else SendMessage(m[0], SendMessageOptions.DontRequireReceiver);
+            if (!moved) { moved = true; moves++; }
+            int at = moves;
+            List<string> m = new List<string>(p[1].Split(' '));
+            string wait = m.Find(w => w.StartsWith("@"));
+            if (wait == null) { Run(m); continue; }
+            m.Remove(wait);
+            float seconds;
+            if (!float.TryParse(wait.Substring(1), NumberStyles.Float, CultureInfo.InvariantCulture, out seconds))
+                seconds = fsm.Variables.GetFsmFloat(wait.Substring(1)).Value;
+            Engine.Later(seconds, () => { if (this && moves == at) Run(m); });
         }
+    }
+
+    void Run(List<string> m)
+    {
+        string method = m[0].TrimStart('^');
+        if (method == "destroy") { Destroy(gameObject); return; }
+        for (Transform t = transform; t != null; t = m[0].StartsWith("^") ? t.parent : null)
+            if (m.Count > 1) t.gameObject.SendMessage(method, int.Parse(m[1]), SendMessageOptions.DontRequireReceiver);
+            else t.gameObject.SendMessage(method, SendMessageOptions.DontRequireReceiver);
     }
     public FsmVariables FsmVariables { get { return fsm.Variables; } }
 }
