@@ -246,9 +246,12 @@ public static class Host
         return true;
     }
 
+    // NAME#N: the N-th active object of that name, in the order that show lists them.
     static GameObject Find(string name, TextWriter output)
     {
-        GameObject go = GameObject.Find(name);
+        string[] nth = name.Split('#');
+        GameObject go = nth.Length == 1 ? GameObject.Find(name) : RootObjects().SelectMany(r => Descendants(r.transform).Prepend(r.transform))
+            .Where(t => t.name == nth[0] && t.gameObject.activeInHierarchy).Select(t => t.gameObject).ElementAtOrDefault(int.Parse(nth[1]) - 1);
         if (go == null) output.WriteLine("no active object " + name);
         return go;
     }

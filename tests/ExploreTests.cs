@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Text;
 using System.Xml.Linq;
 using Servers;
@@ -43,14 +44,14 @@ public class ExploreTests : GameTest
         Tap(panel, method);
     }
 
-    // The area's list; the slot of the trip is tapped to start it.
-    static void Slot(string area, string trip)
+    // The area's list; the trip of the row (from 1) is tapped to start it, as the player types it.
+    static void Slot(string area, int row)
     {
         Tap("Tamhum_Main(Clone)", "TouchedArea", area);
         Until("Tamhum_List(Clone): fsm show_win");
-        foreach (Tamhum_Slot s in UnityEngine.Object.FindObjectsOfType<Tamhum_Slot>())
-            if (s.list_id == trip) Host.Tap(s.gameObject, "TamhumStart", null);
-        Frames(2);
+        StringWriter said = new StringWriter();
+        Host.Command("tap Tamhum_Slot(Clone)#" + row + " TamhumStart", said);
+        Assert.Equal("", said.ToString());
     }
 
     [Fact]
@@ -61,7 +62,7 @@ public class ExploreTests : GameTest
         string map = Host.Show();
         Assert.Contains("1: sprite UI_Point_Red\n      count: \"1\"\n      Area_Name\n        Name: \"Sunny Meadow\"", map);
         Assert.Contains("2: sprite UI_Point_Red_off\n      count: \"0\"", map);
-        Slot("1", "102");
+        Slot("1", 2);
         string list = Host.Show();
         Assert.Contains("Label_AreaCount: \"Trips available: 1/2\"", list);
         Assert.True(list.IndexOf("Walk in the Meadow") < list.IndexOf("Picnic by the Brook"));
@@ -78,7 +79,7 @@ public class ExploreTests : GameTest
         msystem.SaveMandrakeCount(0, 2, 1);
         msystem.SaveTamhumData(101);
         Map();
-        Slot("1", "102");
+        Slot("1", 2);
         Until("user_name: \"Basil\"");
         Tap("panel_selectfriend(Clone)", "SelectSlot", "0");
         Tap("panel_selectfriend(Clone)", "SelectSlot", "1");
@@ -171,7 +172,7 @@ public class ExploreTests : GameTest
         Account me = BootToGarden();
         msystem.ChangeUserData(1, 0);
         Map();
-        Slot("1", "101");
+        Slot("1", 1);
         Says("You do not have enough coins. Go to the shop?", "panel_confirm(Clone)", "TouchedCancel");
         Assert.Null(me.explore);
         msystem.ChangeUserData(1, 1000);
