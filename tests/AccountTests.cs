@@ -97,6 +97,24 @@ public class AccountTests : GameTest
     }
 
     [Fact]
+    public void LoggingInToTheAccountTheDeviceHoldsKeepsItsBook()
+    {
+        BootToGarden();
+        msystem.SaveMandrakeCount(0, 2, 1);
+        CreateEmailAccount("kai@garden.test", "leaf1234", "Tom");
+        Tap("main_bottom", "TouchedBtn", "title");
+        Until("TitlePanel");
+        Tap("TitlePanel", "OpenAccount");
+        Tap("Account_Main(Clone)", "Login_Syderex");
+        Tap("panel_confirm(Clone)", "TouchedConfirm");
+        Type("input_userid", "kai@garden.test");
+        Type("input_password", "leaf1234");
+        Tap("Account_ResetPass(Clone)", "Login");
+        FramesUntil(() => Engine.LoadedLevel == "3_main");
+        Until("label_mandrake: \"1\"");
+    }
+
+    [Fact]
     public void ThePasswordChangesOnlyAfterTheRightAnswer()
     {
         BootToGarden();

@@ -28,4 +28,17 @@ public class BootTests : GameTest
         Garden(false);
         Assert.Equal(uuid, Memory.Instance.uuid);
     }
+
+    [Fact]
+    public void ThePrivacyConsentIsAskedUntilItsVersionIsAccepted()
+    {
+        Until("panel_confirm(Clone)");
+        Tap("panel_confirm(Clone)", "TouchedConfirm");
+        Until("TitlePanel");
+        Tap("Privacy", "AgreePrivacy");
+        Restart();
+        Until("TitlePanel");
+        Frames(2);
+        Assert.Null(GameObject.Find("Privacy"));
+    }
 }

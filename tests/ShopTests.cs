@@ -88,6 +88,11 @@ public class ShopTests : GameTest
         Until("You do not have enough stars. Go to the shop?");
         Tap("panel_confirm(Clone)", "TouchedConfirm");
         Until("item_text: \"10 Stars\"");
+        msystem.ChangeUserData(1, 0);
+        Tap("Shop_Store(Clone)", "ViewCate", "Button_2");
+        Buy("ShopSlot1");
+        Until("You do not have enough coins. Go to the shop?");
+        Tap("panel_confirm(Clone)", "TouchedCancel");
 
         msystem.ChangeUserData(2, 100, true);
         Tap("Shop_Store(Clone)", "ViewCate", "Button_1");

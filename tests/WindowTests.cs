@@ -22,4 +22,16 @@ public class WindowTests : GameTest
         Tap("panel_alert(Clone)", "TouchedOK");
         Assert.Null(GameObject.Find("panel_alert(Clone)"));
     }
+
+    [Fact]
+    public void ABoxThatATabClosesLetsTheNextBoxShow()
+    {
+        BootToGarden();
+        Main_Control.GetInstance().Alert("First box", "OK", 0, "");
+        Until("First box");
+        Tap("main_bottom", "TouchedBtn", "menu5");
+        Assert.Null(GameObject.Find("panel_alert(Clone)"));
+        Main_Control.GetInstance().Alert("Second box", "OK", 0, "");
+        Until("Second box");
+    }
 }

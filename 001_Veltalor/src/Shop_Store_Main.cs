@@ -322,7 +322,7 @@ public class Shop_Store_Main : MonoBehaviour
 			}
 			else
 			{
-				GameObject.Find ("mainControl").gameObject.GetComponent<Main_Control> ().GoShop (msystem.TextLoad (32), msystem.TextLoad (3), pricetype);
+				GameObject.Find ("mainControl").gameObject.GetComponent<Main_Control> ().GoShop (msystem.TextLoad (30 + pricetype), msystem.TextLoad (3), pricetype);
 				
 			}
 		}

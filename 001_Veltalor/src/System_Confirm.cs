@@ -53,8 +53,12 @@ public class System_Confirm : MonoBehaviour {
 
 	void Answer(string m_name) {
 		Destroy(gameObject);
+		get_send_obj.SendMessage(m_name, get_args, SendMessageOptions.DontRequireReceiver);
+	}
+
+	// However the box goes (its button, or a window that closes it), the broker may show the next.
+	void OnDestroy() {
 		if (from_broker)
 			MessageBoxBroker.GetInstance().SetMessageBoxClosed();
-		get_send_obj.SendMessage(m_name, get_args, SendMessageOptions.DontRequireReceiver);
 	}
 }

@@ -31,8 +31,6 @@ public class alertWin : MonoBehaviour {
 	// 3: switch to the bottom menu named by link, 4: quit the game.
 	void TouchedOK() {
 		Destroy(gameObject);
-		if (from_broker)
-			MessageBoxBroker.GetInstance().SetMessageBoxClosed();
 		switch (get_type) {
 		case 1:
 			Application.LoadLevelAsync(get_link);
@@ -47,5 +45,11 @@ public class alertWin : MonoBehaviour {
 			Application.Quit();
 			break;
 		}
+	}
+
+	// However the box goes (its button, or a window that closes it), the broker may show the next.
+	void OnDestroy() {
+		if (from_broker)
+			MessageBoxBroker.GetInstance().SetMessageBoxClosed();
 	}
 }

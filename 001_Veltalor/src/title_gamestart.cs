@@ -26,6 +26,9 @@ public class title_gamestart : MonoBehaviour {
 
 	void Start() {
 		Memory.Instance.svkey = Load.LoadString("SVKEY");
+		// The consent window goes once this device has accepted the current privacy version.
+		if(Load.LoadString("PrivacyAgreed") == msystem.SettingLoad("privacy_ver"))
+			Destroy(GameObject.Find("Privacy"));
 		GameObject notice = Instantiate(obj_Notice, new Vector3(0f, 0f, -10f), Quaternion.identity) as GameObject;
 		notice.GetComponent<title_notice>().ViewStart(0);
 	}
@@ -77,7 +80,8 @@ public class title_gamestart : MonoBehaviour {
 			return;
 		}
 		string uuid = xml.SelectNodes("//uuid").Item(0).InnerText;
-		if(uuid != Load.LoadString("UUID")) {
+		string userkey = xml.SelectNodes("//user_key").Item(0).InnerText;
+		if(userkey != Load.LoadString("USERKEY")) {
 			foreach(string key in kAccountData) Save.SaveString(key, string.Empty);
 			Memory m = Memory.Instance;
 			m.LoadUserData = null; m.LoadCoolTime = null; m.LoadFlowerData = null; m.LoadIllustData = null;
@@ -85,7 +89,7 @@ public class title_gamestart : MonoBehaviour {
 			m.MaterialData = new DataSlotList();
 		}
 		Save.SaveString("UUID", uuid);
-		Save.SaveString("USERKEY", xml.SelectNodes("//user_key").Item(0).InnerText);
+		Save.SaveString("USERKEY", userkey);
 		Save.SaveString("SVKEY", xml.SelectNodes("//svkey").Item(0).InnerText);
 		msystem.LoadUUID();
 		Memory.Instance.svkey = Load.LoadString("SVKEY");
