@@ -142,7 +142,7 @@ public class GardenTests : GameTest
     }
 
     [Fact]
-    public void SeedsBoughtDrawnOrFromAnEventArePlantedAtTheirPrice()
+    public void SeedsBoughtOrDrawnArePlantedAtTheirPriceAndAnEventSeedForFree()
     {
         GameEvent e = new GameEvent { event_key = 801, event_type = 1, excute_id = 3, start = DateTime.Now.AddHours(-1), end = DateTime.Now.AddHours(1) };
         Server.Game.Events.Add(e);
@@ -165,7 +165,8 @@ public class GardenTests : GameTest
             Plant("Seed2");
             Alerted("Moonlight Seed has been planted");
             Assert.Equal(2003, a.cooltimes[5].item_id);
-            Assert.Equal(5, a.star);
+            Assert.Equal(10, a.star);
+            Assert.Contains("label_stars: \"10\"", Host.Show());
             Assert.Contains(801, a.used_events);
         }
         finally { Server.Game.Events.Remove(e); }

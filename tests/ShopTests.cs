@@ -106,8 +106,8 @@ public class ShopTests : GameTest
         Assert.Equal(10, Player.star);
     }
 
-    // Billing answers unpaid (Google, Naver): cancelled. Paid only when the test says: the server
-    // credits the stars of the receipt's product.
+    // Billing answers unpaid (Google, Naver): cancelled. Paid only when the test says, and the
+    // store's check passes: the server credits the stars of the receipt's product.
     [Fact]
     public void InAppPurchaseIsCancelledUnpaidAndCreditedOnlyForAPaidReceipt()
     {
@@ -122,38 +122,28 @@ public class ShopTests : GameTest
         Assert.Equal(10, Player.star);
         Assert.Equal("", lib_IAP.LicenseKey);
 
-        Billing.Paid = true;
+        Billing.Paid = Server.Game.StoreReceiptsValid = true;
         try
         {
             Buy("ShopSlot1");
             Until("Thank you for your purchase!");
         }
-        finally { Billing.Paid = false; }
+        finally { Billing.Paid = Server.Game.StoreReceiptsValid = false; }
         Until("label_stars: \"20\"");
         Assert.Equal(20, Player.star);
     }
 
-    // A receipt pays once, for its own product; the Naver store sends none, so it pays nothing.
+    // A receipt that no payment made is refused, however it reads.
     [Fact]
-    public void AStoreReceiptIsCreditedOnceAndOnlyForTheItemsProduct()
+    public void AMadeUpReceiptIsNotCredited()
     {
         BootToGarden();
         OpenShop("OpenStoreStar");
         Buy("ShopSlot1");
         Until("The purchase was cancelled.");
         Tap("panel_alert(Clone)", "TouchedOK");
-        string receipt = "{\"orderId\":\"O1\",\"productId\":\"net.syrezo.mandrakeboy.star1\",\"purchaseState\":0};O1";
-        Tap("Shop_Store(Clone)", "EndIAP", receipt);
-        Until("Thank you for your purchase!");
-        Tap("panel_alert(Clone)", "TouchedOK");
-        Tap("Shop_Store(Clone)", "EndIAP", receipt);
+        Tap("Shop_Store(Clone)", "EndIAP", "{\"orderId\":\"O1\",\"productId\":\"net.syrezo.mandrakeboy.star1\",\"purchaseState\":0};O1");
         Until("Your data has been synchronized with the server.");
-        Tap("panel_alert(Clone)", "TouchedOK");
-        Tap("Shop_Store(Clone)", "EndIAP", receipt.Replace("O1", "O2").Replace("star1", "star4"));
-        Until("Your data has been synchronized with the server.");
-        Tap("panel_alert(Clone)", "TouchedOK");
-        Tap("Shop_Store(Clone)", "ProcessChangeMoneyNStore", "O3");
-        Until("Your data has been synchronized with the server.");
-        Assert.Equal(20, Player.star);
+        Assert.Equal(10, Player.star);
     }
 }

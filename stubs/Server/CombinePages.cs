@@ -33,14 +33,11 @@ namespace Servers
             return n;
         }
 
-        // Opening crafting (ajax_AddNewCoolTime id 4) costs the open price of the settings, whatever
-        // the client sends; false while too few illusts are held.
-        bool CraftOpenPrice(Account a, ref int money, ref int star)
+        // Opening crafting (ajax_AddNewCoolTime id 4) costs the open price of the settings; false while
+        // too few illusts are held or the price sent is another.
+        bool CraftOpens(Account a, int money, int star)
         {
-            int type = Setting("combine_open_price_type"), value = Setting("combine_open_price_value");
-            money = type == 1 ? value : 0;
-            star = type == 1 ? 0 : value;
-            return IllustsUnlocked(a) >= Setting("combine_open_illust");
+            return IllustsUnlocked(a) >= Setting("combine_open_illust") && PriceIs(money, star, Setting("combine_open_price_type"), Setting("combine_open_price_value"));
         }
 
         // 502 for an unknown device, 557 while crafting is not open, else 0.

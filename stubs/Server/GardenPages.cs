@@ -118,7 +118,7 @@ namespace Servers
             DateTime now = DateTime.Now;
             int id = q.Int("id", 0), item = q.Int("item_id", 0), money = q.Int("money", -1), star = q.Int("star", -1), end = q.Int("endtime", 0);
             if (a.cooltimes.ContainsKey(id) || money < 0 || star < 0) return Result(InvalidInput);
-            if (id == CraftCoolTime && !CraftOpenPrice(a, ref money, ref star)) return Result(InvalidInput);
+            if (id == CraftCoolTime && !CraftOpens(a, money, star)) return Result(InvalidInput);
             if (id >= 5 && id <= 8)
             {
                 string p = "pot" + (id - 4);
@@ -207,8 +207,8 @@ namespace Servers
         }
 
         // ChangeCoolTimeForEventResult: the seed of a running seed event not used yet (or one drawn
-        // from it when it is a random seed) planted for event_cooltime seconds at its price; the
-        // event is used up. use_money and use_star give the totals left.
+        // from it when it is a random seed) planted for event_cooltime seconds for free; the event is
+        // used up. use_money and use_star give the totals, unchanged.
         Reply ajax_ChangeCoolTimeForEvent(Form q)
         {
             Account a = AccountOf(q);
@@ -220,8 +220,6 @@ namespace Servers
             Dictionary<string, string> s = Row("db_seed_list", "item_id", e.excute_id.ToString()), planted = Row("db_seed_list", "item_id", (item - GardenCode.EventSeedPrefix).ToString());
             if (s["random_set"] == "-" ? !DrawnFrom(s, planted) : item - GardenCode.EventSeedPrefix != e.excute_id) return Result(GardenCode.InvalidEventInfo);
             if (refused != 0) return Result(refused);
-            if (!SeedPriceIs(q, s)) return Result(InvalidInput);
-            if (!Pay(a, q.Int("use_money", 0), q.Int("use_star", 0))) return Result(GardenCode.NotEnough);
             int interval = Setting("event_cooltime");
             SetCoolTime(a, id, item, interval, now.AddSeconds(interval));
             a.used_events.Add(e.event_key);

@@ -23,6 +23,9 @@ namespace Servers
         static readonly string[] ProductPrefix = { "ios.mandrakeboy.", "net.syrezo.mandrakeboy.", "tstore.mandrakeboy.", "nstore.mandrakeboy." };
         // The store orders credited, so that one receipt pays once.
         readonly HashSet<string> creditedOrders = new HashSet<string>();
+        // The store's own check of a receipt is not here: it passes only when a test's own call sets
+        // this, as with Billing.Paid; else a store item is refused.
+        public bool StoreReceiptsValid;
 
         static string Product(int market, string[] item)
         {
@@ -63,8 +66,9 @@ namespace Servers
             else a.items[type] = Balance(a, type) + amount;
         }
 
-        // PurchaseInfo for the item IAPID of the shop version listed. A store item is credited for a
-        // receipt that records its product paid under the OrderId sent, once per order (else 1); a
+        // PurchaseInfo for the item IAPID of the shop version listed. A store item is credited, while
+        // the store's check passes, for a receipt that records its product paid under the OrderId
+        // sent, once per order (else 1); a
         // currency item is paid from the server's balance (m_Result 204 when it is short).
         Reply ajax_Purchase_v2(Form q)
         {
@@ -79,7 +83,7 @@ namespace Servers
                 JObject receipt = null;
                 try { receipt = JObject.Parse(WebUtility.UrlDecode(q["ReceiptToken"] ?? "")); } catch (Exception) { }
                 string order = q["OrderId"];
-                if (receipt == null || (string)receipt["orderId"] != order || (string)receipt["productId"] != Product(market, item)
+                if (!StoreReceiptsValid || receipt == null || (string)receipt["orderId"] != order || (string)receipt["productId"] != Product(market, item)
                     || (int?)receipt["purchaseState"] != 0 || !creditedOrders.Add(order)) return Result(InvalidShopItem);
                 price = 0;
             }
