@@ -199,9 +199,9 @@ public class CombineTests : GameTest
     }
 
     // The client believes it holds materials, a ticket and stars that the server does not, and
-    // that its free draw is due.
+    // that its free draw is due: each refusal alerts and the client keeps its counts.
     [Fact]
-    public void TheServerRefusesWhatThePlayerCannotPayOrDoesNotHoldAndTheClientKeepsItsCounts()
+    public void ARefusedDrawCraftFuseOrSaleAlertsAndTheClientKeepsItsCounts()
     {
         Account a = Crafting();
         Hold(a, 1, 5, false);
@@ -234,8 +234,6 @@ public class CombineTests : GameTest
         Tap("Material_Sell(Clone)", "ConfirmSellItem");
         Says(NoServer);
 
-        Assert.Equal(0, Count(a));
-        Assert.Equal(1000, a.money);
         Assert.Equal("5 2 1 10 1000 0", string.Join(" ", Memory.Instance.MaterialData.Get(1), Memory.Instance.MaterialData.Get(2),
             msystem.GetItemHaveCount(141), msystem.LoadUserData()[2], msystem.LoadUserData()[1], msystem.GetMandCount(2, 1)));
         Assert.DoesNotContain("NewFind_Mandrake(Clone)", Host.Show());

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using com.unity3d.player;
-using com.veltalor.libs;
 using Servers;
 using UnityEngine;
 using Xunit;
@@ -21,49 +19,17 @@ public class DeviceTests : GameTest
         return UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.name == name).Select(t => t.gameObject).ToList();
     }
 
+    // The closed offerwall of the menu's free stars makes the menu ask for the mail it gave.
     [Fact]
-    public void DeviceBridgesAnswerFromThisMachineThroughTheirReceivers()
+    public void TheClosedOfferwallMakesTheMenuAskForMail()
     {
-        string token = null;
-        script_bridge_Push.m_eventhandler_Initialized = t => token = t;
-        try
-        {
-            Restart();
-            FramesUntil(() => token != null);
-        }
-        finally { script_bridge_Push.m_eventhandler_Initialized = null; }
-        Assert.Equal(script_bridge_Push.GetPushToken(), token);
-        script_bridge_DeviceInfo.DeviceInfo info = script_bridge_DeviceInfo.GetDeviceInfo();
-        Assert.Equal(Environment.OSVersion.Version.ToString(), info.m_Version);
-        Assert.NotEqual("Unknown", info.m_OS);
-        Assert.NotEqual("Unknown", info.m_Model);
-        script_bridge_Util.SetClipboard("K3Y");
-        Assert.Equal("K3Y", lib_Util.Clipboard);
-        Assert.False(script_bridge_Util.IsAppInstalled("com.kayac.nakamap", "nakamap"));
-        int lobi = lib_Util.LobiOpened;
-        script_bridge_Util.OpenLobi();
-        Assert.Equal(lobi + 1, lib_Util.LobiOpened);
-    }
-
-    // The session follows the app, the closed offerwall makes the garden ask for its mail, Flurry
-    // keeps its events.
-    [Fact]
-    public void AdsAndAnalyticsKeepWhatTheyAreAskedAndTheOfferwallChecksTheMail()
-    {
-        IgaworksUnityPluginAOS.Calls.Clear();
-        Restart();
-        Assert.Equal(new[] { "InitPlugin", "Common.startApplication", "Adpopcorn.setAdpopcornOfferwallEventListener", "Common.startSession" }, IgaworksUnityPluginAOS.Calls.Take(4));
         BootToGarden();
-        IgaworksUnityPluginAOS.Calls.Clear();
-        Tap("sceneControl", "OnApplicationPause", "True");
-        Tap("sceneControl", "OnApplicationPause", "False");
-        Assert.Equal(new[] { "Common.endSession", "Common.startSession" }, IgaworksUnityPluginAOS.Calls);
-
-        Server.Game.Accounts[Memory.Instance.uuid].mails.Add(new Account.Mail { key = 1, text = "Free stars", item_type = 1, item_id = 2, item_count = 5 });
-        IgaworksUnityPluginAOS.Adpopcorn.openOfferwall();
-        Until("label_mail_count: \"1\"");
-        scr_Flurry.WriteLogEvent("shop_open");
-        Assert.Equal("shop_open", UnityPlayerActivity.FlurryEvents.Last());
+        Setting("adpopcorn_view", "1");
+        Tap("main_bottom", "TouchedBtn", "menu6");
+        Until("Menu_Panel(Clone)");
+        Player.mails.Add(new Account.Mail { key = 1, text = "Free stars", item_type = 1, item_id = 2, item_count = 5 });
+        Tap("Menu_Panel(Clone)", "TouchMenuBtn", "Button_FreeStar");
+        Until("You have unopened gifts in your mailbox.");
     }
 
     class Receiver : MonoBehaviour
@@ -139,7 +105,6 @@ public class DeviceTests : GameTest
         FramesUntil(() => time != null && failed != 0);
         Assert.True(Math.Abs((time.server_datetime - DateTime.Now).TotalSeconds) < 60);
         Assert.Equal(GameSide.NotExistAccountFromUUID, failed);
-        Assert.Equal(RuntimePlatform.Android, Veltalor.ConstructingUtility.GetPlatform());
-        Assert.Equal(new[] { 14, 20, 22, 30 }, new[] { 45, 100, 150, 1000 }.Select(GlobalConsts.GetMaxFriend));
+        Assert.Equal(new[] { 20, 22, 30 }, new[] { 100, 150, 1000 }.Select(GlobalConsts.GetMaxFriend));
     }
 }

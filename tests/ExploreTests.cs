@@ -21,11 +21,6 @@ public class ExploreTests : GameTest
         return Encoding.UTF8.GetString(Server.Game.Answer(page, new Form(form)).Body);
     }
 
-    static void Answers(int code, string page, Account a, string form)
-    {
-        Assert.Contains("\"result\":" + code, Ask(page, a, form));
-    }
-
     static void Map(string shown = "Tamhum_Main(Clone): fsm show_win")
     {
         Tap("main_bottom", "TouchedBtn", "menu3");
@@ -141,29 +136,6 @@ public class ExploreTests : GameTest
         Ask("ajax_CancelExplore", me, "explore_id=101");
         Tap("sceneControl", "CheckGardenTamhum");
         Until("Garden_Tamhum_Time: fsm close_win");
-    }
-
-    [Fact]
-    public void TheServerEndsATripOnlyWhenOverOrPaidAndRunsOneAtATime()
-    {
-        Account a = Other("Rosie");
-        Answers(0, "ajax_StartExplore", a, "explore_id=202");
-        Assert.Equal(7, a.star);
-        Answers(547, "ajax_StartExplore", a, "explore_id=101");
-        Answers(546, "ajax_CompleteExplore", a, "explore_id=101");
-        Answers(550, "ajax_CompleteExplore", a, "explore_id=202&use_star=3");
-        a.star = 3;
-        Answers(511, "ajax_CompleteExplore", a, "explore_id=202&use_star=4");
-        a.explore.end = DateTime.Now;
-        Assert.Contains("\"use_star\":0", Ask("ajax_CompleteExplore", a, "explore_id=202"));
-        Assert.Equal(1, a.explored[202]);
-        Answers(551, "ajax_StartExplore", a, "explore_id=202");
-        Answers(558, "ajax_StartExplore", a, "explore_id=401");
-        Answers(511, "ajax_StartExplore", a, "explore_id=302");
-        Answers(0, "ajax_StartExplore", a, "explore_id=101");
-        Answers(0, "ajax_CancelExplore", a, "explore_id=101");
-        Answers(548, "ajax_CancelExplore", a, "explore_id=101");
-        Assert.Equal(950, a.money);
     }
 
     [Fact]

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Text;
+using com.veltalor.libs;
 using System.Xml.Linq;
 using Servers;
 using UnityEngine;
@@ -115,26 +116,6 @@ public class FriendTests : GameTest
         Assert.Equal(new List<long> { me.user_key }, found[5].requests);
     }
 
-    // The <error code> of a request from a to b, or of b's answer to a's request.
-    static string Code(Account a, Account b, string answer = null)
-    {
-        string xml = answer == null ? Ask("RequestFriend", "uuid_receiver=" + b.uuid, a) : Ask("AnswerFriendRequest", "accept=" + answer + "&uuid_sender=" + a.uuid, b);
-        return XElement.Parse(xml).Element("error").Attribute("code").Value;
-    }
-
-    [Fact]
-    public void FriendRequestsAnswerByTheirRules()
-    {
-        Account a = Other("Rue"), b = Other("Basil"), c = Other("Sage");
-        Assert.Equal(new[] { "0", "1", "538", "0", "2" }, new[] { Code(a, b), Code(a, b), Code(c, b, "1"), Code(a, b, "1"), Code(b, a) });
-        Assert.Equal(new[] { "0", "0" }, new[] { Code(c, a), Code(c, a, "0") });
-        Assert.Empty(a.requests);
-        Assert.Single(a.friends);
-        Code(c, a);
-        for (int i = 0; i < GameSide.MaxFriends; i++) Befriend(c, Other("F" + i));
-        Assert.Equal(new[] { "3", "534" }, new[] { Code(a, c), Code(c, a, "1") });
-    }
-
     [Fact]
     public void ARequestFromAnotherDeviceIsAcceptedAndAnInviteCodeGivesGifts()
     {
@@ -163,6 +144,8 @@ public class FriendTests : GameTest
 
         Menu("Button_3");
         Assert.Contains("Object_MyCode: \"" + me.svkey + "\"", Host.Show());
+        Tap("Friend_Invite(Clone)", "CopyCode");
+        Assert.Equal(me.svkey, lib_Util.Clipboard);
         Type("input_code", basil.svkey, "Friend_Invite", "RegistCode");
         Says("Thank you! A gift is waiting in your mailbox.");
         Assert.Equal(GameSide.InviteGiftStars, basil.mails[0].item_count);

@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
+using OwlDataAssetComponent;
 using Servers;
 using UnityEngine;
 using Xunit;
@@ -56,6 +58,14 @@ public abstract class GameTest : WorldTest
     }
 
     protected static Servers.Account Player { get { return Server.Game.Accounts[Memory.Instance.uuid]; } }
+
+    // A row of the loaded settings table changed, as another table would set it.
+    protected static void Setting(string name, string value)
+    {
+        Dictionary<string, List<Dictionary<string, string>>> tables = (Dictionary<string, List<Dictionary<string, string>>>)typeof(OwlDataAssetManager)
+            .GetField("tables", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(OwlDataAssetManager.Instance);
+        tables["db_setting"].Find(r => r["name"] == name)["value"] = value;
+    }
 
     protected static void Tap(string target, string method, string arg = null)
     {

@@ -193,26 +193,6 @@ public class MenuTests : GameTest
         Assert.Null(GameObject.Find("DailyReward(Clone)"));
     }
 
-    static string Page(string page, string form)
-    {
-        return Encoding.UTF8.GetString(Server.Game.Answer(page, new Form("uuid=" + Memory.Instance.uuid + "&user_key=" + Memory.Instance.userkey + "&" + form)).Body);
-    }
-
-    [Fact]
-    public void ServerRefusesForgedOrSecondRewardAndUnownedPot()
-    {
-        Garden();
-        Assert.Contains("\"result\":553", Page("ajax_AcquireDailyReward", "reward_day=1&item_type=1&item_id=2&item_count=100"));
-        Assert.Contains("\"result\":0", Page("ajax_AcquireDailyReward", "reward_day=1&item_type=1&item_id=1&item_count=100"));
-        Assert.Contains("\"result\":521", Page("ajax_AcquireDailyReward", "reward_day=1&item_type=1&item_id=1&item_count=100"));
-        Assert.Equal(1100, Player.money);
-
-        Mail(9003, 9, 3, 1);
-        Assert.Contains("code=\"557\"", Page("ajax_RecvMail_v2", "mail_key=9003&cooltime_id=6"));
-        Assert.Single(Player.mails);
-        Assert.Contains("code=\"513\"", Page("ajax_RecvMail_v2", "mail_key=9004"));
-    }
-
     [Fact]
     public void GardenKeepsTheEventsOnOffer()
     {

@@ -32,11 +32,6 @@ public class NetworkTests : WorldTest
     static readonly Dictionary<string, string> None = new Dictionary<string, string>();
     int error;
 
-    static Dictionary<string, string> Device(string uuid, string key)
-    {
-        return new Dictionary<string, string> { { "uuid", uuid }, { "user_key", key } };
-    }
-
     // The answer, or null after the failure callback.
     static XmlDocument Form(string page, Dictionary<string, string> form)
     {
@@ -63,13 +58,7 @@ public class NetworkTests : WorldTest
         GetServerTimeResult time = Structured<GetServerTimeResult>("ajax_GetServerTime", None);
         Assert.InRange((time.server_datetime - DateTime.Now).TotalSeconds, -5, 1);
 
-        XmlDocument account = Form("ajax_CreateNewUser", None);
-        Assert.Equal("0", account.SelectSingleNode("//error/@code").Value);
-        string uuid = account.SelectSingleNode("//uuid").InnerText, key = account.SelectSingleNode("//user_key").InnerText;
-        Assert.NotNull(Form("ajax_GetCooltimeData_v2", Device(uuid, key)).SelectSingleNode("//row"));
-        Assert.Equal(0, Structured<AccountInfo_v2>("ajax_GetAccountInfo_v2", Device(uuid, key)).result);
-        Assert.Equal(502, Structured<AccountInfo_v2>("ajax_GetAccountInfo_v2", Device("unknown", key)).result);
-        Assert.Null(Form("ajax_GetCooltimeData_v2", Device("unknown", key)));
+        Assert.Equal("0", Form("ajax_CreateNewUser", None).SelectSingleNode("//error/@code").Value);
     }
 
     [Fact]

@@ -1,7 +1,4 @@
-using System.Collections.Generic;
-using System.Reflection;
 using com.veltalor.libs;
-using OwlDataAssetComponent;
 using Servers;
 using UnityEngine;
 using Xunit;
@@ -19,13 +16,6 @@ public class ShopTests : GameTest
         Tap(slot, "BuyItem");
         Until("Label_Caption: \"Buy ");
         Tap("panel_confirm(Clone)", "TouchedConfirm");
-    }
-
-    static void Setting(string name, string value)
-    {
-        Dictionary<string, List<Dictionary<string, string>>> tables = (Dictionary<string, List<Dictionary<string, string>>>)typeof(OwlDataAssetManager)
-            .GetField("tables", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(OwlDataAssetManager.Instance);
-        tables["db_setting"].Find(r => r["name"] == name)["value"] = value;
     }
 
     [Fact]

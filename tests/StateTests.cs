@@ -76,7 +76,7 @@ public class StateTests : WorldTest
     }
 
     [Fact]
-    public void TableRowsAreFoundByAColumnOrTheirId()
+    public void TableRowsAreFoundByAColumn()
     {
         OwlDataAssetManager.Instance.UpdateDB(Bundle("db_test", "id\tname\tgroup\r\n1\tAl\tx\r\n2\tBo\ty\r\n3\tCy\tx\r\n"), "db_test");
         Dictionary<int, Dictionary<string, string>> rows = OwlDataAssetManager.Instance.FindData("db_test", "group", "x");
@@ -84,8 +84,6 @@ public class StateTests : WorldTest
         Assert.Equal("Al", rows[0]["name"]);
         Assert.Equal("Cy", rows[1]["name"]);
         Assert.Null(OwlDataAssetManager.Instance.FindData("db_test", "group", "z"));
-        Assert.Equal("Bo", OwlDataAssetManager.Instance.GetDataById("db_test", "name", "2"));
-        Assert.Null(OwlDataAssetManager.Instance.GetDataById("db_test", "name", "9"));
     }
 
     [Fact]

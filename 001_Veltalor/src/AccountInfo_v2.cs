@@ -1,5 +1,5 @@
 /// <summary>
-/// accountType: 0 no account, 1 nickname account, 2 Facebook account; accountID is that account's id.
+/// accountType: 0 no account, 1 Facebook account, 2 e-mail account; accountID is that account's id.
 /// </summary>
 public class AccountInfo_v2
 {

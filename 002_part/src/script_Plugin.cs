@@ -381,12 +381,12 @@ public class script_bridge_Push : MonoBehaviour
 	
 	#region Event Handling Callback
 	/// <summary>
-	/// This is called by name once native push setup reports back, and hands the result to its
-	/// listener when one is assigned.
+	/// This is called by name once native push setup reports back, and its listener must be
+	/// assigned first.
 	/// </summary>
 	public void eventhandler_Initialized( string arg_Result )
 	{
-		if( m_eventhandler_Initialized != null ) m_eventhandler_Initialized( arg_Result );
+		m_eventhandler_Initialized( arg_Result );
 	}
 	#endregion
 }

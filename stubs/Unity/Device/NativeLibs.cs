@@ -100,9 +100,9 @@ namespace com.veltalor.libs
     // Push: registering makes this device's token, reported to GCMEventHandler.
     public class lib_GCM
     {
-        public static string ProjectId;
         readonly string token = Guid.NewGuid().ToString("N");
-        public void Initialize(string projectId) { ProjectId = projectId; Phone.Answer("GCMEventHandler", "eventhandler_Initialized", token); }
+        // With no project id there is no project to register with, so nothing is reported.
+        public void Initialize(string projectId) { if (!string.IsNullOrEmpty(projectId)) Phone.Answer("GCMEventHandler", "eventhandler_Initialized", token); }
         public string GetPushToken() { return token; }
     }
 
