@@ -68,8 +68,8 @@ namespace Servers
 
         // PurchaseInfo for the item IAPID of the shop version listed. A store item is credited, while
         // the store's check passes, for a receipt that records its product paid under the OrderId
-        // sent, once per order (else 1); a
-        // currency item is paid from the server's balance (m_Result 204 when it is short).
+        // sent, once per order (else 1); a currency item is paid from the server's balance
+        // (m_Result 204 when it is short).
         Reply ajax_Purchase_v2(Form q)
         {
             Account a = AccountOf(q);
