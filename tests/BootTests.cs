@@ -25,6 +25,11 @@ public class BootTests : GameTest
         Assert.Equal(uuid, PlayerPrefs.GetString("UUID"));
 
         Restart();
+        FramesUntil(() => Memory.Instance.serverUrl != null);
+        string url = CutOff();
+        Until("Could not reach the server. Try again?");
+        Memory.Instance.serverUrl = url;
+        Tap("panel_confirm(Clone)", "TouchedConfirm");
         Garden(false);
         Assert.Equal(uuid, Memory.Instance.uuid);
     }

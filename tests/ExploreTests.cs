@@ -98,6 +98,7 @@ public class ExploreTests : GameTest
     public void TheRunningTripShowsItsHelperWhoCanBeAskedAndCompletesForStarsWithItsReward()
     {
         Account me = BootToGarden(), sage = Other("Sage");
+        sage.avata = 0;
         Ask("ajax_StartExplore", me, "explore_id=101&user_key_none_friend=" + sage.uuid);
         int push = EtceteraAndroid.scheduleNotification(540, "", "", "", "");
         Storage.Save("PUSHID", push);

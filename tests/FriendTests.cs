@@ -65,6 +65,12 @@ public class FriendTests : GameTest
         foreach (string s in new[] { "user_name: \"Basil\"", "Object_Friend_Count: \"1 / 10\"", "Object_Request_Count: \"1\"", "present_take", "label_coins: \"1050\"" })
             Assert.Contains(s, Host.Show());
         Assert.Equal(1050, me.money);
+        Tap("panel_alert(Clone)", "TouchedOK");
+        msystem.ChangeItemCount(Memory.Instance.WateringPotSlotID, true, 6);
+        Menu("Button_2");
+        Menu("Button_2");
+        Menu("Button_5");
+        Says("You received 1 watering cans.");
     }
 
     [Fact]
@@ -114,6 +120,11 @@ public class FriendTests : GameTest
         Tap("found_1", "RequestFriend");
         Says("Friend request sent!");
         Assert.Equal(new List<long> { me.user_key }, found[5].requests);
+        Find("fennel");
+        Tap("Friend_Find(Clone)", "PageNext");
+        Until("friend_page: \"2 / 2\"");
+        Find("fenn");
+        Until("friend_page: \"1 / 2\"");
     }
 
     [Fact]

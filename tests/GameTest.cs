@@ -57,6 +57,15 @@ public abstract class GameTest : WorldTest
         return Player;
     }
 
+    // The game server's pages out of reach, asked under a path it does not serve, until the url it
+    // gives is put back.
+    protected static string CutOff()
+    {
+        string url = Memory.Instance.serverUrl;
+        Memory.Instance.serverUrl = url + "/gone";
+        return url;
+    }
+
     protected static Servers.Account Player { get { return Server.Game.Accounts[Memory.Instance.uuid]; } }
 
     // A row of the loaded settings table changed, as another table would set it.

@@ -162,6 +162,10 @@ public class GardenTests : GameTest
             Assert.Equal(400, a.money);
 
             SeedList();
+            string url = CutOff();
+            Plant("Seed2");
+            Alerted("Could not connect");
+            Memory.Instance.serverUrl = url;
             Plant("Seed2");
             Alerted("Moonlight Seed has been planted");
             Assert.Equal(2003, a.cooltimes[5].item_id);
@@ -206,6 +210,10 @@ public class GardenTests : GameTest
         Tap("0_Sprinkler", "RainBtnTouch");
         Assert.Contains("Object_Name: \"Garden Sprinkler\"", Host.Show());
         Assert.Contains("Object_Time: \"00:59:", Host.Show());
+
+        Memory.Instance.LoadCoolTime[1] = null;
+        Tap("0_Sprinkler", "LoadGardenItem");
+        Assert.Equal("1", msystem.LoadCoolTime(1)[3]);
     }
 
     // Placed by hand until it shows, then touched.
@@ -243,6 +251,7 @@ public class GardenTests : GameTest
         Tap("panel_open_pot(Clone)", "OpenCoin");
         Tap("panel_confirm(Clone)", "TouchedConfirm");
         Alerted("Could not connect");
+        Assert.Null(GameObject.Find("panel_loading(Clone)"));
         Assert.False(a.cooltimes.ContainsKey(6));
 
         a.items[140] = 0;

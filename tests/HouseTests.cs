@@ -106,7 +106,7 @@ public class HouseTests : GameTest
     public void MixHouseShowsOwnedBlocksAndCounts()
     {
         a = BootToGarden();
-        Mail(21);
+        Mail(1, 21);
         House("Menu_Icon_4", "House_Panel_Mix(Clone): fsm show_win");
         Has("obj_gradeText: \"1/3\"", "block_01\n        object_1: sprite obj_mix_01\n    block_2", "house_chara_m01: fsm move_stop");
         Tap("block_1", "TouchedBlock");
@@ -116,6 +116,8 @@ public class HouseTests : GameTest
         Tap("House_Panel_Mix(Clone)", "CloseWin");
         Shown("House_Panel");
         Gone("House_Panel_Mix(Clone)");
+        Tap("house_1", "TouchedHouse");
+        Shown("House_Info");
     }
 
     [Fact]
@@ -207,7 +209,7 @@ public class HouseTests : GameTest
         Assert.NotNull(GameObject.Find("Object_new_title"));
         Gone(S);
 
-        Storage.Save("VOICE_PLAY_STATE", true);
+        Storage.Save("VOICE_FILE_FULL_DOWN", true);
         Restart();
         a = BootToGarden(false);
         House("Menu_Icon_3", "Object_Count_Label: \"1/5\"");

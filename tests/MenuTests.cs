@@ -181,6 +181,13 @@ public class MenuTests : GameTest
     public void DailyRewardGivesTheDaysCoinsOnce()
     {
         Garden();
+        string url = CutOff();
+        Tap("DailyReward(Clone)", "GetRewardItem");
+        Until("Could not connect");
+        Tap("panel_alert(Clone)", "TouchedOK");
+        Memory.Instance.serverUrl = url;
+        Tap("sceneControl", "CheckDailyReward");
+        Until("DailyReward(Clone)");
         Tap("DailyReward(Clone)", "GetRewardItem");
         Until("Day 1 reward: Coins x100");
         Assert.Contains("label_coins: \"1100\"", Host.Show());

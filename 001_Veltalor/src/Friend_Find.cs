@@ -14,6 +14,8 @@ public class Friend_Find : MonoBehaviour
 	// Data valiable
 	private string inputnickname;
 	private int currentpage;
+	// The page whose users the list shows, which a failed page request goes back to.
+	private int shownpage;
 
 	// Page UI
 	private GameObject listpageNext;
@@ -132,6 +134,7 @@ public class Friend_Find : MonoBehaviour
 		if(!string.IsNullOrEmpty(inputnickname))
 		{
 			GameObject.Find("mainControl").GetComponent<Main_Control>().ShowLoading();
+			currentpage = 1;
 			GetFindPage();
 		} else {
 			GameObject.Find("mainControl").GetComponent<Main_Control>().Alert(msystem.TextLoad(17), msystem.TextLoad(3), 0);
@@ -155,6 +158,7 @@ public class Friend_Find : MonoBehaviour
 	
 	private void Fail_Connect ()
 	{
+		currentpage = shownpage;
 		GameObject.Find("mainControl").GetComponent<Main_Control>().CloseLoading();
 		GameObject.Find("mainControl").GetComponent<Main_Control>().Alert(msystem.TextLoad(38), msystem.TextLoad(3), 0);
 	}
@@ -174,6 +178,7 @@ public class Friend_Find : MonoBehaviour
 			
 		} else {
 			InfoLabel.Text = string.Format(msystem.TextLoad(129), getcount);
+			shownpage = currentpage;
 			ShowPageInfo(getcount);
 			
 			int i = 0;

@@ -106,8 +106,8 @@ public class Friend_GetList : MonoBehaviour
 		www_dic.Add("user_key", Memory.Instance.userkey);
 		www_dic.Add("cnt_Mandrake", stat_mandcount.ToString());
 		www_dic.Add("cnt_Illust", stat_illustcount.ToString());
-		// A failure re-sends the same request, with no limit on the number of retries.
-		GetComponent<HttpRequester>().Request_Form(siteUrl, www_dic, GetUserData, SetUserState);
+		// A failure asks whether to open the list again.
+		GetComponent<HttpRequester>().Request_Form(siteUrl, www_dic, GetUserData, Fail_ShowRequestFriend);
 	}
 	
 	private void GetUserData (XmlDocument xmlUserData) 
@@ -159,8 +159,8 @@ public class Friend_GetList : MonoBehaviour
 		Dictionary<string, string> www_dic = new Dictionary<string, string>();
 		www_dic.Add("uuid", Memory.Instance.uuid);	
 		www_dic.Add("user_key", Memory.Instance.userkey);
-		// A failure re-sends the request, which also repeats the reset above.
-		GetComponent<HttpRequester>().Request_Form(siteUrl, www_dic, GetFriendList, ShowFriendList);
+		// A failure asks whether to open the list again.
+		GetComponent<HttpRequester>().Request_Form(siteUrl, www_dic, GetFriendList, Fail_ShowRequestFriend);
 	}
 
 	private void GetFriendList(XmlDocument xmlFriendList) 
@@ -180,6 +180,8 @@ public class Friend_GetList : MonoBehaviour
 	private void CreateFriendList()
 	{
 		XmlNodeList f_list = loadXmlData.SelectNodes("//friend");
+		// ListSlot counts each waiting gift again, so every rebuild starts from zero.
+		Memory.Instance.WaterGetCount = 0;
 	
 		// Grid child N shows friend N-1. Children beyond the friend count are hidden, and friends
 		// beyond the slot count are never shown.
@@ -203,10 +205,12 @@ public class Friend_GetList : MonoBehaviour
 				string f_badge_id = f_list.Item(_index - 1).Attributes.GetNamedItem("badge_id").Value;
 				string f_tam_present = f_list.Item(_index - 1).Attributes.GetNamedItem("is_explore_help_reward").Value;
 				
-				// Each rebuild appends again, including the rebuild from the delete toggle, so the
-				// same uuid can be added more than once.
-				if(f_tam_present == "1")
+				// The kept document is marked, so the rebuild from the delete toggle does not add
+				// the same uuid again.
+				if(f_tam_present == "1") {
 					SetTamhumPresent.Add(f_uuid);
+					f_list.Item(_index - 1).Attributes.GetNamedItem("is_explore_help_reward").Value = "0";
+				}
 				
 				ListSlot(_slot, f_name, f_comment, f_avata_id, f_cntmandrake, f_cntillust, f_illust_id, LastLogin, f_send_present, f_take_present, f_badge_id);
 				_slot.GetComponent<Friend_Slot>().friend_key = f_uuid;
@@ -309,8 +313,9 @@ public class Friend_GetList : MonoBehaviour
 	
 	private void Fail_ShowRequestFriend ()
 	{
-		// Fail -> retry
-		ShowRequestFriendCount();
+		// Fail -> the player may retry, or the list closes
+		GameObject.Find("mainControl").GetComponent<Main_Control>().CloseLoading();
+		GameObject.Find("mainControl").GetComponent<Main_Control>().Confirm(msystem.TextLoad(278), msystem.TextLoad(279), this.gameObject, "ShowList", "CloseWin");
 	}
 	
 	private void GetRequestCount (XmlDocument xmlData)
@@ -358,6 +363,7 @@ public class Friend_GetList : MonoBehaviour
 	
 	private void TamhumPresentGetComplete (RecvHelpExploreRewardResult result)
 	{
+		SetTamhumPresent.Clear();
 		GameObject.Find("mainControl").GetComponent<Main_Control>().CloseLoading();
 		GetComponent<PlayMakerFSM>().Fsm.Event("show_win");
 		

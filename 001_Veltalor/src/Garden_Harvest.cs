@@ -233,7 +233,8 @@ public class Garden_Harvest : MonoBehaviour
 
 	private void SaveServerComplete( HarvestResult_v2 flowerData )
 	{
-		msystem.SaveFlowerTime(
+		if( flowerData.is_success == true )
+			msystem.SaveFlowerTime(
 			flowerData.pod_key.ToString(),
 			flowerData.pod_id.ToString(), 
 			System.DateTime.Now.AddSeconds(flowerData.next_endTime_scalar).ToString(), 

@@ -114,6 +114,7 @@ public class Garden_Pot : MonoBehaviour {
 		UnDisposableObjectsManager.m_HttpRequester.Request_For_Structured<AddNewCoolTimeResult>(url, parameters, SetPotCoolTimeAccept, Fail_SetCoolTime);
 	}
 	void Fail_SetCoolTime(int result, string msg) {
+		GameObject.Find("mainControl").GetComponent<Main_Control>().CloseLoading();
 		GameObject.Find ("mainControl").GetComponent<Main_Control>().Alert(
 			msystem.TextLoad(38),
 			msystem.TextLoad(3),

@@ -59,9 +59,8 @@ public class Garden_item_sprinker : MonoBehaviour
 		
 		if(item == null) {
 			
-			// This reads the same cool time record that just came back null, so indexing it here
-			// depends on LoadCoolTime returning data on a second call.
-			msystem.ResetCoolTime(1, msystem.LoadCoolTime(1)[3].ToInt() );
+			// With no record yet, the cool time starts for the first sprinkler, garden item 1.
+			msystem.ResetCoolTime(1, 1);
 			item = msystem.LoadCoolTime(1);
 		}
 		
@@ -242,9 +241,7 @@ public class Garden_item_sprinker : MonoBehaviour
 			RainFx();
 		}
 		else {
-			// On failure this goes to the sprinkler's failure handler, which does not close the
-			// loading screen.
-			Fail_Connect(0, "error");
+			Fail_Connect_Rain(0, "error");
 		}
 	}
 }

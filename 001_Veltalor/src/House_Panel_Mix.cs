@@ -321,7 +321,7 @@ public class House_Panel_Mix : MonoBehaviour {
         }
 
         // get enough chara space
-        float tmp_space = (new_map_size-80f)/ show_mandrake.Count ;
+        float tmp_space = (new_map_size-80f)/ Mathf.Min(show_mandrake.Count, obj_chara.transform.childCount) ;
         float tmp_half = tmp_space/2f ;
         for(int cx = 0 ; cx < obj_chara.transform.childCount ; cx ++ )
         {

@@ -65,7 +65,8 @@ public class Shop_PotList_Main : MonoBehaviour {
         TimeSpan cTime = coolTime - System.DateTime.Now;
         Object_Detail_view.GetComponent<Shop_PotList_Detail>().HideBuyAndSeedButton = cTime.TotalSeconds > 0 ? true : false;
 
-        Object_Detail_view.GetComponent<Shop_PotList_Detail>().ShowInfo(Set_Pot_ID, Select_slot_id);
+        Shop_PotList_Item selected = Object_Grid.transform.GetChild(Select_slot_id.ToInt()).GetComponent<Shop_PotList_Item>();
+        Object_Detail_view.GetComponent<Shop_PotList_Detail>().ShowInfo(Set_Pot_ID, selected.item_id, selected.m_Event);
 
         GetComponent<PlayMakerFSM>().Fsm.Event("show_win");
     }

@@ -201,7 +201,7 @@ public class Tamhum_Gogo : MonoBehaviour {
 					setData.Add("user_chara" , getMandrakeList["id"]);
 					setData.Add("user_avata_type" , "mix");
 				} else {
-					setData.Add("user_chara" , msystem.GetNormalMandIDfromAvata(result.helper_friend_list[i-1].avata.ToString()));
+					setData.Add("user_chara" , msystem.GetNormalMandIDfromAvata(getAvataNo.ToString()));
 					setData.Add("user_avata_type" , "normal");
 				}
 				setData.Add("user_mand_count" , result.helper_friend_list[i-1].cnt_mandrake.ToString() );

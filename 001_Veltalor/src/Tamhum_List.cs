@@ -88,10 +88,9 @@ public class Tamhum_List : MonoBehaviour {
         {
             if (msystem.CheckJoGun(val.Value))
             {
-                // Add throws if the row already holds "JoGun". These rows come straight from the
-                // data manager, so a second open of the window may hit a row that was already
-                // tagged.
-                val.Value.Add("JoGun", "true");
+                // Set rather than added, since a row from the data manager may already be tagged
+                // by an earlier open of the window.
+                val.Value["JoGun"] = "true";
                 set_trueDB.Add(val.Value);
             }
             else
@@ -100,7 +99,7 @@ public class Tamhum_List : MonoBehaviour {
 				if (area_id.ToInt() == msystem.AREA_ID_EXPLORATION)
 					continue;
 				
-                val.Value.Add("JoGun", "false");
+                val.Value["JoGun"] = "false";
                 set_falseDB.Add(val.Value);
             }
 

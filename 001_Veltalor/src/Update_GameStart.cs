@@ -40,6 +40,7 @@ public class Update_GameStart : MonoBehaviour {
 		//IGAWorks 체류시간
 		IgaworksUnityPluginAOS.Common.startApplication();
 		// IGAWorks 아담팝콘 오퍼월 리스너 등록
+		IgaworksUnityPluginAOS.OnClosedOfferwallPage -= OnOfferwallClosed;
 		IgaworksUnityPluginAOS.OnClosedOfferwallPage += OnOfferwallClosed;
 		IgaworksUnityPluginAOS.Adpopcorn.setAdpopcornOfferwallEventListener();
 		// IGAWorks 체류시간
@@ -112,7 +113,7 @@ public class Update_GameStart : MonoBehaviour {
 		if(Memory.Instance.get_AssetBundle_TutoVoice_2 != null)Memory.Instance.get_AssetBundle_TutoVoice_2.Unload(true);
 		if(Memory.Instance.get_AssetBundle_TutoVoice_3 != null)Memory.Instance.get_AssetBundle_TutoVoice_3.Unload(true);
 		// These lists are cleared after unloading so their bundles are not unloaded a second time
-		// later; the Tamhum list is not cleared.
+		// later.
 		if(Memory.Instance.get_AssetBundle_VoiceDot.Count>0){
 			for(int i=0;i<Memory.Instance.get_AssetBundle_VoiceDot.Count;i++){
 				Memory.Instance.get_AssetBundle_VoiceDot[i].Unload(true);
@@ -131,6 +132,7 @@ public class Update_GameStart : MonoBehaviour {
 			for(int i=0;i<Memory.Instance.get_AssetBundle_Tamhum.Count;i++){
 				Memory.Instance.get_AssetBundle_Tamhum[i].Unload(true);
 			}
+			Memory.Instance.get_AssetBundle_Tamhum.Clear();
 		}
 
 		Memory.Instance.VoiceHarvest.Clear();
@@ -305,12 +307,11 @@ public class Update_GameStart : MonoBehaviour {
 					DownLoad_PrograssCountText.Text = string.Format("no.{0} download", AB_loader_voice.GetLoadedFileNumber() );
 					Label_State.Text = AB_loader_voice.GetCurrentLoadingFile_Name().Split('.')[0];
 				}
-				// Update_Complete runs before VOICE_PLAY_STATE is saved as true, so the
-				// VoicePlayState it reads comes from the value stored before this download
-				// finished.
+				// VOICE_PLAY_STATE is saved as true before Update_Complete reads it into
+				// VoicePlayState.
 				if(AB_loader_voice.GetLoadedFileNumber() == AB_loader_voice.GetTotalFileNumberToLoad() && !voice_check){
-					Update_Complete();
 					Storage.Save("VOICE_PLAY_STATE", true);
+					Update_Complete();
 					voice_check = true;
 				}
 			}
@@ -352,7 +353,7 @@ public class Update_GameStart : MonoBehaviour {
     }
 
 	// IGAWorks 아담팝콘
-	void OnOfferwallClosed(){
+	static void OnOfferwallClosed(){
 		Debug.Log("DevUser - OnOfferwallClosed");
 		if(GameObject.Find("Menu_Panel(Clone)")){
 			GameObject.Find("mainControl").GetComponent<Main_Control>().ShowLoading();
@@ -489,10 +490,9 @@ public class Update_GameStart : MonoBehaviour {
 	}
 
 	void Fail_Connect(int result, string message) {
-		// Any connection failure retries the account check at once with no limit or delay; the
-		// server time request shares this handler, so its failures also restart from the account
-		// check.
-		CheckUserAccount();
+		// Any connection failure asks whether to retry the account check; the server time request
+		// shares this handler, so its failures also restart from the account check.
+		GameObject.Find("mainControl").GetComponent<Main_Control>().Confirm( msystem.TextLoad(278), msystem.TextLoad(279), this.gameObject, "CheckUserAccount", "QuitGame");
 	}
 
 	void CheckedAccount(AccountInfo_v2 playerType){

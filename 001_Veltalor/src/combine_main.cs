@@ -108,7 +108,8 @@ public class combine_main : MonoBehaviour
 
 	void Fail_CooltimeData()
 	{
-		CheckCoolTime();
+		GameObject.Find("mainControl").GetComponent<Main_Control>().CloseLoading();
+		GameObject.Find("mainControl").GetComponent<Main_Control>().Alert(msystem.TextLoad(38), msystem.TextLoad(3), 0);
 	}
 
 	// 쿨타임 데이터

@@ -20,7 +20,7 @@ public class daily_reward_main : MonoBehaviour
 						DRewardList = getList;
 						msg.GetComponent<SysFontText> ().Text = msystem.TextLoad (84).Replace ("/d", Memory.Instance.DDayCount.ToString());
 
-						GameObject tempObj = new GameObject ();
+						GameObject tempObj;
 						string reward_icon = string.Empty;
 						for (int i = 0; i < 7; i++) {
 								tempObj = grid.transform.GetChild (i).gameObject;
@@ -95,8 +95,8 @@ public class daily_reward_main : MonoBehaviour
 		private void Fail_connect (int result, string message)
 		{
 				GameObject.Find ("mainControl").GetComponent<Main_Control> ().CloseLoading ();
-				//서버 다시 요청
-				SetDailyReward ();
+				GameObject.Find ("mainControl").GetComponent<Main_Control> ().Alert (msystem.TextLoad (38), msystem.TextLoad (3), 0, "");
+				GameObject.Find ("sceneControl").GetComponent<sceneControl> ().Close_DailyReward ();
 		}
 	
 		private void DailyResultComplete (AcquireDailyRewardResult result)

@@ -700,10 +700,10 @@ public class sceneControl : MonoBehaviour
     public void Open_HouseInfo(GameObject a_toggle, string group_id)
     {
         // The info window is reused if it is already open. Both house info methods share this
-        // field, so whichever prefab was made first is kept, and GetComponent then asks that one
-        // for its own component type.
-        if (_get_HouseInfo == null)
+        // field, so an open window of the other kind is replaced.
+        if (_get_HouseInfo == null || _get_HouseInfo.GetComponent<House_Info>() == null)
         {
+            if (_get_HouseInfo != null) Destroy(_get_HouseInfo);
             // The y offset of 576 matches the other info windows placed at the same spot.
             _get_HouseInfo = Instantiate(obj_HouseInfo, new Vector3(0f, 576f, 200f), Quaternion.identity) as GameObject;
         }
@@ -712,8 +712,9 @@ public class sceneControl : MonoBehaviour
 
     public void Open_HouseInfoMix(GameObject a_toggle, string mix_id)
     {
-        if (_get_HouseInfo == null)
+        if (_get_HouseInfo == null || _get_HouseInfo.GetComponent<House_Info_Mix>() == null)
         {
+            if (_get_HouseInfo != null) Destroy(_get_HouseInfo);
             _get_HouseInfo = Instantiate(obj_HouseInfoMix, new Vector3(0f, 576f, 200f), Quaternion.identity) as GameObject;
         }
         _get_HouseInfo.GetComponent<House_Info_Mix>().ShowHouseInfoMix(a_toggle, mix_id);

@@ -26,7 +26,7 @@ public class tip_script : MonoBehaviour
 		if (Tip_Type == "2")
 			put_text = "[TIP] " + getTip[UnityEngine.Random.Range(0,getTip.Count)]["tip"];
 		else
-			put_text = OwlDataAssetManager.Instance.GetDataById("db_tip", "tip", "0");
+			put_text = getTip[tip_count]["tip"];
         GetComponent<SysFontText>().Text = put_text.Replace("/n", System.Environment.NewLine);
 
 		GetComponent<PlayMakerFSM>().Fsm.Event("next");
