@@ -150,9 +150,6 @@ public class Friend_GetList : MonoBehaviour
 	public void ShowFriendList()
 	{
 		Mode_delete = false;
-		// The counter is reset before the list is rebuilt, because ListSlot increments it once for
-		// each friend with a gift to collect.
-		Memory.Instance.WaterGetCount = 0;
 		Object_Btn_RemoveToggle.SetSprite("UI_Btn_Menu_del_off");
 		
 		string siteUrl = Memory.Instance.serverUrl + "/ajax_GetFriendList_v2.aspx";
@@ -180,7 +177,8 @@ public class Friend_GetList : MonoBehaviour
 	private void CreateFriendList()
 	{
 		XmlNodeList f_list = loadXmlData.SelectNodes("//friend");
-		// ListSlot counts each waiting gift again, so every rebuild starts from zero.
+		// The counter is reset before the list is rebuilt, because ListSlot increments it once for
+		// each friend with a gift to collect.
 		Memory.Instance.WaterGetCount = 0;
 	
 		// Grid child N shows friend N-1. Children beyond the friend count are hidden, and friends

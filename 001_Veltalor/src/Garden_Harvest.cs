@@ -234,17 +234,16 @@ public class Garden_Harvest : MonoBehaviour
 	private void SaveServerComplete( HarvestResult_v2 flowerData )
 	{
 		if( flowerData.is_success == true )
-			msystem.SaveFlowerTime(
-			flowerData.pod_key.ToString(),
-			flowerData.pod_id.ToString(), 
-			System.DateTime.Now.AddSeconds(flowerData.next_endTime_scalar).ToString(), 
-			flowerData.next_id, 
-			flowerData.next_rare, 
-			flowerData.next_seed_type,
-			flowerData.next_endTime_scalar.ToString() );
-
-		if( flowerData.is_success == true )
 		{				
+			msystem.SaveFlowerTime(
+				flowerData.pod_key.ToString(),
+				flowerData.pod_id.ToString(), 
+				System.DateTime.Now.AddSeconds(flowerData.next_endTime_scalar).ToString(), 
+				flowerData.next_id, 
+				flowerData.next_rare, 
+				flowerData.next_seed_type,
+				flowerData.next_endTime_scalar.ToString() );
+
 			if(flowerData.harvest_id > 0 ) // 만드라일 경우
 			{
 				msystem.ChangeUserData((int)UserInfoType.COIN, flowerData.inc_money, true);
