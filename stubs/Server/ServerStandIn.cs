@@ -77,7 +77,7 @@ namespace Servers
         }
 
         // Arguments: [port] [data folder]; otherwise server.cfg beside the program, port 18080 and the
-        // repository's 001_Veltalor/Data.
+        // repository's Data folder.
         public static void Main(string[] args)
         {
             ServerStandIn server = StartFromSettings(args);
@@ -102,7 +102,7 @@ namespace Servers
             return server;
         }
 
-        // The repository's 001_Veltalor/Data, where the build found it.
+        // The repository's Data folder, where the build found it.
         public static string FindDataFolder()
         {
             foreach (AssemblyMetadataAttribute a in typeof(ServerStandIn).Assembly.GetCustomAttributes(typeof(AssemblyMetadataAttribute), false))
