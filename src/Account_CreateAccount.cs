@@ -188,8 +188,8 @@ public class Account_CreateAccount : MonoBehaviour {
 		
 		if(New_Start == false)
 		{
-			string StartAlert_SubURL = Memory.Instance.serverUrl + "/ajax_RegistAccount.aspx";
-		    UnDisposableObjectsManager.m_HttpRequester.Request_None_Data(StartAlert_SubURL, Data, (HttpRequester_ForStructure.Response_Error_Function)CreateAccount);
+			string url = Memory.Instance.serverUrl + "/ajax_RegistAccount.aspx";
+		    UnDisposableObjectsManager.m_HttpRequester.Request_None_Data(url, Data, (HttpRequester_ForStructure.Response_Error_Function)CreateAccount);
 		}else
 		{
 			title_NewGame.SendMessage("SetNewAccountInfo", Data, SendMessageOptions.DontRequireReceiver);

@@ -68,8 +68,8 @@ public class EventSeed : Seed
 		// otherwise it is this seed.
 		if (getDB["random_set"].Equals("-"))
 		{
-			System.Collections.Generic.Dictionary<string, string> getRandomSeedID = GetRandomSeedID(getDB["get_min"], getDB["get_max"]);
-			item_id = getRandomSeedID["item_id"].ToInt();
+			System.Collections.Generic.Dictionary<string, string> randomSeedInfo = GetRandomSeedID(getDB["get_min"], getDB["get_max"]);
+			item_id = randomSeedInfo["item_id"].ToInt();
 		}				
 		else
 		{

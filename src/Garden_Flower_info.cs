@@ -103,8 +103,8 @@ public class Garden_Flower_info : MonoBehaviour
 			{
 				float maxWidth = 450;
 				float minWidth = 20;
-				int getTime = (int)(System.Math.Floor(rTime.TotalSeconds) / (float)tTime * maxWidth);
-				int timebarWidth = (int)maxWidth - getTime;
+				int restWidth = (int)(System.Math.Floor(rTime.TotalSeconds) / (float)tTime * maxWidth);
+				int timebarWidth = (int)maxWidth - restWidth;
 				if(timebarWidth < minWidth) timebarWidth = (int)minWidth;
 				else if(timebarWidth > maxWidth) timebarWidth = (int)maxWidth;
 				

@@ -5,7 +5,7 @@ using OwlDataAssetComponent;
 public class Garden_Harvest : MonoBehaviour 
 {
 	private int FlowerID;
-	private string[] PotItemID;
+	private string[] PotCoolTime;
 
 	private GameObject waitFX;
 	private Vector3 waitFxPos;
@@ -31,7 +31,7 @@ public class Garden_Harvest : MonoBehaviour
 		if(!this.waitFX.activeSelf)
 		{				
 			this.FlowerID = Flower_id;
-			this.PotItemID = msystem.LoadCoolTime(Memory.Instance.pot_id[this.transform.parent.GetComponent<Garden_Pot>().Pot_id]);
+			this.PotCoolTime = msystem.LoadCoolTime(Memory.Instance.pot_id[this.transform.parent.GetComponent<Garden_Pot>().Pot_id]);
 			this._soundControl.PlaySE_ID((int)System_Sound.SE_LIST.SE_SEED_COMPLETE);
 
 			this.waitFxPos = this.transform.position;
@@ -47,7 +47,7 @@ public class Garden_Harvest : MonoBehaviour
 
 	int GetNextMandrakeID()
 	{
-		var result = OwlDataAssetManager.Instance.FindData("db_seed_list", "item_id", PotItemID[3]);
+		var result = OwlDataAssetManager.Instance.FindData("db_seed_list", "item_id", PotCoolTime[3]);
 
 		string[] mandItems = new string[3]; 
 		int[] mandProbs = new int[3]; 
@@ -63,27 +63,27 @@ public class Garden_Harvest : MonoBehaviour
 
 	int GetRareMandrakeID(int a_normal_ID)
 	{
-		var temp1 = OwlDataAssetManager.Instance.FindData("db_mand_list_rare", "parent_id", a_normal_ID.ToString());
-		string[] rare_id = new string[temp1.Count];
-		int[] rare_prob = new int[temp1.Count];
+		var rare_list = OwlDataAssetManager.Instance.FindData("db_mand_list_rare", "parent_id", a_normal_ID.ToString());
+		string[] rare_id = new string[rare_list.Count];
+		int[] rare_prob = new int[rare_list.Count];
 
 		int count = 0;
 
-		for(int i = 0; i < temp1.Count; i++)
+		for(int i = 0; i < rare_list.Count; i++)
 		{
 			// 아하이존 체크
-			if(temp1[i]["check_rare_id"] == "0")
+			if(rare_list[i]["check_rare_id"] == "0")
 			{
-				rare_id[i] = temp1[i]["id"];
-				rare_prob[i] = temp1[i]["prob"].ToInt();
+				rare_id[i] = rare_list[i]["id"];
+				rare_prob[i] = rare_list[i]["prob"].ToInt();
 				count++;
 			}
 			
 			// 아하이존 체크
-			else if(msystem.GetMandCount(1, temp1[i]["check_rare_id"].ToInt()) > 0)
+			else if(msystem.GetMandCount(1, rare_list[i]["check_rare_id"].ToInt()) > 0)
 			{
-				rare_id[i] = temp1[i]["id"];
-				rare_prob[i] = temp1[i]["prob"].ToInt();
+				rare_id[i] = rare_list[i]["id"];
+				rare_prob[i] = rare_list[i]["prob"].ToInt();
 				count++;
 			}
 		}
@@ -192,8 +192,8 @@ public class Garden_Harvest : MonoBehaviour
 				msystem.SettingLoad("garden_flower_growtime_min").ToInt(), getMND[0]["time"].ToInt() * 60 + 1);
 		
 		// 화분 기한이 끝난 후 가꾸기를 했으면
-		if(((System.DateTime.Parse(this.PotItemID[2]) - System.DateTime.Now).TotalSeconds <= 0) 
-		   && (this.PotItemID[4] == "1"))
+		if(((System.DateTime.Parse(this.PotCoolTime[2]) - System.DateTime.Now).TotalSeconds <= 0) 
+		   && (this.PotCoolTime[4] == "1"))
 		{
 			// 설정된 퍼센트를 주사위로 결정
 			if( UnityEngine.Random.Range( 0, 10000 ) < msystem.SettingLoad("pot_jobcho_timelimit_prob_1").ToInt() * 100 ) 

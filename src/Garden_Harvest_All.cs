@@ -49,8 +49,8 @@ public class Garden_Harvest_All : MonoBehaviour
 	{
 		if(this.harvest_check[sel_index - 1] == true)
 		{
-			GameObject temp = this.transform.FindChild(string.Format("Flower{0}", sel_index)).gameObject;
-			temp.GetComponent<Garden_Harvest>().GetMandrake(temp.GetComponent<Garden_Flower>().Flower_id);
+			GameObject flower = this.transform.FindChild(string.Format("Flower{0}", sel_index)).gameObject;
+			flower.GetComponent<Garden_Harvest>().GetMandrake(flower.GetComponent<Garden_Flower>().Flower_id);
 			this.GetComponent<PlayMakerFSM>().Fsm.Event("next_wait");
 		}
 		else

@@ -37,7 +37,7 @@ public class Garden_Pot_info : MonoBehaviour {
 	private System.DateTime coolTime;
 	private System.TimeSpan cTime;
 	private System.TimeSpan totalT;
-	private int totalTime;
+	private int timebarWidth;
 	private bool UpdateTime = false;
 
 	public void ShowWindow(GameObject get_obj, int a_id) {  //정원 화분정보창 띄우기
@@ -111,12 +111,12 @@ public class Garden_Pot_info : MonoBehaviour {
 				_timeState.Text = msystem.TextLoad(82);
 			}else{
 				_timeTxt.Text = string.Format("{0:D2}:{1:D2}:{2:D2}", cTime.Hours, cTime.Minutes, cTime.Seconds);
-				totalTime = Mathf.FloorToInt(Convert.ToSingle(cTime.TotalSeconds / totalT.TotalSeconds) * 450);
-				if(totalTime <=20){
-					totalTime = 20;
+				timebarWidth = Mathf.FloorToInt(Convert.ToSingle(cTime.TotalSeconds / totalT.TotalSeconds) * 450);
+				if(timebarWidth <=20){
+					timebarWidth = 20;
 				}
 				_timeState.Text = msystem.TextLoad(80);
-				_timebar.dimensions = new Vector2(totalTime,20);
+				_timebar.dimensions = new Vector2(timebarWidth,20);
 				UpdateTime = true;
 			}
 	}
@@ -131,12 +131,12 @@ public class Garden_Pot_info : MonoBehaviour {
 				UpdateTime = false;
 			}else{
 				_timeTxt.Text = string.Format("{0:D2}:{1:D2}:{2:D2}", cTime.Hours, cTime.Minutes, cTime.Seconds);
-				totalTime = Mathf.FloorToInt(Convert.ToSingle(cTime.TotalSeconds / totalT.TotalSeconds) * 450);
-				if(totalTime <=20){
-					totalTime = 20;
+				timebarWidth = Mathf.FloorToInt(Convert.ToSingle(cTime.TotalSeconds / totalT.TotalSeconds) * 450);
+				if(timebarWidth <=20){
+					timebarWidth = 20;
 				}
 				_timeState.Text = msystem.TextLoad(80);
-				_timebar.dimensions = new Vector2(totalTime,20);
+				_timebar.dimensions = new Vector2(timebarWidth,20);
 			}		
 		}
 	}

@@ -147,9 +147,9 @@ public class Garden_item_sprinker : MonoBehaviour
 	{
 		for(int i=0;i<reduce.flowerDatas.Count;i++) {
 			string _key = reduce.flowerDatas[i].pod_key.ToString();
-			string _code = reduce.flowerDatas[i].podid.ToString();
-			int _set = reduce.flowerDatas[i].mandrakeid;
-			int _type = reduce.flowerDatas[i].rare;
+			string _podid = reduce.flowerDatas[i].podid.ToString();
+			int _mandrakeid = reduce.flowerDatas[i].mandrakeid;
+			int _rare = reduce.flowerDatas[i].rare;
 			int _seedtype = reduce.flowerDatas[i].seedtype;
 			int _end = reduce.flowerDatas[i].endtime_scalar;
 			string _end_origin = reduce.flowerDatas[i].endtime_scalar_origin.ToString();
@@ -158,9 +158,9 @@ public class Garden_item_sprinker : MonoBehaviour
 			// two minutes in the past.
 			DateTime nTime = DateTime.Now.AddSeconds(_rest*-1);
 			
-			msystem.ChangeFlowerTime(_key, _code, nTime.ToString(),_end,_set,_type,_seedtype,_end_origin);
+			msystem.ChangeFlowerTime(_key, _podid, nTime.ToString(),_end,_mandrakeid,_rare,_seedtype,_end_origin);
 			// podid is 1-based and indexes flowerObj, so podid 5 refreshes slot 4 (Pot2 Flower1).
-			flowerObj[Convert.ToInt32(_code)-1].GetComponent<Garden_Flower>().LoadFlower();
+			flowerObj[Convert.ToInt32(_podid)-1].GetComponent<Garden_Flower>().LoadFlower();
 		}
 		
 		// Flower data is applied before is_success is checked, so flowers returned on a failed
@@ -223,17 +223,17 @@ public class Garden_item_sprinker : MonoBehaviour
 	{
 		for(int i=0;i<reduce.flowerDatas.Count;i++) {
 			string _key = reduce.flowerDatas[i].pod_key.ToString();
-			string _code = reduce.flowerDatas[i].podid.ToString();
-			int _set = reduce.flowerDatas[i].mandrakeid;
-			int _type = reduce.flowerDatas[i].rare;
+			string _podid = reduce.flowerDatas[i].podid.ToString();
+			int _mandrakeid = reduce.flowerDatas[i].mandrakeid;
+			int _rare = reduce.flowerDatas[i].rare;
 			int _seedtype = reduce.flowerDatas[i].seedtype;
 			int _end = reduce.flowerDatas[i].endtime_scalar;
 			string _end_origin = reduce.flowerDatas[i].endtime_scalar_origin.ToString();
 			int _rest = reduce.flowerDatas[i].resttime;
 			DateTime nTime = DateTime.Now.AddSeconds(_rest*-1);
 			
-			msystem.ChangeFlowerTime(_key, _code, nTime.ToString(),_end,_set,_type,_seedtype,_end_origin);
-			flowerObj[Convert.ToInt32(_code)-1].GetComponent<Garden_Flower>().LoadFlower();
+			msystem.ChangeFlowerTime(_key, _podid, nTime.ToString(),_end,_mandrakeid,_rare,_seedtype,_end_origin);
+			flowerObj[Convert.ToInt32(_podid)-1].GetComponent<Garden_Flower>().LoadFlower();
 		}
 		
 		if(reduce.is_success) {

@@ -58,8 +58,8 @@ public class RandomSeed : Seed {
     }
 
     protected void RandomSeedItem() {
-        DateTime cTime = DateTime.Parse(msystem.LoadCoolTime(Memory.Instance.pot_id[pot_id])[2]);
-        TimeSpan tTime = cTime - DateTime.Now;
+        DateTime tEndTime = DateTime.Parse(msystem.LoadCoolTime(Memory.Instance.pot_id[pot_id])[2]);
+        TimeSpan tTime = tEndTime - DateTime.Now;
         if (tTime.TotalSeconds > 0) {
             GameObject.Find("mainControl").GetComponent<Main_Control>().Alert(msystem.TextLoad(97), msystem.TextLoad(3), 0, string.Empty);
         } else {								// 쿨타임이 0일때

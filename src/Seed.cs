@@ -87,28 +87,28 @@ public class Seed {
         tk2dBaseSprite seedSprite = m_obj_DetailView.transform.FindChild("icon").GetComponent<tk2dBaseSprite>();
         seedSprite.SetSprite(Memory.Instance.Asset_icon_mand_asset_col as tk2dSpriteCollectionData, getDB["sprite"]);
 
-        Dictionary<int, Dictionary<string, string>> tGetDBListCD = msystem.MandrakeListCreate(getDB["item_id"]);
+        Dictionary<int, Dictionary<string, string>> tMandList = msystem.MandrakeListCreate(getDB["item_id"]);
         
         for (int i = 0 ; i < m_DetailView.mandlist_grid.transform.childCount ; i++) {
             GameObject tObj = m_DetailView.mandlist_grid.transform.GetChild(i).gameObject;
 
-            if (i < tGetDBListCD.Count) {
+            if (i < tMandList.Count) {
                 tObj.SetActive(true);
                 tk2dBaseSprite tempSprite = tObj.GetComponent<tk2dBaseSprite>();
                 tempSprite.SetSprite(Memory.Instance.Asset_icon_mand_asset_col as tk2dSpriteCollectionData, 0);
-                int tHave = msystem.GetMandCount(tGetDBListCD[i]["type"].ToInt(), tGetDBListCD[i]["id"].ToInt());
+                int tHave = msystem.GetMandCount(tMandList[i]["type"].ToInt(), tMandList[i]["id"].ToInt());
                 if (tHave > 0)      // 소유 하고 있음
                 {
-                    tempSprite.SetSprite(msystem.LoadMandrakeSpriteName(tGetDBListCD[i]["type"].ToInt(), tGetDBListCD[i]["id"].ToInt()));
-                    tObj.GetComponent<CollectionBook_Icon>().item_id = tGetDBListCD[i]["id"].ToInt();
-                    tObj.GetComponent<CollectionBook_Icon>().mandrake_id = tGetDBListCD[i]["id"].ToInt();
-                    tObj.GetComponent<CollectionBook_Icon>().mandrake_type = tGetDBListCD[i]["type"].ToInt();
+                    tempSprite.SetSprite(msystem.LoadMandrakeSpriteName(tMandList[i]["type"].ToInt(), tMandList[i]["id"].ToInt()));
+                    tObj.GetComponent<CollectionBook_Icon>().item_id = tMandList[i]["id"].ToInt();
+                    tObj.GetComponent<CollectionBook_Icon>().mandrake_id = tMandList[i]["id"].ToInt();
+                    tObj.GetComponent<CollectionBook_Icon>().mandrake_type = tMandList[i]["type"].ToInt();
                     tObj.GetComponent<CollectionBook_Icon>().item_type = "mand";
                     tObj.GetComponent<CollectionBook_Icon>().touched = true;
                 } else          // 없음
                 {
                     tObj.GetComponent<CollectionBook_Icon>().touched = false;
-                    if (tGetDBListCD[i]["type"] == "0") {
+                    if (tMandList[i]["type"] == "0") {
                         tempSprite.SetSprite("mandrake_n_empty");
                     } else {
                         tempSprite.SetSprite("mandrake_r_empty");
@@ -139,16 +139,16 @@ public class Seed {
             }
         }
 
-        string[] tObj = new string[tDB.Count];
+        string[] tIds = new string[tDB.Count];
         int[] tPob = new int[tDB.Count];
         for (int i = 0 ; i < tDB.Count ; i++) {
-            tObj[i] = i.ToString();
+            tIds[i] = i.ToString();
             tPob[i] = tDB[i]["random_prob"].ToInt();
         }
-        ProbCalc2 temp = new ProbCalc2(tObj, tPob);         // 확률 때림
-        string tReturn = temp.GetNext();                    // 값 뽑아냄
+        ProbCalc2 tProbCalc = new ProbCalc2(tIds, tPob);         // 확률 때림
+        string tPickedIndex = tProbCalc.GetNext();                    // 값 뽑아냄
 
-        return tDB[tReturn.ToInt()];
+        return tDB[tPickedIndex.ToInt()];
     }
 
     // 이미 구입한 종자인지 체크해주는 함수 - 2014.02.26

@@ -138,16 +138,16 @@ public class Update_GameStart : MonoBehaviour {
 		Memory.Instance.VoiceHarvest.Clear();
 		Memory.Instance.VoiceDot.Clear();
 
-		string tmpStr = msystem.SettingDevLoad("release_state");
+		string releaseState = msystem.SettingDevLoad("release_state");
 		// A release_state of 0, 1 or 2 picks a server set; any other value leaves the previous
 		// server URLs unchanged.
-		if(tmpStr.ToInt() == 0){
+		if(releaseState.ToInt() == 0){
 			Memory.Instance.serverUrl = msystem.SettingDevLoad("GameServerUrl_t");
 			Memory.Instance.serverUrl_Resource = msystem.SettingDevLoad("ResourceServerUrl_t");
-		}else if(tmpStr.ToInt() == 1){
+		}else if(releaseState.ToInt() == 1){
 			Memory.Instance.serverUrl = msystem.SettingDevLoad("GameServerUrl_r");
 			Memory.Instance.serverUrl_Resource = msystem.SettingDevLoad("ResourceServerUrl_r");
-		}else if(tmpStr.ToInt() == 2){
+		}else if(releaseState.ToInt() == 2){
 			Memory.Instance.serverUrl = msystem.SettingDevLoad("GameServerUrl_d");
 			Memory.Instance.serverUrl_Resource = msystem.SettingDevLoad("ResourceServerUrl_d");
 		}
@@ -337,18 +337,18 @@ public class Update_GameStart : MonoBehaviour {
     {
         GetComponent<AssetBundleLoader>().GetSingleAssetBundle("Database.unity3d", SetDatabase);
     }
-    void SetDatabase(AssetBundle getDBList)
+    void SetDatabase(AssetBundle databaseBundle)
     {
         OwlDataAssetComponent.OwlDataAssetManager tmpMng = OwlDataAssetComponent.OwlDataAssetManager.Instance;
         // db_list is loaded first because it names the other tables to pull from the same bundle.
-        tmpMng.UpdateDB(getDBList, "db_list");
+        tmpMng.UpdateDB(databaseBundle, "db_list");
         List<string> tmpDbList = OwlDataAssetComponent.OwlDataAssetManager.Instance.GetStringDataAll("db_list", "db_name");
         foreach (string val in tmpDbList)
         {
-            tmpMng.UpdateDB(getDBList, val);
+            tmpMng.UpdateDB(databaseBundle, val);
         }
         // Unload(false) keeps the table data already read and frees the bundle.
-        getDBList.Unload(false);
+        databaseBundle.Unload(false);
         DefaultSettingLoad();
     }
 
@@ -383,46 +383,46 @@ public class Update_GameStart : MonoBehaviour {
 		/////////////////////////////////////////////////////////////////////////////////////////////////
 		// 보이스 끝 체크
 		/////////////////////////////////////////////////////////////////////////////////////////////////
-		string keyCount;
+		string voiceAsset;
 		Memory.Instance.VoiceHarvestCount = new List<string>();
 		Memory.Instance.VoiceDotCount = new List<string>();
 
-		List<string> tmpListCount = OwlDataAssetComponent.OwlDataAssetManager.Instance.GetStringDataAll("db_mand_list_normal","id");
-		foreach(string val in tmpListCount){
+		List<string> mandIdList = OwlDataAssetComponent.OwlDataAssetManager.Instance.GetStringDataAll("db_mand_list_normal","id");
+		foreach(string val in mandIdList){
 			Dictionary<string, string> tmpData = OwlDataAssetComponent.OwlDataAssetManager.Instance.GetDataRow("db_mand_list_normal",val);
 			// A "-" means the row has no voice; each distinct asset name is counted only once
 			// across the normal, rare and mix tables.
 			if(tmpData["voice_asset"]!="-"){
-				keyCount = tmpData["voice_asset"];
-				if(!Memory.Instance.VoiceHarvestCount.Contains(keyCount)) Memory.Instance.VoiceHarvestCount.Add (keyCount);
+				voiceAsset = tmpData["voice_asset"];
+				if(!Memory.Instance.VoiceHarvestCount.Contains(voiceAsset)) Memory.Instance.VoiceHarvestCount.Add (voiceAsset);
 			}
 			if(tmpData["voice_dot_asset"]!="-"){
-				keyCount = tmpData["voice_dot_asset"];
-				if(!Memory.Instance.VoiceDotCount.Contains(keyCount)) Memory.Instance.VoiceDotCount.Add (keyCount);
+				voiceAsset = tmpData["voice_dot_asset"];
+				if(!Memory.Instance.VoiceDotCount.Contains(voiceAsset)) Memory.Instance.VoiceDotCount.Add (voiceAsset);
 			}
 		}
-		tmpListCount = OwlDataAssetComponent.OwlDataAssetManager.Instance.GetStringDataAll("db_mand_list_rare","id");
-		foreach(string val in tmpListCount){
+		mandIdList = OwlDataAssetComponent.OwlDataAssetManager.Instance.GetStringDataAll("db_mand_list_rare","id");
+		foreach(string val in mandIdList){
 			Dictionary<string, string> tmpData = OwlDataAssetComponent.OwlDataAssetManager.Instance.GetDataRow("db_mand_list_rare",val);
 			if(tmpData["voice_asset"]!="-"){
-				keyCount = tmpData["voice_asset"];
-				if(!Memory.Instance.VoiceHarvestCount.Contains(keyCount)) Memory.Instance.VoiceHarvestCount.Add (keyCount);
+				voiceAsset = tmpData["voice_asset"];
+				if(!Memory.Instance.VoiceHarvestCount.Contains(voiceAsset)) Memory.Instance.VoiceHarvestCount.Add (voiceAsset);
 			}
 			if(tmpData["voice_dot_asset"]!="-"){
-				keyCount = tmpData["voice_dot_asset"];
-				if(!Memory.Instance.VoiceDotCount.Contains(keyCount)) Memory.Instance.VoiceDotCount.Add (keyCount);
+				voiceAsset = tmpData["voice_dot_asset"];
+				if(!Memory.Instance.VoiceDotCount.Contains(voiceAsset)) Memory.Instance.VoiceDotCount.Add (voiceAsset);
 			}
 		}
-		tmpListCount = OwlDataAssetComponent.OwlDataAssetManager.Instance.GetStringDataAll("db_mand_list_mix","id");
-		foreach(string val in tmpListCount){
+		mandIdList = OwlDataAssetComponent.OwlDataAssetManager.Instance.GetStringDataAll("db_mand_list_mix","id");
+		foreach(string val in mandIdList){
 			Dictionary<string, string> tmpData = OwlDataAssetComponent.OwlDataAssetManager.Instance.GetDataRow("db_mand_list_mix",val);
 			if(tmpData["voice_asset"]!="-"){
-				keyCount = tmpData["voice_asset"];
-				if(!Memory.Instance.VoiceHarvestCount.Contains(keyCount)) Memory.Instance.VoiceHarvestCount.Add (keyCount);
+				voiceAsset = tmpData["voice_asset"];
+				if(!Memory.Instance.VoiceHarvestCount.Contains(voiceAsset)) Memory.Instance.VoiceHarvestCount.Add (voiceAsset);
 			}
 			if(tmpData["voice_dot_asset"]!="-"){
-				keyCount = tmpData["voice_dot_asset"];
-				if(!Memory.Instance.VoiceDotCount.Contains(keyCount)) Memory.Instance.VoiceDotCount.Add (keyCount);
+				voiceAsset = tmpData["voice_dot_asset"];
+				if(!Memory.Instance.VoiceDotCount.Contains(voiceAsset)) Memory.Instance.VoiceDotCount.Add (voiceAsset);
 			}
 		}
 		CheckVersionStart();
@@ -446,22 +446,22 @@ public class Update_GameStart : MonoBehaviour {
 			DownLoad_PrograssBar.dimensions = new Vector2( progress, 20);
 			CheckUserAccount();
 		}else if(versionStat == 0){
-			string sContents = string.Empty;
+			string updateLink = string.Empty;
 			// A Store_Name other than G, T or N leaves the update link empty.
 			switch(msystem.SettingDevLoad("Store_Name"))
 			{
 				case "G":
-					sContents = msystem.SettingLoad("UpdateLink_ANDROID");
+					updateLink = msystem.SettingLoad("UpdateLink_ANDROID");
 					break;
 				case "T":
-					sContents = msystem.SettingLoad("UpdateLink_TSTORE");
+					updateLink = msystem.SettingLoad("UpdateLink_TSTORE");
 					break;
 				case "N":
-					sContents = msystem.SettingLoad("UpdateLink_NSTORE");
+					updateLink = msystem.SettingLoad("UpdateLink_NSTORE");
 					break;
 			}
 			GameObject.Find("mainControl").GetComponent<Main_Control>().Alert( msystem.TextLoad(1
-			), msystem.TextLoad(2), 2, sContents);
+			), msystem.TextLoad(2), 2, updateLink);
 		}else if(versionStat == 2){
 			//점검
 			GameObject.Find("mainControl").GetComponent<Main_Control>().ShowServerState(string.Format("{0}/{1}/check_1.png", Memory.Instance.serverUrl_Resource, msystem.SettingDevLoad("NoticeResourceFolder")));
@@ -495,7 +495,7 @@ public class Update_GameStart : MonoBehaviour {
 		GameObject.Find("mainControl").GetComponent<Main_Control>().Confirm( msystem.TextLoad(278), msystem.TextLoad(279), this.gameObject, "CheckUserAccount", "QuitGame");
 	}
 
-	void CheckedAccount(AccountInfo_v2 playerType){
+	void CheckedAccount(AccountInfo_v2 accountInfo){
 		///////////////////////
 		Label_State.Text = msystem.TextLoad(255);
 		float progress = 150;
@@ -504,14 +504,14 @@ public class Update_GameStart : MonoBehaviour {
 		DownLoad_PrograssBar.dimensions = new Vector2( progress, 20);
 		///////////////////////
 		//정상적인 연결
-		if(playerType.result == 0){
-			if(playerType.accountType == 1){
+		if(accountInfo.result == 0){
+			if(accountInfo.accountType == 1){
 			//닉네임 유저
-				Memory.Instance.userid = playerType.accountID;
+				Memory.Instance.userid = accountInfo.accountID;
 				Memory.Instance.Account = 1;
-			}else if(playerType.accountType == 2){
+			}else if(accountInfo.accountType == 2){
 			//Fb 유저
-				Memory.Instance.userid = playerType.accountID;
+				Memory.Instance.userid = accountInfo.accountID;
 				Memory.Instance.Account = 2;
 			}else{
 			//계정 없음
@@ -519,7 +519,7 @@ public class Update_GameStart : MonoBehaviour {
 				Memory.Instance.Account = 0;
 			}
 			CheckDayNight();
-		}else if(playerType.result==502){
+		}else if(accountInfo.result==502){
 			//기기 변경 체크
 			GameObject.Find("mainControl").GetComponent<Main_Control>().Confirm( msystem.TextLoad(268), msystem.TextLoad(320), this.gameObject, "NewStart", "QuitGame");
 		}else{

@@ -36,8 +36,8 @@ public class NormalSeed : Seed
 		m_DetailView.have_label_2.SetActive(false);
 
 		
-		tk2dBaseSprite have_label_3 = m_DetailView.random_seeding_price_icon.GetComponent<tk2dBaseSprite>();
-		have_label_3.SetSprite( msystem.GetIconFromPriceType(getDB["buy_type"]));
+		tk2dBaseSprite price_icon = m_DetailView.random_seeding_price_icon.GetComponent<tk2dBaseSprite>();
+		price_icon.SetSprite( msystem.GetIconFromPriceType(getDB["buy_type"]));
 		m_DetailView.random_seeding_price_value.GetComponent<tk2dTextMesh>().text = getDB["buy_price"];
 		
 			
@@ -70,12 +70,12 @@ public class NormalSeed : Seed
 		int next_cost_type = getDB["buy_type"].ToInt();
 		int next_cost = getDB["buy_price"].ToInt();
 		// buy_type indexes user data: 1 is money and 2 is stars.
-		int current_cost = msystem.LoadUserData()[next_cost_type];
+		int current_amount = msystem.LoadUserData()[next_cost_type];
 		
 		
 		// If the player has too little currency, the shop opens for the missing currency type
 		// instead.
-		if(current_cost - next_cost >= 0)
+		if(current_amount - next_cost >= 0)
 		{
 			UnityEngine.GameObject.Find("soundControl").gameObject.GetComponent<System_Sound>().PlaySE_ID(5);	
 			UnityEngine.GameObject.Find("mainControl").GetComponent<Main_Control>().ShowLoading();

@@ -324,20 +324,20 @@ public class sceneControl : MonoBehaviour
             int mandrake_id = flowerData.flowerDatas[i].mandrakeid;
             int mandrake_rare = flowerData.flowerDatas[i].rare;
             int seed_id = flowerData.flowerDatas[i].seedtype;
-            // Total growth length in seconds; stored alongside the start time so the flower can
+            // Total growth length in seconds; stored alongside the end time so the flower can
             // work out its progress locally.
             int totaltime_second = flowerData.flowerDatas[i].endtime_scalar;            
 
-            // Kept as the server's original end value, separate from the derived start time above.
-            string endtime = flowerData.flowerDatas[i].endtime_scalar_origin.ToString();
+            // Kept as the server's original end value, separate from the derived end time below.
+            string endtime_origin = flowerData.flowerDatas[i].endtime_scalar_origin.ToString();
             int resttime = flowerData.flowerDatas[i].resttime;
 
-            // Start time is rebuilt from the server's remaining seconds against the local clock,
-            // so a resttime of 600 gives a start ten minutes before now. Device clock skew is not
-            // corrected here.
-            DateTime starttime = DateTime.Now.AddSeconds(resttime * -1);
+            // The end time is rebuilt from the server's resttime (seconds past the end) against the
+            // local clock, so a resttime of 600 gives an end ten minutes before now. Device clock
+            // skew is not corrected here.
+            DateTime endtime = DateTime.Now.AddSeconds(resttime * -1);
 
-            msystem.ChangeFlowerTime(pod_key, pod_id, starttime.ToString(), totaltime_second, mandrake_id, mandrake_rare, seed_id, endtime);
+            msystem.ChangeFlowerTime(pod_key, pod_id, endtime.ToString(), totaltime_second, mandrake_id, mandrake_rare, seed_id, endtime_origin);
             // Assumes the i-th server row belongs to the i-th flower slot filled by Show_PotInfo;
             // the slots must be set up before this callback runs.
             get_flower_obj[i].GetComponent<Garden_Flower>().LoadFlower();
@@ -368,11 +368,11 @@ public class sceneControl : MonoBehaviour
             // Every row must carry all four attributes; a missing one makes GetNamedItem return
             // null and this throws.
             string pot_id = nodes.Item(i).Attributes.GetNamedItem("id").Value;
-            string resttime = nodes.Item(i).Attributes.GetNamedItem("endtime_scalar_origin").Value;
+            string endtime_origin = nodes.Item(i).Attributes.GetNamedItem("endtime_scalar_origin").Value;
             string resttime_scalar = nodes.Item(i).Attributes.GetNamedItem("resttime_scalar").Value;
             string item_id = nodes.Item(i).Attributes.GetNamedItem("item_id").Value;
 
-            msystem.SaveCoolTimeFromServer(pot_id.ToInt(), resttime_scalar, resttime, item_id);
+            msystem.SaveCoolTimeFromServer(pot_id.ToInt(), resttime_scalar, endtime_origin, item_id);
         }
 
         GameObject.Find("mainControl").GetComponent<Main_Control>().CloseLoading();
@@ -468,13 +468,13 @@ public class sceneControl : MonoBehaviour
             Memory.Instance.DailyRewardResult = new Dictionary<int, Dictionary<string, string>>();
             for (int i = 0; i < result.rewardList.Count; i++)
             {
-                Dictionary<string, string> a_PostData = new Dictionary<string, string>();
-                a_PostData.Add("day", result.rewardList[i].day.ToString());
-                a_PostData.Add("item_id", result.rewardList[i].item_id.ToString());
-                a_PostData.Add("item_type", result.rewardList[i].item_type.ToString());
-                a_PostData.Add("item_count", result.rewardList[i].item_count.ToString());
+                Dictionary<string, string> reward = new Dictionary<string, string>();
+                reward.Add("day", result.rewardList[i].day.ToString());
+                reward.Add("item_id", result.rewardList[i].item_id.ToString());
+                reward.Add("item_type", result.rewardList[i].item_type.ToString());
+                reward.Add("item_count", result.rewardList[i].item_count.ToString());
 
-                Memory.Instance.DailyRewardResult.Add(i, a_PostData);
+                Memory.Instance.DailyRewardResult.Add(i, reward);
             }
         }
 
@@ -836,23 +836,23 @@ public class sceneControl : MonoBehaviour
 
     public void Open_SendEmail()
     {
-        string user_key = Memory.Instance.svkey;
+        string svkey = Memory.Instance.svkey;
         string send_email = msystem.SettingLoad("question_send_email");
 
-        string body_title = MyEscapeURL(OwlDataAssetComponent.OwlDataAssetManager.Instance.GetDataById("db_text", "text", "72"));
+        string subject = MyEscapeURL(OwlDataAssetComponent.OwlDataAssetManager.Instance.GetDataById("db_text", "text", "72"));
         // Text 73 is a format string: {0} is the server key and {1} is a CRLF line break.
-        string cot_text = MyEscapeURL(string.Format(OwlDataAssetComponent.OwlDataAssetManager.Instance.GetDataById("db_text", "text", "73"), user_key, "\r\n"));
+        string body = MyEscapeURL(string.Format(OwlDataAssetComponent.OwlDataAssetManager.Instance.GetDataById("db_text", "text", "73"), svkey, "\r\n"));
 
         // Subject and body are escaped separately so that "&" or "?" in the text cannot break the
         // query string.
-        Application.OpenURL("mailto:" + send_email + "?subject=" + body_title + "&body=" + cot_text);
+        Application.OpenURL("mailto:" + send_email + "?subject=" + subject + "&body=" + body);
     }
 
-    private string MyEscapeURL(string url)
+    private string MyEscapeURL(string text)
     {
         // EscapeURL encodes spaces as "+", but mailto clients read "+" literally, so every "+" is
         // swapped for %20. A literal plus sign is already encoded as %2B, so it is unaffected.
-        return WWW.EscapeURL(url).Replace("+", "%20");
+        return WWW.EscapeURL(text).Replace("+", "%20");
     }
 
     public void Open_WhoMakedGame()
