@@ -55,28 +55,28 @@ public class CollectionBook_Mandrake : MonoBehaviour {
 		// Rows are re-indexed from 0 so getDB keys match the list controller's item indexes.
 		int index = 0;
 		for(int i=0; i<dicAllAuth.Count; i++){		
-			int		count1	= 0;
+			int		shown_count	= 0;
 			// A row is kept if at least one slot counts: a slot with no s_type, or an s_type "1"
 			// slot whose creature is owned.
 			for(int n=1; n<=6; n++){	// 1 ~ 6 / 콤마로 나눠지기 때문에 6개를 하드코딩으로 잡아 놓음
 				if(dicAllAuth[i][string.Format("a_id_{0}", n)] != "-"){
 					// Expects the icon id to exist in db_avata_icon_list; an empty result throws
 					// at [0].
-					Dictionary<string, string> 	getDB2 = OwlDataAssetManager.Instance.FindData("db_avata_icon_list", "id", dicAllAuth[i][string.Format("a_id_{0}", n)])[0];
-					int		g_count	= msystem.GetMandCount( OwlStringExtensions.ToInt(getDB2["m_type"]), OwlStringExtensions.ToInt(getDB2["m_id"]) );
+					Dictionary<string, string> 	icon_info = OwlDataAssetManager.Instance.FindData("db_avata_icon_list", "id", dicAllAuth[i][string.Format("a_id_{0}", n)])[0];
+					int		g_count	= msystem.GetMandCount( OwlStringExtensions.ToInt(icon_info["m_type"]), OwlStringExtensions.ToInt(icon_info["m_id"]) );
 
 					if(dicAllAuth[i][string.Format("s_type_{0}", n)] == "-") {
-						count1++;
+						shown_count++;
 					} else if(dicAllAuth[i][string.Format("s_type_{0}", n)] == "1" && g_count > 0) {
 						// s_type = 1 : 전작인 카테고리가 존재하는 탐허름
 						// 전작은 가지고 있을 때만 표시
 						// 획득 후 순위 변경에 의해 인덱스 새로 정렬
-						count1++;
+						shown_count++;
 					}
 				}
 			}
 
-			if(count1 > 0) {
+			if(shown_count > 0) {
 				getDB.Add(index, dicAllAuth[i]);
 				index++;
 			}
@@ -124,14 +124,14 @@ public class CollectionBook_Mandrake : MonoBehaviour {
 			
 			if (getDB[i][string.Format("a_id_{0}", j)] != "-") {
 				getGameObject.SetActive (true);				
-				Dictionary<string, string> 	getDB3 = OwlDataAssetManager.Instance.FindData ("db_avata_icon_list", "id", getDB[i][string.Format ("a_id_{0}", j)])[0];
+				Dictionary<string, string> 	icon_info = OwlDataAssetManager.Instance.FindData ("db_avata_icon_list", "id", getDB[i][string.Format ("a_id_{0}", j)])[0];
 				
 				CollectionBook_Icon	getScript	= getGameObject.GetComponent<CollectionBook_Icon>();
 				tk2dBaseSprite		getSprite	= getGameObject.GetComponent<tk2dBaseSprite>();
 				
 				// Type "2" icons come from the mix sprite collection, all others from the mand
 				// collection.
-				if (getDB3 ["m_type"] == "2") {
+				if (icon_info ["m_type"] == "2") {
 					getSprite.SetSprite (Memory.Instance.Asset_icon_mix_asset_col as tk2dSpriteCollectionData, 0);
 				} else {
 					getSprite.SetSprite (Memory.Instance.Asset_icon_mand_asset_col as tk2dSpriteCollectionData, 0);
@@ -139,18 +139,18 @@ public class CollectionBook_Mandrake : MonoBehaviour {
 				
 				//set auth number back
 				getScript.item_id = getDB[i][string.Format("a_id_{0}", j)].ToInt();
-				getScript.mandrake_id = getDB3 ["m_id"].ToInt();
-				getScript.mandrake_type = getDB3 ["m_type"].ToInt();
+				getScript.mandrake_id = icon_info ["m_id"].ToInt();
+				getScript.mandrake_type = icon_info ["m_type"].ToInt();
 				getScript.item_type = "mand";
 				getScript.return_object = set_return_obj;
 				getScript.return_sendmsg = set_send_msg;
 				getScript.close_win = gameObject;
 				
 				//show/hide sprite
-				int g_count = msystem.GetMandCount (getDB3 ["m_type"].ToInt (), getDB3 ["m_id"].ToInt ());
+				int g_count = msystem.GetMandCount (icon_info ["m_type"].ToInt (), icon_info ["m_id"].ToInt ());
 				if (g_count > 0 || msystem.SettingDevLoad ("Content_Free") == "0") {
 					getScript.touched = true;
-					getSprite.SetSprite (getDB3 ["icon"]);
+					getSprite.SetSprite (icon_info ["icon"]);
 				} else {
 					getScript.touched = false;
 					// Unowned s_type "1" slots are hidden, which agrees with the filter used when
@@ -161,11 +161,11 @@ public class CollectionBook_Mandrake : MonoBehaviour {
 						// 획득 후 순위 변경에 의해 인덱스 새로 정렬
 						getGameObject.SetActive (false);
 					} else {
-						if (getDB3 ["m_type"] == "0") {
+						if (icon_info ["m_type"] == "0") {
 							getSprite.SetSprite ("mandrake_n_empty");
-						} else if (getDB3 ["m_type"] == "1") {
+						} else if (icon_info ["m_type"] == "1") {
 							getSprite.SetSprite ("mandrake_r_empty");
-						} else if (getDB3 ["m_type"] == "2") {
+						} else if (icon_info ["m_type"] == "2") {
 							getSprite.SetSprite ("mandrake_n_empty");
 						}
 					}

@@ -190,9 +190,9 @@ public class CollectionBook_Story : MonoBehaviour {
 	/// Switching category destroys this screen and opens a fresh one with the new category rather
 	/// than rebuilding in place; pressing the current category does nothing.
 	/// </summary>
-	void ViewCate(GameObject btn_name)
+	void ViewCate(GameObject btn)
 	{
-		switch(btn_name.name)
+		switch(btn.name)
 		{
 		case "Button_0":
 			if (set_cate != "0") {

@@ -12,7 +12,7 @@ public class Friend_GetList : MonoBehaviour
 	/// These are the uuids of friends flagged as having an exploration-help reward; if any are
 	/// present, one claim request is sent after the request count loads.
 	/// </summary>
-	private List<string> SetTamhumPresent = new List<string>();
+	private List<string> TamhumPresentUuids = new List<string>();
 	
 	// Sprites
 	public GameObject Object_Friend_Grid;
@@ -115,26 +115,26 @@ public class Friend_GetList : MonoBehaviour
 		// The first grid child is the player's own row; friend rows start at child index 1.
 		GameObject self_info = Object_Friend_Grid.transform.FindChild("0_user").gameObject;
 		
-		XmlNodeList nickname_list = xmlUserData.SelectNodes("//cntmandrake");
-		string user_mandcount = nickname_list.Item(0).InnerText;
+		XmlNodeList node_list = xmlUserData.SelectNodes("//cntmandrake");
+		string user_mandcount = node_list.Item(0).InnerText;
 
-		nickname_list = xmlUserData.SelectNodes("//cntillust");
-		string user_illustcount = nickname_list.Item(0).InnerText;
+		node_list = xmlUserData.SelectNodes("//cntillust");
+		string user_illustcount = node_list.Item(0).InnerText;
 		
-		nickname_list = xmlUserData.SelectNodes("//nickname");
-		Memory.Instance.user_nick = nickname_list.Item(0).InnerText;
+		node_list = xmlUserData.SelectNodes("//nickname");
+		Memory.Instance.user_nick = node_list.Item(0).InnerText;
 		
-		nickname_list = xmlUserData.SelectNodes("//comment");
-		Memory.Instance.user_comment = nickname_list.Item(0).InnerText;
+		node_list = xmlUserData.SelectNodes("//comment");
+		Memory.Instance.user_comment = node_list.Item(0).InnerText;
 		
-		nickname_list = xmlUserData.SelectNodes("//avata");
-		Memory.Instance.user_avataid = nickname_list.Item(0).InnerText;
+		node_list = xmlUserData.SelectNodes("//avata");
+		Memory.Instance.user_avataid = node_list.Item(0).InnerText;
 		
-		nickname_list = xmlUserData.SelectNodes("//avataillust");
-		Memory.Instance.user_illustid = nickname_list.Item(0).InnerText;
+		node_list = xmlUserData.SelectNodes("//avataillust");
+		Memory.Instance.user_illustid = node_list.Item(0).InnerText;
 		
-		nickname_list = xmlUserData.SelectNodes("//badge_id");
-		Memory.Instance.user_badge_id = nickname_list.Item(0).InnerText;
+		node_list = xmlUserData.SelectNodes("//badge_id");
+		Memory.Instance.user_badge_id = node_list.Item(0).InnerText;
 
 		if(Memory.Instance.user_avataid == "0")
 			Memory.Instance.user_avataid = "1";		
@@ -206,7 +206,7 @@ public class Friend_GetList : MonoBehaviour
 				// The kept document is marked, so the rebuild from the delete toggle does not add
 				// the same uuid again.
 				if(f_tam_present == "1") {
-					SetTamhumPresent.Add(f_uuid);
+					TamhumPresentUuids.Add(f_uuid);
 					f_list.Item(_index - 1).Attributes.GetNamedItem("is_explore_help_reward").Value = "0";
 				}
 				
@@ -250,11 +250,11 @@ public class Friend_GetList : MonoBehaviour
 		if(lastLogin != "null")
 		{
 			int lastDay = 0;
-			float DayDiff = System.Convert.ToSingle(lastLogin);
+			float MinuteDiff = System.Convert.ToSingle(lastLogin);
 			string DayText = string.Empty; 
 			// The value is treated as minutes: 2880 gives 2 days, under 1440 gives the "today"
 			// text, and 8 or more days is capped at 7.
-			lastDay = Mathf.FloorToInt((DayDiff / 60 / 24));
+			lastDay = Mathf.FloorToInt((MinuteDiff / 60 / 24));
 		
 			if(lastDay < 1) {
 				DayText = msystem.TextLoad(116);
@@ -270,28 +270,28 @@ public class Friend_GetList : MonoBehaviour
 		if(present_send != "null")
 		{
 			GameObject present_button = Slot.transform.FindChild("present_send").gameObject;
-			tk2dBaseSprite present_Txt = present_button.GetComponent<tk2dBaseSprite>();
+			tk2dBaseSprite present_sprite = present_button.GetComponent<tk2dBaseSprite>();
 			if(present_send == "0")
 			{
-				present_Txt.SetSprite("UI_Btn_present_send");
+				present_sprite.SetSprite("UI_Btn_present_send");
 				// A zero-size collider makes a gift that has already been sent impossible to tap,
 				// while the sprite stays visible.
-				present_Txt.GetComponent<BoxCollider>().size = new Vector3(70.0f, 70.0f, 1.0f);
+				present_sprite.GetComponent<BoxCollider>().size = new Vector3(70.0f, 70.0f, 1.0f);
 			} else {
-				present_Txt.SetSprite("UI_Btn_present_sended");
-				present_Txt.GetComponent<BoxCollider>().size = new Vector3(0.0f, 0.0f, 0.0f);
+				present_sprite.SetSprite("UI_Btn_present_sended");
+				present_sprite.GetComponent<BoxCollider>().size = new Vector3(0.0f, 0.0f, 0.0f);
 			}
 			present_button.SetActive(!Mode_delete);
 			
-			GameObject present_button1 = Slot.transform.FindChild("present_take").gameObject;
+			GameObject present_take_button = Slot.transform.FindChild("present_take").gameObject;
 			if (present_take == "0") {
-				present_button1.SetActive(false);
+				present_take_button.SetActive(false);
 			} else {
 				Memory.Instance.WaterGetCount ++;
-				present_button1.SetActive(true);
+				present_take_button.SetActive(true);
 				// The first SetActive is overridden by this one, so in delete mode the collect
 				// button is hidden but still counted.
-				present_button1.SetActive(!Mode_delete);
+				present_take_button.SetActive(!Mode_delete);
 			}
 			
 			Slot.transform.FindChild("user_del").gameObject.SetActive(Mode_delete);
@@ -329,7 +329,7 @@ public class Friend_GetList : MonoBehaviour
 			Object_Request_Badge.SetActive(false);
 		}
 		
-		if(SetTamhumPresent.Count > 0)
+		if(TamhumPresentUuids.Count > 0)
 			TamhumPresentGet();
 		else {
 			GameObject.Find("mainControl").GetComponent<Main_Control>().CloseLoading();
@@ -361,7 +361,7 @@ public class Friend_GetList : MonoBehaviour
 	
 	private void TamhumPresentGetComplete (RecvHelpExploreRewardResult result)
 	{
-		SetTamhumPresent.Clear();
+		TamhumPresentUuids.Clear();
 		GameObject.Find("mainControl").GetComponent<Main_Control>().CloseLoading();
 		GetComponent<PlayMakerFSM>().Fsm.Event("show_win");
 		

@@ -20,9 +20,9 @@ public class Friend_Illust : MonoBehaviour
 			illust_name = "illust_avata_0";
 			illust_ver = msystem.SettingLoad("illust_0_ver");
 		} else {
-			Dictionary<int, Dictionary<string, string>> a_UIData = OwlDataAssetComponent.OwlDataAssetManager.Instance.FindData("db_illust_list_v2","id", illust_id);
-			illust_name = a_UIData[0]["illust_avata"];
-			illust_ver = a_UIData[0]["ver"];
+			Dictionary<int, Dictionary<string, string>> a_illustData = OwlDataAssetComponent.OwlDataAssetManager.Instance.FindData("db_illust_list_v2","id", illust_id);
+			illust_name = a_illustData[0]["illust_avata"];
+			illust_ver = a_illustData[0]["ver"];
 		}
 
 		string fname = string.Format("file://{0}/{1}.png", Application.persistentDataPath, illust_name);

@@ -114,14 +114,14 @@ public class House_Panel : MonoBehaviour
     {
         this.load_house_col = tmp_AssetBundle.Load("atlas_house_hiru", typeof (tk2dSpriteCollectionData));
         var tmp_assetNew = (tk2dSpriteCollectionData) this.load_house_col;
-        var tmp_objList = new List<object>();
-        var tmp_objList2 = new List<object>();
+        var tmp_atlasList = new List<object>();
+        var tmp_materialList = new List<object>();
         for (int i = 0; i < tmp_assetNew.textures.Length; i++)
         {
             // These loads run once for each texture in the collection, using the names atlasN and
             // "atlasN material".
-            tmp_objList.Add(tmp_AssetBundle.Load(string.Format("atlas{0}", i)));
-            tmp_objList2.Add(tmp_AssetBundle.Load(string.Format("atlas{0} material", i)));
+            tmp_atlasList.Add(tmp_AssetBundle.Load(string.Format("atlas{0}", i)));
+            tmp_materialList.Add(tmp_AssetBundle.Load(string.Format("atlas{0} material", i)));
         }
         Memory.Instance.get_AssetBundle_HouseBG = tmp_AssetBundle;
         this.GetLoadSetingData();
@@ -131,12 +131,12 @@ public class House_Panel : MonoBehaviour
     {
         this.load_house_col = tmp_AssetBundle.Load("atlas_house_yoru", typeof (tk2dSpriteCollectionData));
         var tmp_assetNew = (tk2dSpriteCollectionData) this.load_house_col;
-        var tmp_objList = new List<object>();
-        var tmp_objList2 = new List<object>();
+        var tmp_atlasList = new List<object>();
+        var tmp_materialList = new List<object>();
         for (int i = 0; i < tmp_assetNew.textures.Length; i++)
         {
-            tmp_objList.Add(tmp_AssetBundle.Load(string.Format("atlas{0}", i)));
-            tmp_objList2.Add(tmp_AssetBundle.Load(string.Format("atlas{0} material", i)));
+            tmp_atlasList.Add(tmp_AssetBundle.Load(string.Format("atlas{0}", i)));
+            tmp_materialList.Add(tmp_AssetBundle.Load(string.Format("atlas{0} material", i)));
         }
         Memory.Instance.get_AssetBundle_HouseBG = tmp_AssetBundle;
         this.GetLoadSetingData();
@@ -172,11 +172,11 @@ public class House_Panel : MonoBehaviour
         }
         else
         {
-            var tmp_data2 = OwlDataAssetManager.Instance.FindData("db_avata_icon_list", "id", Memory.Instance.user_avataid);
-            var tmp_data3 = msystem.GetMandrakeData(tmp_data2[0]["m_type"], tmp_data2[0]["m_id"]);
-            if (tmp_data2[0]["m_type"] != "2")
+            var tmp_avataData = OwlDataAssetManager.Instance.FindData("db_avata_icon_list", "id", Memory.Instance.user_avataid);
+            var tmp_avataMand = msystem.GetMandrakeData(tmp_avataData[0]["m_type"], tmp_avataData[0]["m_id"]);
+            if (tmp_avataData[0]["m_type"] != "2")
             {
-                this.setShowGroupList.Add(tmp_data3["group"]);
+                this.setShowGroupList.Add(tmp_avataMand["group"]);
                 this.setShowGroupType.Add("normal");
             }
 
@@ -225,15 +225,15 @@ public class House_Panel : MonoBehaviour
         this.Asset_ani_group_clip.Add(this.setShowGroupList[this.now_load_group],
             tmp_AssetBundle.Load("clip", typeof (tk2dSpriteAnimation)) as tk2dSpriteAnimation);
         var tmp_assetNew = (tk2dSpriteCollectionData) this.Asset_ani_group_col[this.now_load_group];
-        var tmp_objList = new List<object>();
-        var tmp_objList2 = new List<object>();
+        var tmp_atlasList = new List<object>();
+        var tmp_materialList = new List<object>();
         for (int i = 0; i < tmp_assetNew.textures.Length; i++)
         {
-            tmp_objList.Add(tmp_AssetBundle.Load(string.Format("atlas{0}", i)));
-            tmp_objList2.Add(tmp_AssetBundle.Load(string.Format("atlas{0} material", i)));
+            tmp_atlasList.Add(tmp_AssetBundle.Load(string.Format("atlas{0}", i)));
+            tmp_materialList.Add(tmp_AssetBundle.Load(string.Format("atlas{0} material", i)));
         }
-        this.Asset_ani_group_asset_atlas.Add(tmp_objList);
-        this.Asset_ani_group_asset_mat.Add(tmp_objList2);
+        this.Asset_ani_group_asset_atlas.Add(tmp_atlasList);
+        this.Asset_ani_group_asset_mat.Add(tmp_materialList);
         // The slot index is the load order. Only indexes 0 to 3 are stored, which matches the cap
         // of four shown groups.
         switch (this.now_load_group)
@@ -300,15 +300,15 @@ public class House_Panel : MonoBehaviour
         this.Asset_ani_group_clip.Add(this.getLoadMixMandrakeGroup,
             tmp_AssetBundle.Load("clip", typeof (tk2dSpriteAnimation)) as tk2dSpriteAnimation);
         var tmp_assetNew = (tk2dSpriteCollectionData) this.Asset_ani_group_col[this.now_load_group];
-        var tmp_objList = new List<object>();
-        var tmp_objList2 = new List<object>();
+        var tmp_atlasList = new List<object>();
+        var tmp_materialList = new List<object>();
         for (int i = 0; i < tmp_assetNew.textures.Length; i++)
         {
-            tmp_objList.Add(tmp_AssetBundle.Load(string.Format("atlas{0}", i)));
-            tmp_objList2.Add(tmp_AssetBundle.Load(string.Format("atlas{0} material", i)));
+            tmp_atlasList.Add(tmp_AssetBundle.Load(string.Format("atlas{0}", i)));
+            tmp_materialList.Add(tmp_AssetBundle.Load(string.Format("atlas{0} material", i)));
         }
-        this.Asset_ani_group_asset_atlas.Add(tmp_objList);
-        this.Asset_ani_group_asset_mat.Add(tmp_objList2);
+        this.Asset_ani_group_asset_atlas.Add(tmp_atlasList);
+        this.Asset_ani_group_asset_mat.Add(tmp_materialList);
         Memory.Instance.get_AssetBundle_AniGroup_5 = tmp_AssetBundle;
         this.LoadVoiceDotAsset();
     }
@@ -336,45 +336,45 @@ public class House_Panel : MonoBehaviour
         // The same voice asset can appear in the normal, rare and mix tables. Clips are added
         // under their voice_dot name only the first time, so a name shared across tables keeps the
         // first clip loaded.
-        Dictionary<int, Dictionary<string, string>> tmp_data =
+        Dictionary<int, Dictionary<string, string>> tmp_normalData =
             OwlDataAssetManager.Instance.FindData("db_mand_list_normal", "voice_dot_asset",
                 Memory.Instance.VoiceDotCount[Memory.Instance.get_AssetBundle_VoiceDot.Count]);
-        if (tmp_data != null)
+        if (tmp_normalData != null)
         {
-            for (int i = 0; i < tmp_data.Count; i++)
+            for (int i = 0; i < tmp_normalData.Count; i++)
             {
-                if (!Memory.Instance.VoiceDot.ContainsKey(tmp_data[i]["voice_dot"]))
+                if (!Memory.Instance.VoiceDot.ContainsKey(tmp_normalData[i]["voice_dot"]))
                 {
-                    Memory.Instance.VoiceDot.Add(tmp_data[i]["voice_dot"],
-                        tmp_AssetBundle.Load(tmp_data[i]["voice_dot"]) as AudioClip);
+                    Memory.Instance.VoiceDot.Add(tmp_normalData[i]["voice_dot"],
+                        tmp_AssetBundle.Load(tmp_normalData[i]["voice_dot"]) as AudioClip);
                 }
             }
         }
-        Dictionary<int, Dictionary<string, string>> tmp_data2 =
+        Dictionary<int, Dictionary<string, string>> tmp_rareData =
             OwlDataAssetManager.Instance.FindData("db_mand_list_rare", "voice_dot_asset",
                 Memory.Instance.VoiceDotCount[Memory.Instance.get_AssetBundle_VoiceDot.Count]);
-        if (tmp_data2 != null)
+        if (tmp_rareData != null)
         {
-            for (int i = 0; i < tmp_data2.Count; i++)
+            for (int i = 0; i < tmp_rareData.Count; i++)
             {
-                if (!Memory.Instance.VoiceDot.ContainsKey(tmp_data2[i]["voice_dot"]))
+                if (!Memory.Instance.VoiceDot.ContainsKey(tmp_rareData[i]["voice_dot"]))
                 {
-                    Memory.Instance.VoiceDot.Add(tmp_data2[i]["voice_dot"],
-                        tmp_AssetBundle.Load(tmp_data2[i]["voice_dot"]) as AudioClip);
+                    Memory.Instance.VoiceDot.Add(tmp_rareData[i]["voice_dot"],
+                        tmp_AssetBundle.Load(tmp_rareData[i]["voice_dot"]) as AudioClip);
                 }
             }
         }
-        Dictionary<int, Dictionary<string, string>> tmp_data3 =
+        Dictionary<int, Dictionary<string, string>> tmp_mixData =
             OwlDataAssetManager.Instance.FindData("db_mand_list_mix", "voice_dot_asset",
                 Memory.Instance.VoiceDotCount[Memory.Instance.get_AssetBundle_VoiceDot.Count]);
-        if (tmp_data3 != null)
+        if (tmp_mixData != null)
         {
-            for (int i = 0; i < tmp_data3.Count; i++)
+            for (int i = 0; i < tmp_mixData.Count; i++)
             {
-                if (!Memory.Instance.VoiceDot.ContainsKey(tmp_data3[i]["voice_dot"]))
+                if (!Memory.Instance.VoiceDot.ContainsKey(tmp_mixData[i]["voice_dot"]))
                 {
-                    Memory.Instance.VoiceDot.Add(tmp_data3[i]["voice_dot"],
-                        tmp_AssetBundle.Load(tmp_data3[i]["voice_dot"]) as AudioClip);
+                    Memory.Instance.VoiceDot.Add(tmp_mixData[i]["voice_dot"],
+                        tmp_AssetBundle.Load(tmp_mixData[i]["voice_dot"]) as AudioClip);
                 }
             }
         }

@@ -387,17 +387,17 @@ public class House_Panel_Mix : MonoBehaviour {
                 {
                     // Each child slot reads the column mix_id_1, mix_id_2 and so on in order. A
                     // "-" means the slot is empty.
-                    string tmp_page_object_name = tmp_houseData[cx]["mix_id_"+(bx+1)]  ;
+                    string tmp_mix_id = tmp_houseData[cx]["mix_id_"+(bx+1)]  ;
                     
-                    if(tmp_page_object_name!="-")
+                    if(tmp_mix_id!="-")
                     {
                         // A decoration is shown only if the player owns that character. Otherwise
                         // its slot is hidden.
-                        if(msystem.GetMandCount(2,tmp_page_object_name.ToInt())>0)
+                        if(msystem.GetMandCount(2,tmp_mix_id.ToInt())>0)
                         {
                             tk2dBaseSprite tmp_sp = tmpFrameSprite.transform.GetChild(bx).GetComponent<tk2dBaseSprite>();
                             tmp_sp.SetSprite(load_object_col as tk2dSpriteCollectionData,
-                            OwlDataAssetManager.Instance.GetDataById ("db_mand_list_mix", "object_name",tmp_page_object_name )
+                            OwlDataAssetManager.Instance.GetDataById ("db_mand_list_mix", "object_name",tmp_mix_id )
                              ) ;
                         }
                         else

@@ -159,11 +159,11 @@ public class Shop_Store_Main : MonoBehaviour
 		ShowShopList();
 	}
 	
-	void ViewCate(GameObject btn_name)                      // 카테고리 선택
+	void ViewCate(GameObject btn)                      // 카테고리 선택
 	{
 		GameObject.Find("soundControl").GetComponent<System_Sound>().PlaySE_ID( 2 );
 		
-		switch(btn_name.name)
+		switch(btn.name)
 		{
 		case "Button_0" : NowCategori = 0; break;
 		case "Button_1" : NowCategori = 1; break;

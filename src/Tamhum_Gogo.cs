@@ -120,15 +120,15 @@ public class Tamhum_Gogo : MonoBehaviour {
 		
 		Main_Label_TitleText.Text = getTamhumDB[0]["name"];
 		
-		string setName = OwlDataAssetManager.Instance.GetDataById("db_tamhum_map","area_name",getTamhumDB[0]["area_id"]);
+		string setAreaName = OwlDataAssetManager.Instance.GetDataById("db_tamhum_map","area_name",getTamhumDB[0]["area_id"]);
 		// "avata" means the player's own avatar went on the expedition, so the title uses the
 		// player's nickname instead of a character name.
 		if(getTamhumDB[0]["go_mand_id"] == "avata") {
-			Main_Label_RewardText.Text = string.Format(msystem.TextLoad(266),@WWW.UnEscapeURL(Memory.Instance.user_nick),setName);
+			Main_Label_RewardText.Text = string.Format(msystem.TextLoad(266),@WWW.UnEscapeURL(Memory.Instance.user_nick),setAreaName);
 		} else {
 			Dictionary<string,string> getData = msystem.GetMandrakeData("0",getTamhumDB[0]["go_mand_id"]);
-			string setVoiceDot = string.Format("{0} {1}",getData["character_title"],getData["character_name"]);
-			Main_Label_RewardText.Text = string.Format(msystem.TextLoad(266),setVoiceDot,setName);
+			string setCharaName = string.Format("{0} {1}",getData["character_title"],getData["character_name"]);
+			Main_Label_RewardText.Text = string.Format(msystem.TextLoad(266),setCharaName,setAreaName);
 		}
 
 		// The end time is rebuilt from the server's remaining seconds against the local clock.
@@ -161,22 +161,22 @@ public class Tamhum_Gogo : MonoBehaviour {
 					setData.Add("user_avata" , Memory.Instance.user_avataid);
 					
 					Dictionary<int,Dictionary<string,string>> getAvataDB = OwlDataAssetManager.Instance.FindData("db_avata_icon_list","id",Memory.Instance.user_avataid);
-					Dictionary<string,string> getMandrakeList = msystem.GetMandrakeData(getAvataDB[0]["m_type"],getAvataDB[0]["m_id"]);
+					Dictionary<string,string> getMandrakeData = msystem.GetMandrakeData(getAvataDB[0]["m_type"],getAvataDB[0]["m_id"]);
 					if(getAvataDB[0]["type"] == "mix") {
-						setData.Add("user_chara" , getMandrakeList["id"]);
+						setData.Add("user_chara" , getMandrakeData["id"]);
 						setData.Add("user_avata_type" , "mix");
 					} else {
 						setData.Add("user_chara" , msystem.GetNormalMandIDfromAvata(Memory.Instance.user_avataid));
 						setData.Add("user_avata_type" , "normal");
 					}
 				} else {
-					Dictionary<int,Dictionary<string,string>> getAvataDBCount = OwlDataAssetManager.Instance.FindData("db_avata_icon_list","m_id",getTamhumDB[0]["go_mand_id"]);
+					Dictionary<int,Dictionary<string,string>> getAvataDBList = OwlDataAssetManager.Instance.FindData("db_avata_icon_list","m_id",getTamhumDB[0]["go_mand_id"]);
 					string setAvataToMand = "1";
 					// The last matching avatar entry of type mand with m_type 0 wins. If none
 					// matches, avatar "1" is used.
-					for(int ii=0; ii<getAvataDBCount.Count; ii++) {
-						if(getAvataDBCount[ii]["type"]=="mand" && getAvataDBCount[ii]["m_type"]=="0") {
-							setAvataToMand = getAvataDBCount[ii]["id"];
+					for(int ii=0; ii<getAvataDBList.Count; ii++) {
+						if(getAvataDBList[ii]["type"]=="mand" && getAvataDBList[ii]["m_type"]=="0") {
+							setAvataToMand = getAvataDBList[ii]["id"];
 						}
 					}
 					setData.Add("user_avata" , setAvataToMand);
@@ -196,9 +196,9 @@ public class Tamhum_Gogo : MonoBehaviour {
 				int getAvataNo = result.helper_friend_list[i-1].avata;
 				if(getAvataNo == 0) { getAvataNo = 1; }
 				Dictionary<int,Dictionary<string,string>> getAvataDB = OwlDataAssetManager.Instance.FindData("db_avata_icon_list","id",getAvataNo.ToString());					
-				Dictionary<string,string> getMandrakeList = msystem.GetMandrakeData(getAvataDB[0]["m_type"],getAvataDB[0]["m_id"]);
+				Dictionary<string,string> getMandrakeData = msystem.GetMandrakeData(getAvataDB[0]["m_type"],getAvataDB[0]["m_id"]);
 				if(getAvataDB[0]["type"] == "mix") {
-					setData.Add("user_chara" , getMandrakeList["id"]);
+					setData.Add("user_chara" , getMandrakeData["id"]);
 					setData.Add("user_avata_type" , "mix");
 				} else {
 					setData.Add("user_chara" , msystem.GetNormalMandIDfromAvata(getAvataNo.ToString()));
@@ -223,13 +223,13 @@ public class Tamhum_Gogo : MonoBehaviour {
 		object tmpBGCol = tmp_AssetBundle.Load(string.Format("atlas_story_bg_{0}",getTamhumDB[0]["tamhum_bg_no"]),typeof(tk2dSpriteCollectionData));
 		
 		tk2dSpriteCollectionData tmpAssetBGCol = tmpBGCol as tk2dSpriteCollectionData;
-		List<object> tmpAssetBGCount = new List<object>();
+		List<object> tmpAssetBGTexture = new List<object>();
 		List<object> tmpAssetBGMaterial = new List<object>();
 		
 		// The atlas textures and materials are loaded into lists that are never read. This loads
 		// them from the bundle so the sprite collection can render.
 		for(int i=0; i<tmpAssetBGCol.textures.Length; i++) {
-			tmpAssetBGCount.Add(
+			tmpAssetBGTexture.Add(
 				tmp_AssetBundle.Load(string.Format("atlas{0}",i))
 			);
 			tmpAssetBGMaterial.Add(
@@ -326,10 +326,10 @@ public class Tamhum_Gogo : MonoBehaviour {
 		Asset_Tamhum_Group_col.Add(now_load_group, tmp_AssetBundle.Load(string.Format("ani_group_{0}",now_load_group),typeof(tk2dSpriteCollectionData)));
 		Asset_Tamhum_Group_clip.Add(now_load_group, tmp_AssetBundle.Load(string.Format("clip"),typeof(tk2dSpriteAnimation)));
 		
-		tk2dSpriteCollectionData tmpAssetAniCount = Asset_Tamhum_Group_col[now_load_group] as tk2dSpriteCollectionData;
+		tk2dSpriteCollectionData tmpAssetAniCol = Asset_Tamhum_Group_col[now_load_group] as tk2dSpriteCollectionData;
 		List<object> tmpAsset = new List<object>();
 		List<object> tmpAssetMaterial = new List<object>();
-		for(int i=0; i<tmpAssetAniCount.textures.Length; i++) {
+		for(int i=0; i<tmpAssetAniCol.textures.Length; i++) {
 			tmpAsset.Add(tmp_AssetBundle.Load(string.Format("atlas{0}",i)));
 			tmpAssetMaterial.Add(tmp_AssetBundle.Load(string.Format("atlas{0} material",i)));
 		}
@@ -341,10 +341,10 @@ public class Tamhum_Gogo : MonoBehaviour {
 		Asset_Tamhum_Group_col.Add(now_load_group, tmp_AssetBundle.Load(string.Format("{0}",now_load_group),typeof(tk2dSpriteCollectionData)));
 		Asset_Tamhum_Group_clip.Add(now_load_group, tmp_AssetBundle.Load(string.Format("clip"),typeof(tk2dSpriteAnimation)));
 		
-		tk2dSpriteCollectionData tmpAssetAniCount = Asset_Tamhum_Group_col[now_load_group] as tk2dSpriteCollectionData;
+		tk2dSpriteCollectionData tmpAssetAniCol = Asset_Tamhum_Group_col[now_load_group] as tk2dSpriteCollectionData;
 		List<object> tmpAsset = new List<object>();
 		List<object> tmpAssetMaterial = new List<object>();
-		for(int i=0; i<tmpAssetAniCount.textures.Length; i++) {
+		for(int i=0; i<tmpAssetAniCol.textures.Length; i++) {
 			tmpAsset.Add(tmp_AssetBundle.Load(string.Format("atlas{0}",i)));
 			tmpAssetMaterial.Add(tmp_AssetBundle.Load(string.Format("atlas{0} material",i)));
 		}
@@ -558,14 +558,14 @@ public class Tamhum_Gogo : MonoBehaviour {
 		// Cost is charged per started 30-minute block of remaining time. For example, 61 minutes
 		// left gives ceil(61/30) = 3 blocks times the tamhum_complete_price setting. Once time has
 		// run out, the ceiling gives zero or less.
-		int setMoney = Mathf.CeilToInt(((now_rest_time_check/60)/30)) * msystem.SettingLoad("tamhum_complete_price").ToInt();
+		int setPrice = Mathf.CeilToInt(((now_rest_time_check/60)/30)) * msystem.SettingLoad("tamhum_complete_price").ToInt();
 		
 		List<string> setPriceList = new List<string>();
 		// Element 0 is the currency type and element 1 is the amount. TamhumNowCompleteConfirm
 		// reads them back by these positions, and the type also selects the shop message via
 		// TextLoad(type + 30).
 		setPriceList.Add("2");
-		setPriceList.Add(setMoney.ToString());
+		setPriceList.Add(setPrice.ToString());
 		
 		GameObject.Find("mainControl").GetComponent<Main_Control>().ConfirmMoney(setPriceList, msystem.TextLoad(241), msystem.TextLoad(3), gameObject , "TamhumNowCompleteConfirm", "ConfirmCancel");
 	}
@@ -719,12 +719,12 @@ public class Tamhum_Gogo : MonoBehaviour {
 		FriendInfo_IllustCount.text = setUserList[chara_obj.name.ToInt()-1]["user_illust_count"];
 		FriendInfo_UserName.Text = WWW.UnEscapeURL(setUserList[chara_obj.name.ToInt()-1]["user_nick"]);
 		Dictionary<int,Dictionary<string,string>> getAvataDB2 = OwlDataAssetManager.Instance.FindData("db_avata_icon_list","id",setAvata);						
-		Dictionary<string,string> getNowMandList = msystem.GetMandrakeData(getAvataDB2[0]["m_type"],getAvataDB2[0]["m_id"]);
-		FriendInfo_UserComment.Text = getNowMandList["character_title"]+" "+getNowMandList["character_name"];
+		Dictionary<string,string> getNowMandData = msystem.GetMandrakeData(getAvataDB2[0]["m_type"],getAvataDB2[0]["m_id"]);
+		FriendInfo_UserComment.Text = getNowMandData["character_title"]+" "+getNowMandData["character_name"];
 		
 		// play voice dot
-		if(getNowMandList["voice_dot"] != "-") {
-			GameObject.Find("soundControl").GetComponent<System_Sound>().PlaySE_VoiceDot(getNowMandList["voice_dot"]);
+		if(getNowMandData["voice_dot"] != "-") {
+			GameObject.Find("soundControl").GetComponent<System_Sound>().PlaySE_VoiceDot(getNowMandData["voice_dot"]);
 		}	
 		
 		// Helpers store is_my_friend as bool.ToString(), which gives "True" or "False". The player

@@ -52,7 +52,7 @@ public class Tamhum_List : MonoBehaviour {
         // later removes by that same index.
         get_list = OwlDataAssetManager.Instance.FindData("db_tamhum_list", "area_id", area_id);
         Label_AreaTitle.Text = OwlDataAssetManager.Instance.GetDataById("db_tamhum_map", "area_name", area_id);
-        List<int> just_int = new List<int>();
+        List<int> remove_indexes = new List<int>();
 
         // In the exploration area a trip is shown only while its event is enabled. Elsewhere, a
         // trip with limit "0" is hidden once it has already been done.
@@ -67,19 +67,19 @@ public class Tamhum_List : MonoBehaviour {
                 }
                 else
                 {
-                    just_int.Add(i);
+                    remove_indexes.Add(i);
                     continue;
                 }
             }
             //누구나 여행온천은 1회만 출력한다
             //이미 여행온천을 가지고 있는 tam_id 는 그냥 생략한다
             if(get_list[i]["limit"] == "0" && msystem.LoadTamhumData(tam_id)>0)
-                just_int.Add(i);
+                remove_indexes.Add(i);
         }
 
         // Removal happens after the scan, so the index keys read during the loop stay valid while
         // it runs.
-        foreach (var index in just_int)
+        foreach (var index in remove_indexes)
         {
             get_list.Remove(index);
         }

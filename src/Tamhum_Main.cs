@@ -88,11 +88,11 @@ public class Tamhum_Main : MonoBehaviour {
             //border가 1024기준과 2048기준이 다르므로 2배곱하여 업데이트를 맞춰준다
             current_go.transform.localPosition = new Vector3(pos_world_db[i]["pos_x"].ToSingle() * 2, pos_world_db[i]["pos_y"].ToSingle() * 2, -10);
             //지역별로 exact한 갯수를 체크한다
-            var other_db = OwlDataAssetManager.Instance.FindData("db_tamhum_list", "area_id", pos_world_db[i]["id"]);
+            var area_tamhum_db = OwlDataAssetManager.Instance.FindData("db_tamhum_list", "area_id", pos_world_db[i]["id"]);
             var count = 0;
-            for (int j = 0; j < other_db.Count; j++)
+            for (int j = 0; j < area_tamhum_db.Count; j++)
             {
-                if (msystem.CheckJoGun(other_db[j]))
+                if (msystem.CheckJoGun(area_tamhum_db[j]))
                     count++;
             }
 

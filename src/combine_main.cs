@@ -64,20 +64,20 @@ public class combine_main : MonoBehaviour
 			Panel_Unlock.SetActive(false);
 			Panel_Main.SetActive(true);
 
-			int t1 = msystem.GetItemHaveCount(141);
-			if(t1 > 0)
+			int ticketBCount = msystem.GetItemHaveCount(141);
+			if(ticketBCount > 0)
 			{
 				Ticket_B_Icon.SetActive(true);
-				Ticket_B_Count.text = t1.ToString();
+				Ticket_B_Count.text = ticketBCount.ToString();
 			}
 			else
 				Ticket_B_Icon.SetActive(false);
 
-			int t2 = msystem.GetItemHaveCount(142);
-			if(t2 > 0)
+			int ticketSCount = msystem.GetItemHaveCount(142);
+			if(ticketSCount > 0)
 			{
 				Ticket_S_Icon.SetActive(true);
-				Ticket_S_Count.text = t2.ToString();
+				Ticket_S_Count.text = ticketSCount.ToString();
 			}
 			else
 				Ticket_S_Icon.SetActive(false);
@@ -115,16 +115,16 @@ public class combine_main : MonoBehaviour
 	// 쿨타임 데이터
 	void LoadCooltimeData(System.Xml.XmlDocument xmldata)
 	{
-		System.Xml.XmlNodeList itemList2 = xmldata.SelectNodes("//row");
+		System.Xml.XmlNodeList nodes = xmldata.SelectNodes("//row");
 
-		for (int i = 0 ; i < itemList2.Count ; i++)
+		for (int i = 0 ; i < nodes.Count ; i++)
 		{
-			string t1 = itemList2.Item(i).Attributes.GetNamedItem("id").Value;
-			string t2 = itemList2.Item(i).Attributes.GetNamedItem("endtime_scalar_origin").Value;
-			string t3 = itemList2.Item(i).Attributes.GetNamedItem("resttime_scalar").Value;
-			string t4 = itemList2.Item(i).Attributes.GetNamedItem("item_id").Value;
+			string cooltime_id = nodes.Item(i).Attributes.GetNamedItem("id").Value;
+			string endtime_origin = nodes.Item(i).Attributes.GetNamedItem("endtime_scalar_origin").Value;
+			string resttime_scalar = nodes.Item(i).Attributes.GetNamedItem("resttime_scalar").Value;
+			string item_id = nodes.Item(i).Attributes.GetNamedItem("item_id").Value;
 
-			msystem.SaveCoolTimeFromServer(t1.ToInt(),t3,t2,t4);
+			msystem.SaveCoolTimeFromServer(cooltime_id.ToInt(),resttime_scalar,endtime_origin,item_id);
 		}
 
 		GameObject.Find("mainControl").GetComponent<Main_Control>().CloseLoading();

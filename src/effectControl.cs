@@ -37,12 +37,12 @@ public void Fx_Dust (Vector3 gen_pos)
 
 
 
-	public void Fx_Mandrake(Transform pos_vector , string sprite_name){
+	public void Fx_Mandrake(Transform pos_transform , string sprite_name){
 				
 				m_EffectPool.Prepare ();
 
 				// Moves the effect 200 units toward the camera so it draws in front of the plant.
-				Vector3 pos_created = pos_vector.position + new Vector3 (0, 0, -200);
+				Vector3 pos_created = pos_transform.position + new Vector3 (0, 0, -200);
 
 				GameObject _fx_ps_dust= m_EffectPool.GetObject_Dust();
 				GameObject _fx_mandrake = m_EffectPool.GetObject_Mandrake();
@@ -71,8 +71,8 @@ public void Fx_Rain(){
 		Instantiate (Fx_SprinklerRain, new Vector3 (0, 500, -80), Quaternion.identity);
 }
 
-public void Fx_WaterCanUse(Transform pos_vector , float pos_up){
-				Vector3 pos_created = pos_vector.position;
+public void Fx_WaterCanUse(Transform pos_transform , float pos_up){
+				Vector3 pos_created = pos_transform.position;
 			pos_created.y += 20;
 			pos_created.z -= pos_up;
 
