@@ -25,7 +25,7 @@ public class Account_Main : MonoBehaviour {
 			
 			if(get_type == "title")
 			{
-			    GameObject.Find("TitlePanel").GetComponent<title_gamestart>().LoadDataFacebook(sApllit[1], sApllit[2], 1, null);
+			    GameObject.Find("TitlePanel").GetComponent<title_gamestart>().LoginAccount(sApllit[1], sApllit[2], 1, null);
 			 CloseWin();
 		    }
 			else if(get_type == "menu")
@@ -168,7 +168,7 @@ public class Account_Main : MonoBehaviour {
 			
 			if(get_type == "title")
 			{
-			    GameObject.Find("TitlePanel").GetComponent<title_gamestart>().LoadDataFacebook(sApllit[1], sApllit[2], 1, null);
+			    GameObject.Find("TitlePanel").GetComponent<title_gamestart>().LoginAccount(sApllit[1], sApllit[2], 1, null);
 				CloseWin();
 			}else if(get_type == "menu")
 			{

@@ -37,7 +37,7 @@ public class Account_ResetPass : MonoBehaviour {
 	void Login() {
 		GameObject.Find("soundControl").GetComponent<System_Sound>().PlaySE_ID(2);
 		if(Alert(string.IsNullOrEmpty(input_userid.value), 193) || Alert(string.IsNullOrEmpty(input_password.value), 194)) return;
-		GameObject.Find("TitlePanel").GetComponent<title_gamestart>().LoadDataFacebook(input_userid.value, scr_PasswordEnc.GetEncPassword(input_password.value), 2, null);
+		GameObject.Find("TitlePanel").GetComponent<title_gamestart>().LoginAccount(input_userid.value, scr_PasswordEnc.GetEncPassword(input_password.value), 2, null);
 		CloseWin();
 	}
 
@@ -71,7 +71,7 @@ public class Account_ResetPass : MonoBehaviour {
 		string pw = input_resetpw1.value;
 		if(Alert(string.IsNullOrEmpty(input_userid.value), 193) || Alert(string.IsNullOrEmpty(input_answer.value), 258)
 		   || Alert(pw.Length < 4, 194) || Alert(!msystem.IsEnableString(pw, "!@#$%^&*"), 195) || Alert(pw != input_resetpw2.value, 208)) return;
-		GameObject.Find("TitlePanel").GetComponent<title_gamestart>().LoadDataFacebook(input_userid.value, scr_PasswordEnc.GetEncPassword(pw), 2, scr_PasswordEnc.GetEncPassword(input_answer.value));
+		GameObject.Find("TitlePanel").GetComponent<title_gamestart>().LoginAccount(input_userid.value, scr_PasswordEnc.GetEncPassword(pw), 2, scr_PasswordEnc.GetEncPassword(input_answer.value));
 		CloseWin();
 	}
 }

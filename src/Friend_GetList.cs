@@ -86,7 +86,7 @@ public class Friend_GetList : MonoBehaviour
 			// Collecting is refused when gifts waiting on the list plus pots already owned would
 			// exceed the friend water limit. For example, 3 waiting + 8 owned against a limit of
 			// 10 gives 11, which shows the alert.
-			if (Memory.Instance.WaterGetCount + msystem.GetItemHaveCount(Memory.Instance.WateringPotSlotID) > msystem.SettingLoad("water_limit_from_friend").ToInt()) {
+			if (Memory.Instance.WaterGetCount + msystem.GetItemHaveCount(Memory.Instance.WateringPotItemID) > msystem.SettingLoad("water_limit_from_friend").ToInt()) {
 				GameObject.Find("mainControl").GetComponent<Main_Control>().Alert(msystem.TextLoad(145), msystem.TextLoad(3), 0);
 			} else {
 				GetComponent<Friend_Present>().PresentTakeAll();
@@ -169,7 +169,7 @@ public class Friend_GetList : MonoBehaviour
 		Memory.Instance.friendcount = System.Convert.ToInt32(loadXmlData.SelectNodes("//friend_count").Item(0).InnerText);
 		Memory.Instance.friendMax = System.Convert.ToInt32(xmlFriendList.SelectNodes("//maxfriend_count").Item(0).InnerText);
 		Object_Friend_Count.Text = string.Format("{0} / {1}", Memory.Instance.friendcount, Memory.Instance.friendMax);
-		Object_Water_Count.Text = string.Format("{0} / {1}", msystem.GetItemHaveCount(Memory.Instance.WateringPotSlotID), msystem.SettingLoad("water_limit_from_friend"));
+		Object_Water_Count.Text = string.Format("{0} / {1}", msystem.GetItemHaveCount(Memory.Instance.WateringPotItemID), msystem.SettingLoad("water_limit_from_friend"));
 
 		CreateFriendList();
 	}

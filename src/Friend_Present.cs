@@ -19,7 +19,7 @@ public class Friend_Present : MonoBehaviour {
 	}
 
 	public void PresentTake(string fuuid) {
-		if(fuuid != string.Empty && msystem.GetItemHaveCount(Memory.Instance.WateringPotSlotID) + 1 > msystem.SettingLoad("water_limit_from_friend").ToInt()) {
+		if(fuuid != string.Empty && msystem.GetItemHaveCount(Memory.Instance.WateringPotItemID) + 1 > msystem.SettingLoad("water_limit_from_friend").ToInt()) {
 			Main_Control.GetInstance().Alert(msystem.TextLoad(145), msystem.TextLoad(3), 0);
 			return;
 		}
@@ -55,7 +55,7 @@ public class Friend_Present : MonoBehaviour {
 		int count = Count(xml);
 		Main_Control.GetInstance().CloseLoading();
 		if(count > 0) {
-			msystem.ChangeItemCount(Memory.Instance.WateringPotSlotID, true, count);
+			msystem.ChangeItemCount(Memory.Instance.WateringPotItemID, true, count);
 			Main_Control.GetInstance().MsgBox(string.Format(msystem.TextLoad(467), count), msystem.TextLoad(3), 0);
 		} else {
 			Main_Control.GetInstance().Alert(msystem.TextLoad(468), msystem.TextLoad(3), 0);

@@ -50,7 +50,7 @@ public class Garden_Flower_info : MonoBehaviour
 		this._need_label = this.Object_need_label.GetComponent<SysFontText>();
 		this.get_need_label_text = msystem.TextLoad(76);
 		this.water_time = msystem.SettingLoad("WateringTime").ToDouble();
-		this.WaterHaveCount = msystem.GetItemHaveCount(Memory.Instance.WateringPotSlotID); 
+		this.WaterHaveCount = msystem.GetItemHaveCount(Memory.Instance.WateringPotItemID); 
 
 		loadFtime = msystem.LoadFlowerTime(Flower_id.ToString());
 		dTime = System.DateTime.Parse(loadFtime[2]);

@@ -14,7 +14,7 @@ public class Garden_UseWater : MonoBehaviour {
 
 	void UseWater() {
 		GameObject.Find("soundControl").GetComponent<System_Sound>().PlaySE_ID(2);
-		int have = msystem.GetItemHaveCount(Memory.Instance.WateringPotSlotID);
+		int have = msystem.GetItemHaveCount(Memory.Instance.WateringPotItemID);
 		if(have <= 0) {
 			Main_Control.GetInstance().GoShop(msystem.TextLoad(450), msystem.TextLoad(3), (int)eShopType.ST_TRAVEL);
 			return;
@@ -34,7 +34,7 @@ public class Garden_UseWater : MonoBehaviour {
 		form.Add("uuid", Memory.Instance.uuid);
 		form.Add("type", "2");
 		form.Add("pod_id", Object_flower.GetComponent<Garden_Flower>().Flower_id.ToString());
-		form.Add("item_id", Memory.Instance.WateringPotSlotID.ToString());
+		form.Add("item_id", Memory.Instance.WateringPotItemID.ToString());
 		form.Add("item_count", use_count.ToString());
 		form.Add("reduce_time", ((int)(use_count * msystem.SettingLoad("WateringTime").ToDouble() * 60)).ToString());
 		UnDisposableObjectsManager.m_HttpRequester.Request_For_Structured<ReduceTimeResult>(Memory.Instance.serverUrl + "/ajax_ReduceTime_v2.aspx", form, UseWaterAccept, Fail_Connect);
@@ -48,7 +48,7 @@ public class Garden_UseWater : MonoBehaviour {
 		foreach(FlowerDataList2.FlowerData f in reduce.flowerDatas) {
 			msystem.ChangeFlowerTime(f.pod_key.ToString(), f.podid.ToString(), DateTime.Now.AddSeconds(-f.resttime).ToString(), f.endtime_scalar, f.mandrakeid, f.rare, f.seedtype, f.endtime_scalar_origin.ToString());
 		}
-		msystem.ChangeItemCount(Memory.Instance.WateringPotSlotID, false, use_count);
+		msystem.ChangeItemCount(Memory.Instance.WateringPotItemID, false, use_count);
 		Object_flower.GetComponent<Garden_Flower>().LoadFlower();
 		Main_Control.GetInstance().CloseLoading();
 		GameObject.Find("soundControl").GetComponent<System_Sound>().PlaySE_ID(10);

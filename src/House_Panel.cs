@@ -315,14 +315,14 @@ public class House_Panel : MonoBehaviour
 
     private void LoadVoiceDotAsset()
     {
-        // The number of voice bundles already loaded is the cursor into VoiceDotCount. Each
+        // The number of voice bundles already loaded is the cursor into VoiceDotAssets. Each
         // LoadVoiceDot call adds one bundle and recurses here until every listed asset has a
         // bundle.
-        if (Memory.Instance.get_AssetBundle_VoiceDot.Count < Memory.Instance.VoiceDotCount.Count)
+        if (Memory.Instance.get_AssetBundle_VoiceDot.Count < Memory.Instance.VoiceDotAssets.Count)
         {
             this.GetComponent<AssetBundleLoader>().GetSingleAssetBundle(
                 string.Format("{0}.unity3d",
-                    Memory.Instance.VoiceDotCount[Memory.Instance.get_AssetBundle_VoiceDot.Count]),
+                    Memory.Instance.VoiceDotAssets[Memory.Instance.get_AssetBundle_VoiceDot.Count]),
                 this.LoadVoiceDot);
         }
         else
@@ -338,7 +338,7 @@ public class House_Panel : MonoBehaviour
         // first clip loaded.
         Dictionary<int, Dictionary<string, string>> tmp_normalData =
             OwlDataAssetManager.Instance.FindData("db_mand_list_normal", "voice_dot_asset",
-                Memory.Instance.VoiceDotCount[Memory.Instance.get_AssetBundle_VoiceDot.Count]);
+                Memory.Instance.VoiceDotAssets[Memory.Instance.get_AssetBundle_VoiceDot.Count]);
         if (tmp_normalData != null)
         {
             for (int i = 0; i < tmp_normalData.Count; i++)
@@ -352,7 +352,7 @@ public class House_Panel : MonoBehaviour
         }
         Dictionary<int, Dictionary<string, string>> tmp_rareData =
             OwlDataAssetManager.Instance.FindData("db_mand_list_rare", "voice_dot_asset",
-                Memory.Instance.VoiceDotCount[Memory.Instance.get_AssetBundle_VoiceDot.Count]);
+                Memory.Instance.VoiceDotAssets[Memory.Instance.get_AssetBundle_VoiceDot.Count]);
         if (tmp_rareData != null)
         {
             for (int i = 0; i < tmp_rareData.Count; i++)
@@ -366,7 +366,7 @@ public class House_Panel : MonoBehaviour
         }
         Dictionary<int, Dictionary<string, string>> tmp_mixData =
             OwlDataAssetManager.Instance.FindData("db_mand_list_mix", "voice_dot_asset",
-                Memory.Instance.VoiceDotCount[Memory.Instance.get_AssetBundle_VoiceDot.Count]);
+                Memory.Instance.VoiceDotAssets[Memory.Instance.get_AssetBundle_VoiceDot.Count]);
         if (tmp_mixData != null)
         {
             for (int i = 0; i < tmp_mixData.Count; i++)

@@ -223,10 +223,10 @@ public class House_Panel_Mix : MonoBehaviour {
     {
 
         // The count of loaded voice bundles doubles as the index of the next name in
-        // VoiceDotCount. The loop stops once every listed bundle has been loaded.
-        if(Memory.Instance.get_AssetBundle_VoiceDot.Count <Memory.Instance.VoiceDotCount.Count)
+        // VoiceDotAssets. The loop stops once every listed bundle has been loaded.
+        if(Memory.Instance.get_AssetBundle_VoiceDot.Count <Memory.Instance.VoiceDotAssets.Count)
         {
-            GetComponent<AssetBundleLoader>().GetSingleAssetBundle (string.Format("{0}.unity3d",Memory.Instance.VoiceDotCount[Memory.Instance.get_AssetBundle_VoiceDot.Count]), LoadVoiceDot) ;
+            GetComponent<AssetBundleLoader>().GetSingleAssetBundle (string.Format("{0}.unity3d",Memory.Instance.VoiceDotAssets[Memory.Instance.get_AssetBundle_VoiceDot.Count]), LoadVoiceDot) ;
         }
         else
         {
@@ -237,7 +237,7 @@ public class House_Panel_Mix : MonoBehaviour {
     {
         // Looks up the rows for the bundle just loaded, using the same index that
         // LoadVoiceDotAsset used to request it.
-        Dictionary<int, Dictionary<string, string>> tmp_MixData = OwlDataAssetManager.Instance.FindData( "db_mand_list_mix", "voice_dot_asset", Memory.Instance.VoiceDotCount[Memory.Instance.get_AssetBundle_VoiceDot.Count]);
+        Dictionary<int, Dictionary<string, string>> tmp_MixData = OwlDataAssetManager.Instance.FindData( "db_mand_list_mix", "voice_dot_asset", Memory.Instance.VoiceDotAssets[Memory.Instance.get_AssetBundle_VoiceDot.Count]);
         if( tmp_MixData!= null )
         for(int cx = 0 ; cx < tmp_MixData.Count ; cx ++ )
         {

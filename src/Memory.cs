@@ -47,7 +47,7 @@ public class Memory
 
 	// Garden: cool time ids of pots 1..4 (index 0 unused), the watering can's item id
 	public int[] pot_id = new int[] { 0, 5, 6, 7, 8 };
-	public int WateringPotSlotID;
+	public int WateringPotItemID;
 	public int SeverTimeHour;
 	public int Push_ID;
 
@@ -74,8 +74,8 @@ public class Memory
 	public Dictionary<string, AudioClip> VoiceHarvest = new Dictionary<string, AudioClip>();
 	public Dictionary<string, AudioClip> VoiceStory = new Dictionary<string, AudioClip>();
 	public Dictionary<string, AudioClip> VoiceStory01 = new Dictionary<string, AudioClip>();
-	public List<string> VoiceDotCount = new List<string>();
-	public List<string> VoiceHarvestCount = new List<string>();
+	public List<string> VoiceDotAssets = new List<string>();
+	public List<string> VoiceHarvestAssets = new List<string>();
 
 	// Asset bundles held, and the sprite collections (tk2dSpriteCollectionData) with their atlases
 	public AssetBundle get_AssetBundle_MandIcon;

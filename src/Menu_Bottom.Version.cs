@@ -10,7 +10,7 @@ public partial class Menu_Bottom : MonoBehaviour
     {
         if (versionStat == 0)
         {
-            TestMove();
+            ShowUpdateAlert();
         }
     }
 }

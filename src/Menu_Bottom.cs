@@ -29,7 +29,7 @@ public partial class Menu_Bottom : MonoBehaviour
         GetComponent<VersionChecker>().IsAvailableConVersion(string.Format("{0}/{1}/Android/", Memory.Instance.serverUrl_Resource, Memory.Instance.AssetBundlesFolder), msystem.SettingLoad("Version_contents"), CheckVersionEnd);
     }
 
-    void TestMove()
+    void ShowUpdateAlert()
     {
         GameObject.Find("mainControl").GetComponent<Main_Control>().Alert(msystem.TextLoad(260), msystem.TextLoad(3), 1, "1_update");
     }

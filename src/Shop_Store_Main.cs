@@ -49,7 +49,7 @@ public class Shop_Store_Main : MonoBehaviour
 		SetCategoriMenu(categori);              // 현재 카테고리 표시
 		ConnectDB();                            // DB 조회
 		
-		Object_Water_Count.Text = msystem.GetItemHaveCount(Memory.Instance.WateringPotSlotID).ToString();
+		Object_Water_Count.Text = msystem.GetItemHaveCount(Memory.Instance.WateringPotItemID).ToString();
 		
 		// 크로스 프로모션을 보여줄 것인가 말 것인가
 		if ( msystem.SettingLoad("cross_promotion_show_android") == "0")
@@ -411,7 +411,7 @@ public class Shop_Store_Main : MonoBehaviour
 			if(result.m_PaymentType == ItemType.WATERINGCAN)
 			{
 				msystem.ChangeItemCount((int)result.m_PaymentType, false, result.m_PaymentAmount);
-				Object_Water_Count.Text = msystem.GetItemHaveCount(Memory.Instance.WateringPotSlotID).ToString();
+				Object_Water_Count.Text = msystem.GetItemHaveCount(Memory.Instance.WateringPotItemID).ToString();
 			}
 			else
 			{
@@ -425,7 +425,7 @@ public class Shop_Store_Main : MonoBehaviour
 			if(result.m_MerchandiseType == ItemType.WATERINGCAN)
 			{
 				msystem.ChangeItemCount((int)result.m_MerchandiseType, true, result.m_MerchandiseAmount);
-				Object_Water_Count.Text = msystem.GetItemHaveCount(Memory.Instance.WateringPotSlotID).ToString();
+				Object_Water_Count.Text = msystem.GetItemHaveCount(Memory.Instance.WateringPotItemID).ToString();
 			}
 			else
 			{
@@ -520,8 +520,8 @@ public class Shop_Store_Main : MonoBehaviour
 		Dictionary<string, string> wf = new Dictionary<string, string>();
 		wf.Add("user_key", Memory.Instance.userkey);
 		wf.Add("uuid", Memory.Instance.uuid);
-		wf.Add("item_table_key", msystem.GetItemKey(Memory.Instance.WateringPotSlotID));
-		wf.Add("item_id", Memory.Instance.WateringPotSlotID.ToString());
+		wf.Add("item_table_key", msystem.GetItemKey(Memory.Instance.WateringPotItemID));
+		wf.Add("item_id", Memory.Instance.WateringPotItemID.ToString());
 		
 		UnDisposableObjectsManager.m_HttpRequester.Request_For_Structured<GetInventoryResult>( WWWUrl, wf, GetItemDataResult, Fail_Connection);
 	}

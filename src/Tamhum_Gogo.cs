@@ -355,11 +355,11 @@ public class Tamhum_Gogo : MonoBehaviour {
 
 	private void LoadVoiceDotAsset() {
 		// Loads voice bundles one at a time. The count of loaded bundles is also the index of the
-		// next name in VoiceDotCount, so LoadVoiceDot must add its bundle only after reading that
+		// next name in VoiceDotAssets, so LoadVoiceDot must add its bundle only after reading that
 		// index. When every bundle is loaded, the loading overlay closes and the buttons are set.
-		if(Memory.Instance.get_AssetBundle_VoiceDot.Count  < Memory.Instance.VoiceDotCount.Count) {
+		if(Memory.Instance.get_AssetBundle_VoiceDot.Count  < Memory.Instance.VoiceDotAssets.Count) {
 			GetComponent<AssetBundleLoader>().GetSingleAssetBundle(
-				string.Format("{0}.unity3d",Memory.Instance.VoiceDotCount[Memory.Instance.get_AssetBundle_VoiceDot.Count]),
+				string.Format("{0}.unity3d",Memory.Instance.VoiceDotAssets[Memory.Instance.get_AssetBundle_VoiceDot.Count]),
 				new AssetBundleLoader.dlg_LoadAB(LoadVoiceDot));
 		} else {
 			GameObject.Find("mainControl").GetComponent<Main_Control>().CloseLoading();
@@ -372,7 +372,7 @@ public class Tamhum_Gogo : MonoBehaviour {
 		// The same voice_dot_asset name is searched in the normal, rare and mix tables.
 		// ContainsKey skips clips already registered by an earlier table or bundle, since
 		// Dictionary.Add would throw on a duplicate key.
-		nowDB = OwlDataAssetManager.Instance.FindData("db_mand_list_normal","voice_dot_asset",Memory.Instance.VoiceDotCount[Memory.Instance.get_AssetBundle_VoiceDot.Count]);
+		nowDB = OwlDataAssetManager.Instance.FindData("db_mand_list_normal","voice_dot_asset",Memory.Instance.VoiceDotAssets[Memory.Instance.get_AssetBundle_VoiceDot.Count]);
 		if(nowDB != null) {
 			for(int i=0; i<nowDB.Count; i++) {
 				if(!Memory.Instance.VoiceDot.ContainsKey(nowDB[i]["voice_dot"])) {
@@ -381,7 +381,7 @@ public class Tamhum_Gogo : MonoBehaviour {
 			}
 		}
 		
-		nowDB = OwlDataAssetManager.Instance.FindData("db_mand_list_rare","voice_dot_asset",Memory.Instance.VoiceDotCount[Memory.Instance.get_AssetBundle_VoiceDot.Count]);
+		nowDB = OwlDataAssetManager.Instance.FindData("db_mand_list_rare","voice_dot_asset",Memory.Instance.VoiceDotAssets[Memory.Instance.get_AssetBundle_VoiceDot.Count]);
 		if(nowDB != null) {
 			for(int i=0; i<nowDB.Count; i++) {
 				if(!Memory.Instance.VoiceDot.ContainsKey(nowDB[i]["voice_dot"])) {
@@ -390,7 +390,7 @@ public class Tamhum_Gogo : MonoBehaviour {
 			}
 		}
 		
-		nowDB = OwlDataAssetManager.Instance.FindData("db_mand_list_mix","voice_dot_asset",Memory.Instance.VoiceDotCount[Memory.Instance.get_AssetBundle_VoiceDot.Count]);
+		nowDB = OwlDataAssetManager.Instance.FindData("db_mand_list_mix","voice_dot_asset",Memory.Instance.VoiceDotAssets[Memory.Instance.get_AssetBundle_VoiceDot.Count]);
 		if(nowDB != null) {
 			for(int i=0; i<nowDB.Count; i++) {
 				if(!Memory.Instance.VoiceDot.ContainsKey(nowDB[i]["voice_dot"])) {
@@ -399,7 +399,7 @@ public class Tamhum_Gogo : MonoBehaviour {
 			}
 		}
 		
-		// Added last, because the lookups above index VoiceDotCount by the current count. Adding
+		// Added last, because the lookups above index VoiceDotAssets by the current count. Adding
 		// it first would read the next bundle's name.
 		Memory.Instance.get_AssetBundle_VoiceDot.Add(tmp_AssetBundle);
 		LoadVoiceDotAsset();

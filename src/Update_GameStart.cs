@@ -154,7 +154,7 @@ public class Update_GameStart : MonoBehaviour {
 		Memory.Instance.AssetBundlesFolder = msystem.SettingDevLoad("AssetBundlesFolder");
 		Memory.Instance.AssetBundlesUpdateList = msystem.SettingDevLoad("AssetBundlesUpdateList");
 		Memory.Instance.AssetBundlesVoiceList = msystem.SettingDevLoad("AssetBundlesVoiceList");
-		Memory.Instance.WateringPotSlotID = msystem.SettingDevLoad("WaterItemId").ToInt();
+		Memory.Instance.WateringPotItemID = msystem.SettingDevLoad("WaterItemId").ToInt();
 		Memory.Instance.Check_Version = msystem.SettingDevLoad("Version_check");
 		Memory.Instance.Check_Version_folder = msystem.SettingDevLoad("Version_folder");
 
@@ -384,8 +384,8 @@ public class Update_GameStart : MonoBehaviour {
 		// 보이스 끝 체크
 		/////////////////////////////////////////////////////////////////////////////////////////////////
 		string voiceAsset;
-		Memory.Instance.VoiceHarvestCount = new List<string>();
-		Memory.Instance.VoiceDotCount = new List<string>();
+		Memory.Instance.VoiceHarvestAssets = new List<string>();
+		Memory.Instance.VoiceDotAssets = new List<string>();
 
 		List<string> mandIdList = OwlDataAssetComponent.OwlDataAssetManager.Instance.GetStringDataAll("db_mand_list_normal","id");
 		foreach(string val in mandIdList){
@@ -394,11 +394,11 @@ public class Update_GameStart : MonoBehaviour {
 			// across the normal, rare and mix tables.
 			if(tmpData["voice_asset"]!="-"){
 				voiceAsset = tmpData["voice_asset"];
-				if(!Memory.Instance.VoiceHarvestCount.Contains(voiceAsset)) Memory.Instance.VoiceHarvestCount.Add (voiceAsset);
+				if(!Memory.Instance.VoiceHarvestAssets.Contains(voiceAsset)) Memory.Instance.VoiceHarvestAssets.Add (voiceAsset);
 			}
 			if(tmpData["voice_dot_asset"]!="-"){
 				voiceAsset = tmpData["voice_dot_asset"];
-				if(!Memory.Instance.VoiceDotCount.Contains(voiceAsset)) Memory.Instance.VoiceDotCount.Add (voiceAsset);
+				if(!Memory.Instance.VoiceDotAssets.Contains(voiceAsset)) Memory.Instance.VoiceDotAssets.Add (voiceAsset);
 			}
 		}
 		mandIdList = OwlDataAssetComponent.OwlDataAssetManager.Instance.GetStringDataAll("db_mand_list_rare","id");
@@ -406,11 +406,11 @@ public class Update_GameStart : MonoBehaviour {
 			Dictionary<string, string> tmpData = OwlDataAssetComponent.OwlDataAssetManager.Instance.GetDataRow("db_mand_list_rare",val);
 			if(tmpData["voice_asset"]!="-"){
 				voiceAsset = tmpData["voice_asset"];
-				if(!Memory.Instance.VoiceHarvestCount.Contains(voiceAsset)) Memory.Instance.VoiceHarvestCount.Add (voiceAsset);
+				if(!Memory.Instance.VoiceHarvestAssets.Contains(voiceAsset)) Memory.Instance.VoiceHarvestAssets.Add (voiceAsset);
 			}
 			if(tmpData["voice_dot_asset"]!="-"){
 				voiceAsset = tmpData["voice_dot_asset"];
-				if(!Memory.Instance.VoiceDotCount.Contains(voiceAsset)) Memory.Instance.VoiceDotCount.Add (voiceAsset);
+				if(!Memory.Instance.VoiceDotAssets.Contains(voiceAsset)) Memory.Instance.VoiceDotAssets.Add (voiceAsset);
 			}
 		}
 		mandIdList = OwlDataAssetComponent.OwlDataAssetManager.Instance.GetStringDataAll("db_mand_list_mix","id");
@@ -418,11 +418,11 @@ public class Update_GameStart : MonoBehaviour {
 			Dictionary<string, string> tmpData = OwlDataAssetComponent.OwlDataAssetManager.Instance.GetDataRow("db_mand_list_mix",val);
 			if(tmpData["voice_asset"]!="-"){
 				voiceAsset = tmpData["voice_asset"];
-				if(!Memory.Instance.VoiceHarvestCount.Contains(voiceAsset)) Memory.Instance.VoiceHarvestCount.Add (voiceAsset);
+				if(!Memory.Instance.VoiceHarvestAssets.Contains(voiceAsset)) Memory.Instance.VoiceHarvestAssets.Add (voiceAsset);
 			}
 			if(tmpData["voice_dot_asset"]!="-"){
 				voiceAsset = tmpData["voice_dot_asset"];
-				if(!Memory.Instance.VoiceDotCount.Contains(voiceAsset)) Memory.Instance.VoiceDotCount.Add (voiceAsset);
+				if(!Memory.Instance.VoiceDotAssets.Contains(voiceAsset)) Memory.Instance.VoiceDotAssets.Add (voiceAsset);
 			}
 		}
 		CheckVersionStart();

@@ -37,12 +37,12 @@ public class assetbundleControl : MonoBehaviour {
 
 	public void SetAssetBundleVoiceHarvest(){
 				
-				if (Memory.Instance.get_AssetBundle_VoiceHarvest.Count < Memory.Instance.VoiceHarvestCount.Count) {
+				if (Memory.Instance.get_AssetBundle_VoiceHarvest.Count < Memory.Instance.VoiceHarvestAssets.Count) {
 						GameObject.Find ("mainControl").GetComponent<Main_Control> ().ShowLoading ();
 						// Downloads the next missing voice pack, indexed by how many are loaded so
 						// far; each callback adds one bundle and calls back here, so packs load
 						// one at a time in list order until the counts match.
-						GetComponent<AssetBundleLoader> ().GetSingleAssetBundle (string.Format ("{0}.unity3d", Memory.Instance.VoiceHarvestCount [Memory.Instance.get_AssetBundle_VoiceHarvest.Count]), GetAssetBundleVoiceHarvest);
+						GetComponent<AssetBundleLoader> ().GetSingleAssetBundle (string.Format ("{0}.unity3d", Memory.Instance.VoiceHarvestAssets [Memory.Instance.get_AssetBundle_VoiceHarvest.Count]), GetAssetBundleVoiceHarvest);
 
 				} else {
 						GameObject.Find ("mainControl").GetComponent<Main_Control> ().CloseLoading ();
@@ -53,7 +53,7 @@ public class assetbundleControl : MonoBehaviour {
 
 
 					System.Collections.Generic.Dictionary<int,System.Collections.Generic.Dictionary<string,
-						string>> tmp_dic = OwlDataAssetComponent.OwlDataAssetManager.Instance.FindData ("db_mand_list_normal", "voice_asset", Memory.Instance.VoiceHarvestCount [Memory.Instance.get_AssetBundle_VoiceHarvest.Count]);
+						string>> tmp_dic = OwlDataAssetComponent.OwlDataAssetManager.Instance.FindData ("db_mand_list_normal", "voice_asset", Memory.Instance.VoiceHarvestAssets [Memory.Instance.get_AssetBundle_VoiceHarvest.Count]);
 						for (int i = 0; i < tmp_dic.Count; i++) {
 								// Voice names shared by both lists, or by earlier packs, keep the
 								// first clip loaded; Add would throw on a duplicate key.
@@ -63,7 +63,7 @@ public class assetbundleControl : MonoBehaviour {
 						}
 						
 						System.Collections.Generic.Dictionary<int,System.Collections.Generic.Dictionary<string,
-						string>> tmp_dic2 = OwlDataAssetComponent.OwlDataAssetManager.Instance.FindData ("db_mand_list_rare", "voice_asset", Memory.Instance.VoiceHarvestCount [Memory.Instance.get_AssetBundle_VoiceHarvest.Count]);
+						string>> tmp_dic2 = OwlDataAssetComponent.OwlDataAssetManager.Instance.FindData ("db_mand_list_rare", "voice_asset", Memory.Instance.VoiceHarvestAssets [Memory.Instance.get_AssetBundle_VoiceHarvest.Count]);
 						for (int i = 0; i < tmp_dic2.Count; i++) {
 								if (!Memory.Instance.VoiceHarvest.ContainsKey (tmp_dic2 [i] ["voice"])) {
 										Memory.Instance.VoiceHarvest.Add (tmp_dic2 [i] ["voice"], tmp_AssetBundle.Load (tmp_dic2 [i] ["voice"]) as AudioClip);

@@ -59,7 +59,7 @@ public class title_gamestart : MonoBehaviour {
 	/// (a_pass encoded). With a_answer (encoded) the security answer is checked instead of the password,
 	/// which then becomes a_pass.
 	/// </summary>
-	public void LoadDataFacebook(string a_id, string a_pass, int a_type, string a_answer) {
+	public void LoginAccount(string a_id, string a_pass, int a_type, string a_answer) {
 		Main_Control.GetInstance().ShowLoading();
 		login_id = a_id;
 		login_type = a_type;
@@ -120,7 +120,7 @@ public class title_gamestart : MonoBehaviour {
 			NetworksUtility.QueryToServer<GetIllustResult>("ajax_GetIllust.aspx", SetIllust, Fail_Sync, "user_key", k, "uuid", u);
 			break;
 		case 4:
-			int water = Memory.Instance.WateringPotSlotID;
+			int water = Memory.Instance.WateringPotItemID;
 			NetworksUtility.QueryToServer<GetInventoryResult>("ajax_GetInventoryValue.aspx", SetInventory, Fail_Sync, "user_key", k, "uuid", u, "item_table_key", msystem.GetItemKey(water), "item_id", water.ToString());
 			break;
 		default:

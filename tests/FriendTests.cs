@@ -66,7 +66,7 @@ public class FriendTests : GameTest
             Assert.Contains(s, Host.Show());
         Assert.Equal(1050, me.money);
         Tap("panel_alert(Clone)", "TouchedOK");
-        msystem.ChangeItemCount(Memory.Instance.WateringPotSlotID, true, 6);
+        msystem.ChangeItemCount(Memory.Instance.WateringPotItemID, true, 6);
         Menu("Button_2");
         Menu("Button_2");
         Menu("Button_5");
@@ -87,7 +87,7 @@ public class FriendTests : GameTest
         Says("There is no friend to send a present to now.");
 
         foreach (Account f in new[] { basil, sage }) Ask("SendPresent", "UUID_Friend=", f);
-        msystem.ChangeItemCount(Memory.Instance.WateringPotSlotID, true, 6);
+        msystem.ChangeItemCount(Memory.Instance.WateringPotItemID, true, 6);
         me.items[GameSide.WaterItem] = 9;
         Tap("Friend_List(Clone)", "ShowFriendList");
         Until("present_take");
