@@ -189,7 +189,7 @@ public class Account_CreateAccount : MonoBehaviour {
 		if(New_Start == false)
 		{
 			string url = Memory.Instance.serverUrl + "/ajax_RegistAccount.aspx";
-		    UnDisposableObjectsManager.m_HttpRequester.Request_None_Data(url, Data, (HttpRequester_ForStructure.Response_Error_Function)CreateAccount);
+		    UnDisposableObjectsManager.m_HttpRequester.Request_None_Data(url, Data, CreateAccount);
 		}else
 		{
 			title_NewGame.SendMessage("SetNewAccountInfo", Data, SendMessageOptions.DontRequireReceiver);

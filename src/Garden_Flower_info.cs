@@ -103,7 +103,7 @@ public class Garden_Flower_info : MonoBehaviour
 			{
 				float maxWidth = 450;
 				float minWidth = 20;
-				int restWidth = (int)(System.Math.Floor(rTime.TotalSeconds) / (float)tTime * maxWidth);
+				int restWidth = (int)(System.Math.Floor(rTime.TotalSeconds) / tTime * maxWidth);
 				int timebarWidth = (int)maxWidth - restWidth;
 				if(timebarWidth < minWidth) timebarWidth = (int)minWidth;
 				else if(timebarWidth > maxWidth) timebarWidth = (int)maxWidth;

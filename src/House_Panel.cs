@@ -296,7 +296,7 @@ public class House_Panel : MonoBehaviour
         // now_load_group was left at the group count by LoadGroupAsset, so this fills the extra
         // slot reserved in GetLoadSetingData.
         this.Asset_ani_group_col[this.now_load_group] = tmp_AssetBundle.Load(
-            string.Format("{0}", this.getLoadMixMandrakeGroup), typeof (tk2dSpriteCollectionData));
+            this.getLoadMixMandrakeGroup, typeof (tk2dSpriteCollectionData));
         this.Asset_ani_group_clip.Add(this.getLoadMixMandrakeGroup,
             tmp_AssetBundle.Load("clip", typeof (tk2dSpriteAnimation)) as tk2dSpriteAnimation);
         var tmp_assetNew = (tk2dSpriteCollectionData) this.Asset_ani_group_col[this.now_load_group];
@@ -518,7 +518,7 @@ public class House_Panel : MonoBehaviour
                     tmp_chara.GetComponent<tk2dSpriteAnimator>().Library =
                         this.Asset_ani_group_clip[tmp_dataMand["anime_asset"]] as tk2dSpriteAnimation;
                     tmp_chara.GetComponent<PlayMakerFSM>().Fsm.Variables.GetFsmString("ani_lib").Value =
-                        string.Format("{0}", tmp_dataMand["anime_asset"]);
+                        tmp_dataMand["anime_asset"];
                     tmp_chara.GetComponent<PlayMakerFSM>().Fsm.Variables.GetFsmString("ani_stop").Value =
                         string.Format("{0}_1", tmp_dataMand["anime_clip"]);
                     tmp_chara.GetComponent<PlayMakerFSM>().Fsm.Variables.GetFsmString("ani_move").Value =

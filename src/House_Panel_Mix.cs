@@ -177,7 +177,7 @@ public class House_Panel_Mix : MonoBehaviour {
 
     void LoadAniGroup(AssetBundle tmp_AssetBundle )
     {
-        Asset_ani_group_col[now_load_group] = tmp_AssetBundle.Load(string.Format("{0}",setShowGroupList[now_load_group]),typeof(tk2dSpriteCollectionData));
+        Asset_ani_group_col[now_load_group] = tmp_AssetBundle.Load(setShowGroupList[now_load_group],typeof(tk2dSpriteCollectionData));
         Asset_ani_group_clip.Add(setShowGroupList[now_load_group],tmp_AssetBundle.Load("clip",typeof(tk2dSpriteAnimation))) ;
         tk2dSpriteCollectionData tmp_ca = Asset_ani_group_col[now_load_group] as tk2dSpriteCollectionData ;
 
@@ -342,7 +342,7 @@ public class House_Panel_Mix : MonoBehaviour {
                 // The group name picks the animation library loaded in LoadAniGroup. Clip names
                 // add the suffixes _1, _2 and _3 for stop, move and touch.
                 tmp_ch.GetComponent<tk2dSpriteAnimator>().Library = Asset_ani_group_clip[show_mandrake_group[cx]] as tk2dSpriteAnimation;  
-                tmp_ch.GetComponent<PlayMakerFSM>().Fsm.Variables.GetFsmString("ani_lib").Value = string.Format("{0}",show_mandrake_group[cx]);
+                tmp_ch.GetComponent<PlayMakerFSM>().Fsm.Variables.GetFsmString("ani_lib").Value = show_mandrake_group[cx];
                 tmp_ch.GetComponent<PlayMakerFSM>().Fsm.Variables.GetFsmString("ani_stop").Value = string.Format("{0}_1",tmp_mandData["anime_clip"])  ;
                 tmp_ch.GetComponent<PlayMakerFSM>().Fsm.Variables.GetFsmString("ani_move").Value = string.Format("{0}_2",tmp_mandData["anime_clip"]) ;
                 tmp_ch.GetComponent<PlayMakerFSM>().Fsm.Variables.GetFsmString("ani_touch").Value = string.Format("{0}_3",tmp_mandData["anime_clip"]) ;

@@ -48,8 +48,7 @@ public class NewFind_Mandrake : MonoBehaviour {
 	/// </summary>
 	void AssetLoadMandrake (AssetBundle tmp_AssetBundle)
 	{
-		object data = tmp_AssetBundle.Load(string.Format("atlas_mand_group{0}", getDB["group"]), typeof(tk2dSpriteCollectionData));
-		tk2dSpriteCollectionData atlas_data = data as tk2dSpriteCollectionData;
+		tk2dSpriteCollectionData atlas_data = tmp_AssetBundle.Load(string.Format("atlas_mand_group{0}", getDB["group"]), typeof(tk2dSpriteCollectionData)) as tk2dSpriteCollectionData;
 		
 		List<object> set_atlas_asset = new List<object>();
 		List<object> set_mat_atlas_asset = new List<object>();
@@ -111,8 +110,7 @@ public class NewFind_Mandrake : MonoBehaviour {
 	/// </summary>
 	void AssetLoadMandrakeMix (AssetBundle tmp_AssetBundle)
 	{
-		object data = tmp_AssetBundle.Load(string.Format("{0}", getDB["asset"]), typeof(tk2dSpriteCollectionData));
-		tk2dSpriteCollectionData atlas_data = data as tk2dSpriteCollectionData;
+		tk2dSpriteCollectionData atlas_data = tmp_AssetBundle.Load(getDB["asset"], typeof(tk2dSpriteCollectionData)) as tk2dSpriteCollectionData;
 		
 		List<object> set_atlas_asset = new List<object>();
 		List<object> set_mat_atlas_asset = new List<object>();

@@ -90,8 +90,8 @@ public class RandomSeed : Seed {
                 UnDisposableObjectsManager.m_HttpRequester.Request_For_Structured<ChangeCoolTimeInfoResult>(Request_Url, t_params_, SetRandomSeed, Fail_ConnectSeeding);
             } else				// 재화가 부족할때
             {
-                GameObject Main_ctol = GameObject.Find("mainControl");  //상점가기.
-                Main_ctol.GetComponent<Main_Control>().GoShop(msystem.TextLoad(getDB["buy_type"].ToInt() + 30), msystem.TextLoad(3), getDB["buy_type"].ToInt());
+                //상점가기.
+                GameObject.Find("mainControl").GetComponent<Main_Control>().GoShop(msystem.TextLoad(getDB["buy_type"].ToInt() + 30), msystem.TextLoad(3), getDB["buy_type"].ToInt());
             }
         }
     }

@@ -192,8 +192,7 @@ public class Story_Panel : MonoBehaviour
 
 	//BackGround异步的回调函数
 	private void LoadBGAssetComplete(AssetBundle tmp_AssetBundle){
-		UnityEngine.Object  tmp_Object = tmp_AssetBundle.Load (String.Format ("atlas_story_bg_{0}", getDB [0] ["story_bg_no"]), typeof(tk2dSpriteCollectionData));
-		tk2dSpriteCollectionData tk2dsc_Data = tmp_Object as tk2dSpriteCollectionData;
+		tk2dSpriteCollectionData tk2dsc_Data = tmp_AssetBundle.Load (String.Format ("atlas_story_bg_{0}", getDB [0] ["story_bg_no"]), typeof(tk2dSpriteCollectionData)) as tk2dSpriteCollectionData;
 		List<object> atlas_List_ = new List<object>();
 		List<object> atlas_M_List = new List<object>();
 		// Loads each atlas texture and material by name; the lists keep the results referenced
@@ -213,8 +212,7 @@ public class Story_Panel : MonoBehaviour
 	{
 		// The collection name has no underscore before the group number, unlike the bundle name
 		// "mand_group_{0}".
-		UnityEngine.Object  tmp_Object = tmp_AssetBundle.Load (String.Format ("atlas_mand_group{0}", getDB [0] ["group"]), typeof(tk2dSpriteCollectionData));
-		tk2dSpriteCollectionData tk2dsc_Data = tmp_Object as tk2dSpriteCollectionData;
+		tk2dSpriteCollectionData tk2dsc_Data = tmp_AssetBundle.Load (String.Format ("atlas_mand_group{0}", getDB [0] ["group"]), typeof(tk2dSpriteCollectionData)) as tk2dSpriteCollectionData;
 		List<object> atlas_List_ = new List<object>();
 		List<object> atlas_M_List = new List<object>();
 		for (var atlas_loop = 0; atlas_loop<tk2dsc_Data.textures.Length; atlas_loop++) {

@@ -220,9 +220,7 @@ public class Tamhum_Gogo : MonoBehaviour {
 
 	// Load BG Asset
 	private void LoadBGAssetComplete(AssetBundle tmp_AssetBundle) {
-		object tmpBGCol = tmp_AssetBundle.Load(string.Format("atlas_story_bg_{0}",getTamhumDB[0]["tamhum_bg_no"]),typeof(tk2dSpriteCollectionData));
-		
-		tk2dSpriteCollectionData tmpAssetBGCol = tmpBGCol as tk2dSpriteCollectionData;
+		tk2dSpriteCollectionData tmpAssetBGCol = tmp_AssetBundle.Load(string.Format("atlas_story_bg_{0}",getTamhumDB[0]["tamhum_bg_no"]),typeof(tk2dSpriteCollectionData)) as tk2dSpriteCollectionData;
 		List<object> tmpAssetBGTexture = new List<object>();
 		List<object> tmpAssetBGMaterial = new List<object>();
 		
@@ -324,7 +322,7 @@ public class Tamhum_Gogo : MonoBehaviour {
 	
 	private void LoadAssetAnimation(AssetBundle tmp_AssetBundle) {
 		Asset_Tamhum_Group_col.Add(now_load_group, tmp_AssetBundle.Load(string.Format("ani_group_{0}",now_load_group),typeof(tk2dSpriteCollectionData)));
-		Asset_Tamhum_Group_clip.Add(now_load_group, tmp_AssetBundle.Load(string.Format("clip"),typeof(tk2dSpriteAnimation)));
+		Asset_Tamhum_Group_clip.Add(now_load_group, tmp_AssetBundle.Load("clip",typeof(tk2dSpriteAnimation)));
 		
 		tk2dSpriteCollectionData tmpAssetAniCol = Asset_Tamhum_Group_col[now_load_group] as tk2dSpriteCollectionData;
 		List<object> tmpAsset = new List<object>();
@@ -338,8 +336,8 @@ public class Tamhum_Gogo : MonoBehaviour {
 		SetAniGroupAsset();
 	}
 	private void LoadMixMandAssetEnd(AssetBundle tmp_AssetBundle) {
-		Asset_Tamhum_Group_col.Add(now_load_group, tmp_AssetBundle.Load(string.Format("{0}",now_load_group),typeof(tk2dSpriteCollectionData)));
-		Asset_Tamhum_Group_clip.Add(now_load_group, tmp_AssetBundle.Load(string.Format("clip"),typeof(tk2dSpriteAnimation)));
+		Asset_Tamhum_Group_col.Add(now_load_group, tmp_AssetBundle.Load(now_load_group,typeof(tk2dSpriteCollectionData)));
+		Asset_Tamhum_Group_clip.Add(now_load_group, tmp_AssetBundle.Load("clip",typeof(tk2dSpriteAnimation)));
 		
 		tk2dSpriteCollectionData tmpAssetAniCol = Asset_Tamhum_Group_col[now_load_group] as tk2dSpriteCollectionData;
 		List<object> tmpAsset = new List<object>();
@@ -428,7 +426,7 @@ public class Tamhum_Gogo : MonoBehaviour {
 		string setAniClip = getMandrake["anime_clip"];
 		
 		PlayMakerFSM tmpGetFSM = CharaList[now_load_index].GetComponent<PlayMakerFSM>();
-		tmpGetFSM.Fsm.Variables.GetFsmString("ani_lib").Value = string.Format("{0}",now_load_group);
+		tmpGetFSM.Fsm.Variables.GetFsmString("ani_lib").Value = now_load_group;
 		tmpGetFSM.Fsm.Variables.GetFsmString("ani_move").Value = string.Format("{0}_2",setAniClip);
 		tmpGetFSM.Fsm.Variables.GetFsmString("ani_touch").Value = string.Format("{0}_3",setAniClip);
 		
@@ -768,7 +766,7 @@ public class Tamhum_Gogo : MonoBehaviour {
 		// code shows its own message, and unknown codes show nothing but still close the loading
 		// overlay.
 		XmlNode nodeData = xmlData.SelectNodes("//error").Item(0);
-		string result = System.Convert.ToString(nodeData.Attributes.GetNamedItem("code").Value);
+		string result = nodeData.Attributes.GetNamedItem("code").Value;
 		switch(result) {
 		case "0":
 			GameObject.Find("mainControl").GetComponent<Main_Control>().MsgBox(msystem.TextLoad(131),msystem.TextLoad(3), 0, string.Empty);					

@@ -27,7 +27,7 @@ public class Update_GameStart : MonoBehaviour {
 	void Awake(){
 		connectInfo = this.gameObject.GetComponent<ConnectInfo>();
 		if( connectInfo == null ) {
-			connectInfo = this.gameObject.AddComponent<ConnectInfo>() as ConnectInfo;
+			connectInfo = this.gameObject.AddComponent<ConnectInfo>();
 		}
 
 		Application.targetFrameRate = 60;
@@ -67,8 +67,7 @@ public class Update_GameStart : MonoBehaviour {
 			//bgm 볼륨 설정
 			Storage.Save("SET_BGM_VOLUME", 0.5f);
 			//도움말 확인 여부
-			bool[] tmp_value = new bool[50];
-			Save.SaveBoolArray("HELPCHECKED", tmp_value);
+			Save.SaveBoolArray("HELPCHECKED", new bool[50]);
 		}
 		//////////////////////////////////////////////////////////////
 		//구버전에서 변경 - 보이스 on / off 설정
@@ -429,8 +428,7 @@ public class Update_GameStart : MonoBehaviour {
 	}
 
 	void CheckVersionStart(){
-		string each_folder = string.Empty;
-		each_folder = string.Format("Android/{0}", Memory.Instance.Check_Version_folder);
+		string each_folder = string.Format("Android/{0}", Memory.Instance.Check_Version_folder);
 		
 		// The version check runs only after the database has loaded, and its result decides
 		// whether the account check runs.

@@ -18,7 +18,7 @@ public class assetbundleControl : MonoBehaviour {
 
 	private void GetAssetBundleFx(UnityEngine.AssetBundle tmp_AssetBundle)
 	{
-				Memory.Instance.Asset_mand_fx_asset_col = (object)tmp_AssetBundle.Load ("atlas_mand_fx", typeof(tk2dSpriteCollectionData));
+				Memory.Instance.Asset_mand_fx_asset_col = tmp_AssetBundle.Load ("atlas_mand_fx", typeof(tk2dSpriteCollectionData));
 				tk2dSpriteCollectionData tmp_col = Memory.Instance.Asset_mand_fx_asset_col as tk2dSpriteCollectionData;
 				Memory.Instance.Asset_mand_fx_asset_atlas = new System.Collections.Generic.List<object> ();
 				Memory.Instance.Asset_mand_fx_asset_mat = new System.Collections.Generic.List<object> ();
@@ -90,7 +90,7 @@ public class assetbundleControl : MonoBehaviour {
 	private void GetAssetBundleFriendIllust(UnityEngine.AssetBundle tmp_AssetBundle)
 	{
 				
-				Memory.Instance.Asset_illust_friend_asset_col = (object)tmp_AssetBundle.Load ("atlas_illust_friend", typeof(tk2dSpriteCollectionData));
+				Memory.Instance.Asset_illust_friend_asset_col = tmp_AssetBundle.Load ("atlas_illust_friend", typeof(tk2dSpriteCollectionData));
 				tk2dSpriteCollectionData tmp_col = Memory.Instance.Asset_illust_friend_asset_col as tk2dSpriteCollectionData;
 				Memory.Instance.Asset_illust_friend_asset_atlas = new System.Collections.Generic.List<object> ();
 				Memory.Instance.Asset_illust_friend_asset_mat = new System.Collections.Generic.List<object> ();

@@ -307,9 +307,7 @@ public class combine_main : MonoBehaviour
 
 		ProbCalc2 t_pb = new ProbCalc2(id_list, prob_list);
 
-		string calc_id = t_pb.GetNext();
-
-		return calc_id;
+		return t_pb.GetNext();
 	}
 
 	void PPOPKI_Material(string a_type)

@@ -66,9 +66,7 @@ public class mandrakeDetail : MonoBehaviour
 
     void ShowMandrakeMix(AssetBundle tmp_AssetBundle)
 	{
-        object obj;
-        obj = tmp_AssetBundle.Load(string.Format("{0}", getDB["asset"]), typeof(tk2dSpriteCollectionData));
-        tk2dSpriteCollectionData assetsprite = obj as tk2dSpriteCollectionData;
+        tk2dSpriteCollectionData assetsprite = tmp_AssetBundle.Load(getDB["asset"], typeof(tk2dSpriteCollectionData)) as tk2dSpriteCollectionData;
 
 		List<object> atlastexture = new List<object>();
 		List<object> atlasmaterial = new List<object>();
@@ -112,9 +110,7 @@ public class mandrakeDetail : MonoBehaviour
     /// </summary>
     void ShowMandrake(AssetBundle tmp_AssetBundle)
     {
-        object obj;
-        obj = tmp_AssetBundle.Load(string.Format("atlas_mand_group{0}", getDB["group"]), typeof(tk2dSpriteCollectionData));
-        tk2dSpriteCollectionData assetsprite = obj as tk2dSpriteCollectionData;
+        tk2dSpriteCollectionData assetsprite = tmp_AssetBundle.Load(string.Format("atlas_mand_group{0}", getDB["group"]), typeof(tk2dSpriteCollectionData)) as tk2dSpriteCollectionData;
 
 		List<object> atlastexture = new List<object>();
 		List<object> atlasmaterial = new List<object>();

@@ -392,9 +392,7 @@ public class sceneControl : MonoBehaviour
     {
         // Only the server's hour is kept, so the background follows server time, not the device
         // clock.
-        int now_sever_hour = result.server_datetime.Hour;
-
-        Memory.Instance.SeverTimeHour = now_sever_hour;
+        Memory.Instance.SeverTimeHour = result.server_datetime.Hour;
         GameObject.Find("Garden_MainBg").GetComponent<Garden_Background>().ChangeBackground();
         return;
     }
