@@ -134,14 +134,14 @@ public class Friend_Edit : MonoBehaviour {
 			GameObject.Find("mainControl").GetComponent<Main_Control>().MsgBox(msystem.TextLoad(171), msystem.TextLoad(3), 0, "");
 			ShowWindow();
 		}
-		else if (result.result == 545)
+		else if (result.result == (int)GlobalConsts.ErrorNumber.Duplicated_Nick_Name)
 		{
 			GameObject.Find("mainControl").GetComponent<Main_Control>().CloseLoading();
 			GameObject.Find("soundControl").gameObject.GetComponent<System_Sound>().PlaySE_ID(0);
 			GameObject.Find("mainControl").GetComponent<Main_Control>().Alert(msystem.TextLoad(173), msystem.TextLoad(3), 0, "");
 			ShowWindow();
 		}
-		else if (result.result == 532)
+		else if (result.result == (int)GlobalConsts.ErrorNumber.SAME_NICK)
 		{
 			GameObject.Find("mainControl").GetComponent<Main_Control>().CloseLoading();
 			GameObject.Find("soundControl").gameObject.GetComponent<System_Sound>().PlaySE_ID(0);

@@ -43,8 +43,8 @@ public class Friend_Invite : MonoBehaviour {
 			Main_Control.GetInstance().MsgBox(msystem.TextLoad(471), msystem.TextLoad(3), 0);
 			CloseWin();
 			break;
-		case 612: Main_Control.GetInstance().Alert(msystem.TextLoad(472), msystem.TextLoad(3), 0); break;
-		case 613: Main_Control.GetInstance().Alert(msystem.TextLoad(473), msystem.TextLoad(3), 0); break;
+		case (int)GlobalConsts.ErrorNumber.RECOMMAND_FAIELD_REGISTER_TARGET_NOT_EXISTS: Main_Control.GetInstance().Alert(msystem.TextLoad(472), msystem.TextLoad(3), 0); break;
+		case (int)GlobalConsts.ErrorNumber.RECOMMEND_FAIELD_REGISTER_TARGET_ALREADY_RECOMMENDED: Main_Control.GetInstance().Alert(msystem.TextLoad(473), msystem.TextLoad(3), 0); break;
 		default: Main_Control.GetInstance().Alert(msystem.TextLoad(38), msystem.TextLoad(3), 0); break;
 		}
 	}

@@ -172,9 +172,9 @@ public class Seed {
             GameObject.Find("mainControl").GetComponent<Main_Control>().CloseLoading();
             GameObject.Find("mainControl").GetComponent<Main_Control>().MsgBox(string.Format(msystem.TextLoad(96), OwlDataAssetManager.Instance.FindData("db_seed_list", "item_id", getDB["item_id"])[0]["name"]), msystem.TextLoad(3), 0, String.Empty);
             m_DetailView.Parent_panel.GetComponent<Shop_PotList_Main>().ShowWindow(pot_id, getDB["id"]);
-        } else if (result.result == 511) {
+        } else if (result.result == (int)GlobalConsts.ErrorNumber.NEED_SYNC_CURRENCY) {
             SyncDataNow();
-        } else if (result.result == 517) {
+        } else if (result.result == (int)GlobalConsts.ErrorNumber.NEED_SYNC_ILLUST) {
             SyncIllustData();
         } else {
             Fail_Connect(0, "error");

@@ -28,7 +28,7 @@ public class Tamhum_Main : MonoBehaviour {
             //탐험중 탐험 연출 출력
 			GameObject.Find("sceneControl").GetComponent<sceneControl>().Open_Tamhum_Gogo (result);
         }
-        else if (result.result == 548)
+        else if (result.result == (int)GlobalConsts.ErrorNumber.NotExistRunningExpore)
         {
             GameObject.Find("mainControl").GetComponent<Main_Control>().CloseLoading();
             ShowMap();

@@ -517,7 +517,7 @@ public class Update_GameStart : MonoBehaviour {
 				Memory.Instance.Account = 0;
 			}
 			CheckDayNight();
-		}else if(accountInfo.result==502){
+		}else if(accountInfo.result==(int)GlobalConsts.ErrorNumber.NotExistAccountFromUUID){
 			//기기 변경 체크
 			GameObject.Find("mainControl").GetComponent<Main_Control>().Confirm( msystem.TextLoad(268), msystem.TextLoad(320), this.gameObject, "NewStart", "QuitGame");
 		}else{

@@ -45,7 +45,7 @@ public class main_tamhum_check : MonoBehaviour {
 			GetComponent<PlayMakerFSM>().Fsm.Event ("show_win");
 			ShowTamhumTime = true;
 		}
-		else if (result.result == 548)
+		else if (result.result == (int)GlobalConsts.ErrorNumber.NotExistRunningExpore)
 		{
 			
 			GetComponent<PlayMakerFSM>().Fsm.Event ("close_win");
