@@ -26,7 +26,7 @@ public class Garden_Ladybug : MonoBehaviour {
 	
 	double CheckCoolTime() {
 		string[] get_cooltime;
-		get_cooltime = msystem.LoadCoolTime(10+BugType);
+		get_cooltime = msystem.LoadCoolTime((int)GlobalConsts.CoolDownType.GainMoney+BugType);
 		finishTime = System.DateTime.Parse(get_cooltime[2]);
 		cTime = finishTime - System.DateTime.Now;
 		return cTime.TotalSeconds;

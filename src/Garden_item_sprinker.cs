@@ -55,13 +55,13 @@ public class Garden_item_sprinker : MonoBehaviour
 	{
 		resetOk = false;
 		
-		string[] item = msystem.LoadCoolTime(1);
+		string[] item = msystem.LoadCoolTime((int)GlobalConsts.CoolDownType.Sprinkler);
 		
 		if(item == null) {
 			
 			// With no record yet, the cool time starts for the first sprinkler, garden item 1.
-			msystem.ResetCoolTime(1, 1);
-			item = msystem.LoadCoolTime(1);
+			msystem.ResetCoolTime((int)GlobalConsts.CoolDownType.Sprinkler, 1);
+			item = msystem.LoadCoolTime((int)GlobalConsts.CoolDownType.Sprinkler);
 		}
 		
 		// Record layout used here: [1] rain start, [2] time the sprinkler is ready again, [3]
@@ -111,7 +111,7 @@ public class Garden_item_sprinker : MonoBehaviour
 			SetReduceTime();
 		}
 		else {
-			GameObject.Find("sceneControl").gameObject.GetComponent<sceneControl>().Open_Garden_ItemInfo(gameObject, msystem.LoadCoolTime(1)[3].ToInt() );
+			GameObject.Find("sceneControl").gameObject.GetComponent<sceneControl>().Open_Garden_ItemInfo(gameObject, msystem.LoadCoolTime((int)GlobalConsts.CoolDownType.Sprinkler)[3].ToInt() );
 		}
 	}
 	
@@ -127,7 +127,7 @@ public class Garden_item_sprinker : MonoBehaviour
 		_data.Add("type","1");
 		
 		// regen_time is in minutes and the server takes seconds, so a value of 30 is sent as 1800.
-		var _next_time = (Convert.ToInt32(OwlDataAssetManager.Instance.GetDataById("db_garden_items", "regen_time", msystem.LoadCoolTime(1)[3])) * 60).ToString();
+		var _next_time = (Convert.ToInt32(OwlDataAssetManager.Instance.GetDataById("db_garden_items", "regen_time", msystem.LoadCoolTime((int)GlobalConsts.CoolDownType.Sprinkler)[3])) * 60).ToString();
 		_data.Add("next_sprinkler_time",_next_time);
 		
 		UnDisposableObjectsManager.m_HttpRequester.Request_For_Structured<ReduceTimeResult>(_url, _data, RainTimeAccept, Fail_Connect);
@@ -178,7 +178,7 @@ public class Garden_item_sprinker : MonoBehaviour
 	{
 		// The cooldown must be reset before LoadGardenItem reads it back, or the old expired time
 		// would set resetOk again at once.
-		msystem.ResetCoolTime(1, msystem.LoadCoolTime(1)[3].ToInt() );
+		msystem.ResetCoolTime((int)GlobalConsts.CoolDownType.Sprinkler, msystem.LoadCoolTime((int)GlobalConsts.CoolDownType.Sprinkler)[3].ToInt() );
 		LoadGardenItem();
 		nowFull = false;
 		GetComponent<PlayMakerFSM> ().Fsm.Event ("stop_ani");

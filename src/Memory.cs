@@ -46,7 +46,7 @@ public class Memory
 	public GameObject UI_Layer_3;
 
 	// Garden: cool time ids of pots 1..4 (index 0 unused), the watering can's item id
-	public int[] pot_id = new int[] { 0, 5, 6, 7, 8 };
+	public int[] pot_id = new int[] { 0, (int)GlobalConsts.CoolDownType.Pot_1_Seed, (int)GlobalConsts.CoolDownType.Pot_2_Seed, (int)GlobalConsts.CoolDownType.Pot_3_Seed, (int)GlobalConsts.CoolDownType.Pot_4_Seed };
 	public int WateringPotItemID;
 	public int SeverTimeHour;
 	public int Push_ID;

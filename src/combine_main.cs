@@ -45,7 +45,7 @@ public class combine_main : MonoBehaviour
 	// 조합 메인 보여주기
 	public void ShowCombineMain()
 	{
-		if(msystem.LoadCoolTime(4) == null)
+		if(msystem.LoadCoolTime((int)GlobalConsts.CoolDownType.CompositeMeterial) == null)
 		{
 			if(((int)Storage.Load("TUTO_ID_20",0)) == 0)
 				GameObject.Find("mainControl").GetComponent<Main_Control>().Tutorial(20,this.gameObject,"GetTutorialEnd",30);
@@ -157,7 +157,7 @@ public class combine_main : MonoBehaviour
 	
 	void ShowCombineCooltime()
 	{
-		string[] loadData = msystem.LoadCoolTime(4);
+		string[] loadData = msystem.LoadCoolTime((int)GlobalConsts.CoolDownType.CompositeMeterial);
 		if(loadData == null)
 			Label_gacha1_time.Text = string.Empty;
 		else
@@ -396,7 +396,7 @@ public class combine_main : MonoBehaviour
 		if (result.result == 0)
 		{
 			Memory.Instance.MaterialData.Inc(result.material_id, Convert.ToUInt16(result.material_count));
-			msystem.SaveCoolTimeFromServer(4, result.endtime.ToString(), result.endtime.ToString(), "0");
+			msystem.SaveCoolTimeFromServer((int)GlobalConsts.CoolDownType.CompositeMeterial, result.endtime.ToString(), result.endtime.ToString(), "0");
 
 			List<string> combine_result = new List<string>();
 			combine_result.Add(result.material_id.ToString());
