@@ -88,8 +88,8 @@ public class EventSeed : Seed
 			"cooltime_interval", msystem.SettingLoad("event_cooltime"),
 			"use_money", (getDB["buy_type"] == "1")?getDB["buy_price"]:"0", 
 			"use_star", (getDB["buy_type"] == "2")?getDB["buy_price"]:"0", 
-			"current_money", msystem.LoadUserData()[1].ToString(), 
-			"current_star", msystem.LoadUserData()[2].ToString()
+			"current_money", msystem.LoadUserData()[(int)GlobalConsts.ItemType_1_ItemNumber.Money].ToString(), 
+			"current_star", msystem.LoadUserData()[(int)GlobalConsts.ItemType_1_ItemNumber.Star].ToString()
 			);
 		
 		ShowLoading(true);
@@ -108,8 +108,8 @@ public class EventSeed : Seed
 				);
 			
 			// The server returns the new totals for money and stars, which are stored as they are.
-			msystem.ChangeUserData(1, arg_Result.use_money);
-			msystem.ChangeUserData(2, arg_Result.use_star);
+			msystem.ChangeUserData((int)GlobalConsts.ItemType_1_ItemNumber.Money, arg_Result.use_money);
+			msystem.ChangeUserData((int)GlobalConsts.ItemType_1_ItemNumber.Star, arg_Result.use_star);
 			GameObject.Find("main_top").GetComponent<Menu_Top>().ShowUserInfo();
 			
 			GameObject.Find("sceneControl").GetComponent<sceneControl>().Show_PotInfo();

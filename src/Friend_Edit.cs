@@ -80,7 +80,7 @@ public class Friend_Edit : MonoBehaviour {
             if (!bannedWordFilter.IsContains(get_nickname))
             {
                 //유저 스타수 체크
-                if (msystem.LoadUserData()[2] >= msystem.SettingLoad("friend_nick_change_price").ToInt())
+                if (msystem.LoadUserData()[(int)GlobalConsts.ItemType_1_ItemNumber.Star] >= msystem.SettingLoad("friend_nick_change_price").ToInt())
                 {
                     GameObject.Find("mainControl").GetComponent<Main_Control>().Confirm(msystem.TextLoad(313), msystem.TextLoad(3), gameObject, "ConfirmNickNameYes", "ConfirmNickNameNo", 0, null);
                 }
@@ -128,7 +128,7 @@ public class Friend_Edit : MonoBehaviour {
 		if (result.result == 0)
 		{
 			Memory.Instance.user_nick = result.nick;
-			msystem.ChangeUserData(2,result.use_star,false);
+			msystem.ChangeUserData((int)GlobalConsts.ItemType_1_ItemNumber.Star,result.use_star,false);
 			GameObject.Find("main_top").GetComponent<Menu_Top>().ShowUserInfo();
 			GameObject.Find("mainControl").GetComponent<Main_Control>().CloseLoading();
 			GameObject.Find("mainControl").GetComponent<Main_Control>().MsgBox(msystem.TextLoad(171), msystem.TextLoad(3), 0, "");

@@ -368,7 +368,7 @@ public class Friend_GetList : MonoBehaviour
 		// Money is added and the top bar refreshed only on result 0; other results close the
 		// loading screen silently.
 		if (result.result == 0) {
-			msystem.ChangeUserData(1, result.reward_money, true);
+			msystem.ChangeUserData((int)GlobalConsts.ItemType_1_ItemNumber.Money, result.reward_money, true);
 			GameObject.Find("main_top").GetComponent<Menu_Top>().ShowUserInfo();
 			
 			string Msgbody = string.Format(msystem.TextLoad(238), result.recv_reward_count, result.reward_money);

@@ -163,7 +163,7 @@ public class Garden_Ladybug : MonoBehaviour {
 	}
 	void SaveCoinCompleteCoin(GainMoneyForCoolTimeResult result) {
 		if(result.result == 0) {
-			msystem.ChangeUserData(1, result.gain_money, true);
+			msystem.ChangeUserData((int)GlobalConsts.ItemType_1_ItemNumber.Money, result.gain_money, true);
 			msystem.SaveCoolTimeFromServer(result.id, result.endtime.ToString(), result.endtime.ToString(), result.item_id.ToString());
 			GameObject.Find("soundControl").GetComponent<System_Sound>().PlaySE_ID(16);
 			GameObject.Find("effectControl").GetComponent<effectControl>().Fx_Money(new Vector3(transform.position.x, transform.position.y, 95), 0);
@@ -175,8 +175,8 @@ public class Garden_Ladybug : MonoBehaviour {
 	}	
 	void SaveCoinCompleteStar(GainStarForCoolTimeResult result) {
 		if(result.result == 0) {
-			msystem.ChangeUserData(1, result.gain_money, true);
-			msystem.ChangeUserData(2, result.gain_star, true);
+			msystem.ChangeUserData((int)GlobalConsts.ItemType_1_ItemNumber.Money, result.gain_money, true);
+			msystem.ChangeUserData((int)GlobalConsts.ItemType_1_ItemNumber.Star, result.gain_star, true);
 			msystem.SaveCoolTimeFromServer(result.id, result.endtime.ToString(), result.endtime.ToString(), result.item_id.ToString());
 			GameObject.Find("soundControl").GetComponent<System_Sound>().PlaySE_ID(16);
 			GameObject.Find("effectControl").GetComponent<effectControl>().Fx_Money(new Vector3(transform.position.x, transform.position.y, 95), get_coin_type);

@@ -125,8 +125,8 @@ public class Garden_Pot : MonoBehaviour {
 			GameObject.Find("mainControl").GetComponent<Main_Control>().CloseLoading();
 			GameObject.Find("soundControl").gameObject.GetComponent<System_Sound>().PlaySE_ID(11);
 			msystem.SaveCoolTimeFromServer(result.id, result.endtime.ToString(), result.endtime.ToString(), result.item_id.ToString());
-			msystem.ChangeUserData(1, result.money, false);
-			msystem.ChangeUserData(2, result.star, false);
+			msystem.ChangeUserData((int)GlobalConsts.ItemType_1_ItemNumber.Money, result.money, false);
+			msystem.ChangeUserData((int)GlobalConsts.ItemType_1_ItemNumber.Star, result.star, false);
 			GameObject.Find("sceneControl").GetComponent<sceneControl>().Show_PotInfo();
 			GameObject.Find("main_top").GetComponent<Menu_Top>().ShowUserInfo();
 		} else {

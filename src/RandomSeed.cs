@@ -100,8 +100,8 @@ public class RandomSeed : Seed {
         if (result.is_success) {
             msystem.SaveCoolTimeFromServer(result.id, result.endtime.ToString(), result.endtime.ToString(), result.item_id.ToString());
 
-            msystem.ChangeUserData(1, result.money, false);
-            msystem.ChangeUserData(2, result.star, false);
+            msystem.ChangeUserData((int)GlobalConsts.ItemType_1_ItemNumber.Money, result.money, false);
+            msystem.ChangeUserData((int)GlobalConsts.ItemType_1_ItemNumber.Star, result.star, false);
 
             GameObject.Find("main_top").GetComponent<Menu_Top>().ShowUserInfo();
             GameObject.Find("sceneControl").GetComponent<sceneControl>().Show_PotInfo();

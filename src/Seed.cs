@@ -164,8 +164,8 @@ public class Seed {
     protected void SaveNewUserDataResult(BuyIllustResult result) {
         if (result.result == 0) {
             msystem.SaveSeedShopData(result.illust_id, 1);
-            msystem.ChangeUserData(1, result.money, false);
-            msystem.ChangeUserData(2, result.star, false);
+            msystem.ChangeUserData((int)GlobalConsts.ItemType_1_ItemNumber.Money, result.money, false);
+            msystem.ChangeUserData((int)GlobalConsts.ItemType_1_ItemNumber.Star, result.star, false);
 
             GameObject.Find("main_top").GetComponent<Menu_Top>().ShowUserInfo();
             GameObject.Find("sceneControl").GetComponent<sceneControl>().Show_PotInfo();
@@ -199,9 +199,9 @@ public class Seed {
 
     protected void GetUserDataResult(GetCurrencyResult result) {
         int[] userData = msystem.LoadUserData();
-        userData[1] = result.money;
-        userData[2] = result.star;
-        userData[8] = result.heart;
+        userData[(int)GlobalConsts.ItemType_1_ItemNumber.Money] = result.money;
+        userData[(int)GlobalConsts.ItemType_1_ItemNumber.Star] = result.star;
+        userData[(int)GlobalConsts.ItemType_1_ItemNumber.Heart] = result.heart;
         msystem.SaveUserData(userData);
 
         GameObject.Find("main_top").GetComponent<Menu_Top>().ShowUserInfo();

@@ -505,9 +505,9 @@ public class Shop_Store_Main : MonoBehaviour
 	{		
 		int[] UserData = msystem.LoadUserData();
 		
-		UserData[1] = result.money;
-		UserData[2] = result.star;
-		UserData[8] = result.heart;
+		UserData[(int)GlobalConsts.ItemType_1_ItemNumber.Money] = result.money;
+		UserData[(int)GlobalConsts.ItemType_1_ItemNumber.Star] = result.star;
+		UserData[(int)GlobalConsts.ItemType_1_ItemNumber.Heart] = result.heart;
 		
 		msystem.SaveUserData(UserData);
 		GameObject.Find("main_top").GetComponent<Menu_Top>().ShowUserInfo();

@@ -651,7 +651,7 @@ public class Tamhum_Gogo : MonoBehaviour {
 			
 			// The premium currency spent is deducted locally from the server's use_star. It is
 			// zero when the player collected normally.
-			msystem.ChangeUserData(2,result.use_star,false);
+			msystem.ChangeUserData((int)GlobalConsts.ItemType_1_ItemNumber.Star,result.use_star,false);
 			msystem.SaveTamhumData(result.explore_id);
 			
 			GameObject.Find("main_top").GetComponent<Menu_Top>().ShowUserInfo();

@@ -259,8 +259,8 @@ public class Tamhum_List : MonoBehaviour {
 
             GameObject.Find("mainControl").GetComponent<Main_Control>().CloseLoading();
             // Deducts the cost the server reports, not the client's own price.
-            msystem.ChangeUserData(1, result.use_money, false);
-            msystem.ChangeUserData(2, result.use_star, false);
+            msystem.ChangeUserData((int)GlobalConsts.ItemType_1_ItemNumber.Money, result.use_money, false);
+            msystem.ChangeUserData((int)GlobalConsts.ItemType_1_ItemNumber.Star, result.use_star, false);
 
             GameObject.Find("main_top").GetComponent<Menu_Top>().ShowUserInfo();
 

@@ -150,8 +150,8 @@ public class combine_info : MonoBehaviour {
 			
 		// Index 2 is the star count and index 1 is money, matching the ChangeUserData calls in the
 		// result handler.
-		values.Add("current_star", msystem.LoadUserData()[2].ToString());
-		values.Add("current_money", msystem.LoadUserData()[1].ToString());
+		values.Add("current_star", msystem.LoadUserData()[(int)GlobalConsts.ItemType_1_ItemNumber.Star].ToString());
+		values.Add("current_money", msystem.LoadUserData()[(int)GlobalConsts.ItemType_1_ItemNumber.Money].ToString());
 
 		// Price type "1" is paid in money; any other price type is sent as stars.
 		if (getDB["price_type"] == "1")
@@ -180,8 +180,8 @@ public class combine_info : MonoBehaviour {
 			msystem.SaveMandrake3(result.mandrake_composite_id, 1); //최초 수집 처리
 			// Server values overwrite the local money and star totals instead of subtracting the
 			// price.
-			msystem.ChangeUserData(1, result.money, false);   //불변
-			msystem.ChangeUserData(2, result.star, false);  //스타
+			msystem.ChangeUserData((int)GlobalConsts.ItemType_1_ItemNumber.Money, result.money, false);   //불변
+			msystem.ChangeUserData((int)GlobalConsts.ItemType_1_ItemNumber.Star, result.star, false);  //스타
 			
 			// A material id of 0 or less means the slot was unused, so nothing is taken.
 			if (result.use1_material_id > 0) {

@@ -352,8 +352,8 @@ public class combine_main : MonoBehaviour
 		var form = new Dictionary<string, string>();
 		form.Add("user_key", Memory.Instance.userkey);
 		form.Add("uuid", Memory.Instance.uuid);
-		form.Add("current_star", msystem.LoadUserData()[2].ToString());
-		form.Add("current_money", msystem.LoadUserData()[1].ToString());
+		form.Add("current_star", msystem.LoadUserData()[(int)GlobalConsts.ItemType_1_ItemNumber.Star].ToString());
+		form.Add("current_money", msystem.LoadUserData()[(int)GlobalConsts.ItemType_1_ItemNumber.Money].ToString());
 
 		if(setPriceList[0] == "1")
 		{
@@ -416,8 +416,8 @@ public class combine_main : MonoBehaviour
 		if (result.result == 0)
 		{
 			Memory.Instance.MaterialData.Inc(result.material_id, Convert.ToUInt16(result.material_count));
-			msystem.ChangeUserData(1, result.money,false);
-			msystem.ChangeUserData(2, result.star,false);
+			msystem.ChangeUserData((int)GlobalConsts.ItemType_1_ItemNumber.Money, result.money,false);
+			msystem.ChangeUserData((int)GlobalConsts.ItemType_1_ItemNumber.Star, result.star,false);
 			
 			List<string> combine_result = new List<string>();
 			combine_result.Add(result.material_id.ToString());

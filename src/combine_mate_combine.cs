@@ -151,8 +151,8 @@ public class combine_mate_combine : MonoBehaviour
 		form.Add("material_table_key", Memory.Instance.MaterialData.GetTableKey(setRewardMate[0].ToInt()).ToString());
 		form.Add("material_id", setRewardMate[0]);
 		form.Add("material_count", setRewardMate[1]);
-		form.Add("current_money", msystem.LoadUserData()[1].ToString());
-		form.Add("current_star", msystem.LoadUserData()[2].ToString());
+		form.Add("current_money", msystem.LoadUserData()[(int)GlobalConsts.ItemType_1_ItemNumber.Money].ToString());
+		form.Add("current_star", msystem.LoadUserData()[(int)GlobalConsts.ItemType_1_ItemNumber.Star].ToString());
 
 		if(getDB["price_type"] == "1")
 		{
@@ -181,8 +181,8 @@ public class combine_mate_combine : MonoBehaviour
 			// 획득한 재료 갯수 변경
 			Memory.Instance.MaterialData.Inc(result.material_id, result.material_count);
 
-			msystem.ChangeUserData(1, result.money,false);
-			msystem.ChangeUserData(2, result.star,false);
+			msystem.ChangeUserData((int)GlobalConsts.ItemType_1_ItemNumber.Money, result.money,false);
+			msystem.ChangeUserData((int)GlobalConsts.ItemType_1_ItemNumber.Star, result.star,false);
 			GameObject.Find("main_top").GetComponent<Menu_Top>().ShowUserInfo();
 
 			GameObject.Find("sceneControl").GetComponent<sceneControl>().Open_NewFindItem("material",result.material_id.ToString(),result.material_count.ToString());

@@ -99,7 +99,7 @@ public class combine_mate_sell : MonoBehaviour
 			GameObject.Find("mainControl").GetComponent<Main_Control>().CloseLoading();
 
 			Memory.Instance.MaterialData.Inc (result.material_id, result.material_count * -1);
-			msystem.ChangeUserData(1,result.money,true);
+			msystem.ChangeUserData((int)GlobalConsts.ItemType_1_ItemNumber.Money,result.money,true);
 			GameObject.Find("main_top").GetComponent<Menu_Top>().ShowUserInfo();
 			GameObject.Find("mainControl").GetComponent<Main_Control>().MsgBox(string.Format(msystem.TextLoad(373), result.material_count), msystem.TextLoad(3), 0 , "");
 			GameObject.Find("Combine_Inven(Clone)").GetComponent<combine_inven>().ShowMaterialInven();

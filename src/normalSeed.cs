@@ -111,8 +111,8 @@ public class NormalSeed : Seed
 					result_packet.cooltime_item_id.ToString()
 					);
 				
-				msystem.ChangeUserData(1, result_packet.use_money);
-				msystem.ChangeUserData(2, result_packet.use_star);
+				msystem.ChangeUserData((int)GlobalConsts.ItemType_1_ItemNumber.Money, result_packet.use_money);
+				msystem.ChangeUserData((int)GlobalConsts.ItemType_1_ItemNumber.Star, result_packet.use_star);
 				UnityEngine.GameObject.Find("main_top").GetComponent<Menu_Top>().ShowUserInfo();
 				
 				UnityEngine.GameObject.Find("sceneControl").GetComponent<sceneControl>().Show_PotInfo();
@@ -186,9 +186,9 @@ public class NormalSeed : Seed
 		"next_cooltime_item_id", 
 		(getDB["item_id"].ToInt() + RANDOM_SEED_PREFIX).ToString(), 
 		"current_money", 
-		msystem.LoadUserData()[1].ToString(), 
+		msystem.LoadUserData()[(int)GlobalConsts.ItemType_1_ItemNumber.Money].ToString(), 
 		"current_star", 
-		msystem.LoadUserData()[2].ToString(), 
+		msystem.LoadUserData()[(int)GlobalConsts.ItemType_1_ItemNumber.Star].ToString(), 
 		"use_money", 
 		cost_money.ToString(), 
 		"use_star", 
@@ -221,8 +221,8 @@ public class NormalSeed : Seed
 		if(result.is_success)
 		{
 			msystem.SaveCoolTimeIdFromServer(result.id, result.item_id.ToString());
-			msystem.ChangeUserData(1, result.money);
-			msystem.ChangeUserData(2, result.star);
+			msystem.ChangeUserData((int)GlobalConsts.ItemType_1_ItemNumber.Money, result.money);
+			msystem.ChangeUserData((int)GlobalConsts.ItemType_1_ItemNumber.Star, result.star);
 			UnityEngine.GameObject.Find("main_top").GetComponent<Menu_Top>().ShowUserInfo();
 			
 			UnityEngine.GameObject.Find("sceneControl").GetComponent<sceneControl>().Show_PotInfo();

@@ -131,9 +131,9 @@ public class title_gamestart : MonoBehaviour {
 
 	void SetCurrency(GetCurrencyResult result) {
 		int[] userData = msystem.LoadUserData();
-		userData[1] = result.money;
-		userData[2] = result.star;
-		userData[8] = result.heart;
+		userData[(int)GlobalConsts.ItemType_1_ItemNumber.Money] = result.money;
+		userData[(int)GlobalConsts.ItemType_1_ItemNumber.Star] = result.star;
+		userData[(int)GlobalConsts.ItemType_1_ItemNumber.Heart] = result.heart;
 		msystem.SaveUserData(userData);
 		SyncData(sync_step + 1);
 	}
