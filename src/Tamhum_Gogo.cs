@@ -612,31 +612,31 @@ public class Tamhum_Gogo : MonoBehaviour {
 			
 			Dictionary<string,string> getMandrakeName = new Dictionary<string,string>();
 			switch(result.reward_item_type) {
-			case 1 :
+			case (int)GlobalConsts.ItemType.UserData :
 				msystem.ChangeUserData(result.reward_item_id,result.reward_item_count,true);
-				if(result.reward_item_id==1) {
+				if(result.reward_item_id==(int)GlobalConsts.ItemType_1_ItemNumber.Money) {
 					setMessage = setMessage + System.Environment.NewLine + string.Format(msystem.TextLoad(246),result.reward_item_count);
-				} else if (result.reward_item_id==2) {
+				} else if (result.reward_item_id==(int)GlobalConsts.ItemType_1_ItemNumber.Star) {
 					setMessage = setMessage + System.Environment.NewLine + string.Format(msystem.TextLoad(247),result.reward_item_count);
 				}
 				break;
-			case 2 :
+			case (int)GlobalConsts.ItemType.Inventory :
 				msystem.ChangeItemCount(result.reward_item_id,true,result.reward_item_count);
-				if(result.reward_item_id==140) {
+				if(result.reward_item_id==(int)GlobalConsts.ItemType_2_ItemNumber.Watering) {
 					setMessage = setMessage + System.Environment.NewLine + string.Format(msystem.TextLoad(249),result.reward_item_count);
 				}
 				break;
-			case 3 :
+			case (int)GlobalConsts.ItemType.Mandrake_Normal :
 				msystem.SaveMandrakeCount(0,result.reward_item_id,result.reward_item_count);
 				getMandrakeName = msystem.GetMandrakeData("0",result.reward_item_id.ToString());
 				setMessage = setMessage + System.Environment.NewLine + string.Format(msystem.TextLoad(248),getMandrakeName["character_title"],getMandrakeName["character_name"]);
 				break;
-			case 4 :
+			case (int)GlobalConsts.ItemType.Mandrake_Rare :
 				msystem.SaveMandrakeCount(1,result.reward_item_id,result.reward_item_count);
 				getMandrakeName = msystem.GetMandrakeData("1",result.reward_item_id.ToString());
 				setMessage = setMessage + System.Environment.NewLine + string.Format(msystem.TextLoad(248),getMandrakeName["character_title"],getMandrakeName["character_name"]);
 				break;
-			case 5 :
+			case (int)GlobalConsts.ItemType.Mandrake_Composite :
 				msystem.SaveMandrakeCount(2,result.reward_item_id,result.reward_item_count);
 				getMandrakeName = msystem.GetMandrakeData("2",result.reward_item_id.ToString());
 				setMessage = setMessage + System.Environment.NewLine + string.Format(msystem.TextLoad(248),getMandrakeName["character_title"],getMandrakeName["character_name"]);

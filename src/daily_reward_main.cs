@@ -110,7 +110,7 @@ public class daily_reward_main : MonoBehaviour
 						//140*비타민
 						//ITEM_COUNT
 
-						if (result.item_type == 1) {
+						if (result.item_type == (int)GlobalConsts.ItemType.UserData) {
 								msystem.ChangeUserData (result.item_id, result.item_count, true);
 								GameObject.Find ("main_top").GetComponent<Menu_Top> ().ShowUserInfo ();
 						} else {

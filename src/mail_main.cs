@@ -74,21 +74,21 @@ public class mail_main : MonoBehaviour {
 		string count = Attr(recv_mail, "item_count");
 		sceneControl scene = GameObject.Find("sceneControl").GetComponent<sceneControl>();
 		switch(type) {
-		case 1:
+		case (int)GlobalConsts.ItemType.UserData:
 			msystem.ChangeUserData(id.ToInt(), count.ToInt(), true);
 			GameObject.Find("main_top").GetComponent<Menu_Top>().ShowUserInfo();
 			scene.Open_NewFindItem("1", id, count);
 			break;
-		case 2:
+		case (int)GlobalConsts.ItemType.Inventory:
 			msystem.ChangeItemCount(id.ToInt(), true, count.ToInt());
 			scene.Open_NewFindItem("2", id, count);
 			break;
-		case 3: case 4: case 5:
-			msystem.SaveMandrakeCount(type - 3, id.ToInt(), count.ToInt());
+		case (int)GlobalConsts.ItemType.Mandrake_Normal: case (int)GlobalConsts.ItemType.Mandrake_Rare: case (int)GlobalConsts.ItemType.Mandrake_Composite:
+			msystem.SaveMandrakeCount(type - (int)GlobalConsts.ItemType.Mandrake_Normal, id.ToInt(), count.ToInt());
 			GameObject.Find("main_top").GetComponent<Menu_Top>().ShowUserInfo();
-			scene.Open_NewFindItem("mail_mandrake", id, (type - 3).ToString());
+			scene.Open_NewFindItem("mail_mandrake", id, (type - (int)GlobalConsts.ItemType.Mandrake_Normal).ToString());
 			break;
-		case 6:
+		case (int)GlobalConsts.ItemType.Material:
 			Memory.Instance.MaterialData.Inc(id.ToInt(), count.ToInt());
 			scene.Open_NewFindItem("material", id, count);
 			break;
