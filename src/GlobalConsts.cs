@@ -84,12 +84,9 @@ public static class GlobalConsts
 	
 	public static readonly String facebookCertifyURL = "https://graph.facebook.com/me/?access_token=";
 
-	/// <summary>
-	/// Parsed from strings at type initialization; the values are 200 and 20.
-	/// </summary>
-	public static readonly int MAX_INC_SHORT_EVENT_MONEY = int.Parse("200");
+	public static readonly int MAX_INC_SHORT_EVENT_MONEY = 200;
 	
-	public static readonly int MAX_INC_SHORT_EVENT_STAR = int.Parse("20");
+	public static readonly int MAX_INC_SHORT_EVENT_STAR = 20;
 
 	public enum ItemType : int {	
 		None 	= 0,
@@ -238,9 +235,8 @@ public static class GlobalConsts
 
 		if(mandrakeCount > 100) {
 			// For more than 100 characters: 20 plus one for every 20 above 100. For example, 150
-			// gives 22 and 300 gives 30. The divisor reuses DEFAULT_FRIEND_UPPER_100, not
-			// BONUS_UNIT_UPPER_100, although both are 20.
-			maxFriend =	DEFAULT_FRIEND_UPPER_100 + ((mandrakeCount - 100) / DEFAULT_FRIEND_UPPER_100);
+			// gives 22 and 300 gives 30.
+			maxFriend =	DEFAULT_FRIEND_UPPER_100 + ((mandrakeCount - 100) / BONUS_UNIT_UPPER_100);
 		} else {
 			// For up to 100 characters: 10 plus one for every 10. For example, 45 gives 14 and 100
 			// gives 20. A negative count below -9 lowers the result below 10.
