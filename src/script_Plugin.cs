@@ -71,8 +71,7 @@ public class script_bridge_DeviceInfo : MonoBehaviour
 	/// </summary>
 	public static DeviceInfo GetDeviceInfo( )
 	{
-		string l_Result = string.Empty;
-		l_Result = m_Object.Call<string> ("GetDeviceInfo");
+		string l_Result = m_Object.Call<string> ("GetDeviceInfo");
 		
 		// The native plugin returns OS, version and model joined by '|'. For example,
 		// "Android|4.4.2|Nexus 5" splits into three fields. Fewer than three pieces throws
@@ -433,15 +432,13 @@ public class script_bridge_TStore : MonoBehaviour
 		Debug.Log ( "CallPaymentRequest " + m_AppID);
         // The AppID stored at Initialize is sent with every payment request. The native int result
         // is returned unchanged.
-        int l_Result = m_Object.Call<int>( "PaymentRequest", m_AppID, arg_Product );
-		return l_Result;
+        return m_Object.Call<int>( "PaymentRequest", m_AppID, arg_Product );
 	}
 	
 	public static int CallCommandRequest ( string arg_AppID, string arg_Product, string arg_Command, int arg_Option )
 	{
 		// The AppID stored at Initialize is what gets sent here.
-		int l_Result = m_Object.Call<int>( "CommandRequest", m_AppID, arg_Product, arg_Command, arg_Option );
-		return l_Result;
+		return m_Object.Call<int>( "CommandRequest", m_AppID, arg_Product, arg_Command, arg_Option );
 	}
 	#endregion
 	
