@@ -145,8 +145,8 @@ public class Seed {
             tIds[i] = i.ToString();
             tPob[i] = tDB[i]["random_prob"].ToInt();
         }
-        ProbCalc2 tProbCalc = new ProbCalc2(tIds, tPob);         // 확률 때림
-        string tPickedIndex = tProbCalc.GetNext();                    // 값 뽑아냄
+        ProbCalc2 tProbCalc = new ProbCalc2(tIds, tPob);    // 확률 때림
+        string tPickedIndex = tProbCalc.GetNext();          // 값 뽑아냄
 
         return tDB[tPickedIndex.ToInt()];
     }
